@@ -1,0 +1,10 @@
+namespace NewScenes
+{
+    public class Loading : ALNOVIK.Controller
+    {
+        public override string SceneName()
+        {
+            return "Loading";
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI.Extensions
+{
+    /// <summary>
+    /// Internal, so only types in this assembly can implement or call it.
+    /// </summary>
+    internal interface IScrollSnap
+    {
+        void ChangePage(int page);
+        void SetLerp(bool value);
+        int CurrentPage();
+        void StartScreenChange();
+    }
+}
