@@ -1,8 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using Pelrifen.Ball;
-using Pelrifen.Data;
-using Pelrifen;
 using Util;
 
 namespace ALNOVIK

@@ -18,7 +18,7 @@ namespace NewScenes
         public Canvas MainCanvas;
         public Button Close;
         public Transform EffectRoot;
-        public UI.CollectCoinEffect CoinEffect;
+        public global::UI.CollectCoinEffect CoinEffect;
         public Transform CollectCoinStart;
         public Transform CollectCoinTarget;
 
@@ -85,10 +85,10 @@ namespace NewScenes
 
         void showCollectCoinEffect()
         {
-            var coinEffectObj = Common.Assets.Clone<GameObject>(CoinEffect.gameObject);
+            var coinEffectObj = Assets.Clone<GameObject>(CoinEffect.gameObject);
             coinEffectObj.transform.SetParent(EffectRoot.transform);
             coinEffectObj.transform.localScale = Vector3.one;
-            var collectCoinEff = coinEffectObj.GetComponent<UI.CollectCoinEffect>();
+            var collectCoinEff = coinEffectObj.GetComponent<global::UI.CollectCoinEffect>();
             collectCoinEff.enabled = true;
             // Three-second flight of 150 coins from start to target.
             collectCoinEff.StartAnim(150, CollectCoinStart.position, CollectCoinTarget.position, 3f, ()=> 

@@ -53,37 +53,37 @@ namespace NewScenes
 
         [Header("Collecting Effects")]
         [SerializeField]
-        private UI.CollectCoinEffect _addCoinEffect;
+        private global::UI.CollectCoinEffect _addCoinEffect;
 
         [SerializeField]
         private Transform _coinImage;
 
         [SerializeField]
-        private UI.CollectBallEffect _addBalLEffect;
+        private global::UI.CollectBallEffect _addBalLEffect;
         [SerializeField]
         private Transform _addBallTarget;
 
-        public UI.Presenters.XButton PausedBt;
-        public UI.Presenters.XButton PauseTextBtn;
+        public global::UI.Presenters.XButton PausedBt;
+        public global::UI.Presenters.XButton PauseTextBtn;
 
-        public UI.Presenters.XButton HomeBt;
-        private UI.Logic.XButton _pausedBt;
-        private UI.Logic.XButton _homeBt;
+        public global::UI.Presenters.XButton HomeBt;
+        private global::UI.Logic.XButton _pausedBt;
+        private global::UI.Logic.XButton _homeBt;
 
-        public UI.Presenters.XButton ResetBt;
-        private UI.Logic.XButton _resetBt;
+        public global::UI.Presenters.XButton ResetBt;
+        private global::UI.Logic.XButton _resetBt;
 
-        public UI.Presenters.XLabel HighScore;
-        private UI.Logic.XLabel _highScore;
+        public global::UI.Presenters.XLabel HighScore;
+        private global::UI.Logic.XLabel _highScore;
 
-        public UI.Presenters.XLabel Coin;
-        private UI.Logic.XLabel _coin;
+        public global::UI.Presenters.XLabel Coin;
+        private global::UI.Logic.XLabel _coin;
 
-        public UI.Presenters.XLabel CollectedBalls;
-        private UI.Logic.XLabel _collectedBalls;
+        public global::UI.Presenters.XLabel CollectedBalls;
+        private global::UI.Logic.XLabel _collectedBalls;
 
-        public UI.Presenters.XButton HelpBt;
-        private UI.Logic.XButton _helpBt;
+        public global::UI.Presenters.XButton HelpBt;
+        private global::UI.Logic.XButton _helpBt;
 
         private bool _needUpdateTurnDuration;
         private float _currentTurnDuration;
@@ -353,10 +353,10 @@ namespace NewScenes
         private void initPresenters()
         {
             //Pause game
-            _pausedBt = new UI.Logic.XButton();
+            _pausedBt = new global::UI.Logic.XButton();
             _pausedBt.OnClick += _ => pauseGame(!_isPaused);
             //Home
-            _homeBt = new UI.Logic.XButton();
+            _homeBt = new global::UI.Logic.XButton();
             // Guards against double taps and against tapping while the reset confirmation is open.
             // The time scale is restored before the scene change, because pause leaves it at 0.
             _homeBt.OnClick += _ =>
@@ -382,7 +382,7 @@ namespace NewScenes
                 TrackingManager.TrackEvent(TrackingManager.EventType.button_home_from_pause);
             };
             //Reset
-            _resetBt = new UI.Logic.XButton();
+            _resetBt = new global::UI.Logic.XButton();
             _resetBt.OnClick += _ =>
             {
                 if (_isGoingHome)
@@ -400,7 +400,7 @@ namespace NewScenes
                         var diag = (YesNoDialog)ctrl;
                         diag.OnResult = result =>
                         {
-                            if (result == YesNoDialog.PopupYesNoResult.YES)
+                            if (result == YesNoDialog.PopupYesNoResult.Yes)
                             {
                                 // The confirmed reset clears the saved board, closes the pause
                                 // state and records the match as ended at its current level before
@@ -432,18 +432,18 @@ namespace NewScenes
                 });
             };
             //Collected Coin
-            _highScore = new UI.Logic.XLabel();
+            _highScore = new global::UI.Logic.XLabel();
             _highScore.Value = ProfileService.BestLevel.ToString();
             //Coin
-            _coin = new UI.Logic.XLabel();
+            _coin = new global::UI.Logic.XLabel();
             _currentCoin = ProfileService.Coin;
             // "N0" adds group separators with no decimals, for example 12345 becomes "12,345".
             _coin.Value = _currentCoin.ToString("N0");
             //Collected Ball
-            _collectedBalls = new UI.Logic.XLabel();
+            _collectedBalls = new global::UI.Logic.XLabel();
             _collectedBalls.Value = string.Empty;
 
-            _helpBt = new UI.Logic.XButton();
+            _helpBt = new global::UI.Logic.XButton();
             _helpBt.OnClick += delegate {
                 // Pauses for the help view only when the game was running, and resumes afterwards
                 // only in that case. If the game was already paused, it stays paused.
@@ -871,7 +871,7 @@ namespace NewScenes
         {
             _collectedCoinInLevel += coin;
             var obj = Assets.Clone(_addCoinEffect.gameObject);
-            var effect = obj.GetComponent<UI.CollectCoinEffect>();
+            var effect = obj.GetComponent<global::UI.CollectCoinEffect>();
             effect.StartAnim(coin,startPos,_coinImage.position,2f, () =>
             {
                     updateCoin();
@@ -884,7 +884,7 @@ namespace NewScenes
             if (LocalDataHelper.EnableVFX(LocalDataHelper.EffectType.AddBallEffect))
             {
                 var obj = Assets.Clone(_addBalLEffect.gameObject);
-                var effect = obj.GetComponent<UI.CollectBallEffect>();
+                var effect = obj.GetComponent<global::UI.CollectBallEffect>();
                 effect.StartAnim(startPos, _addBallTarget.position, 2f, () => { updateCollectedBall(); });
             }
             else

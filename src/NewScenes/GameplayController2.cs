@@ -282,7 +282,7 @@ namespace NewScenes
                         // game is cleared first so the restart does not resume it.
                         yesNo.OnResult = (YesNoDialog.PopupYesNoResult result) =>
                         {
-                            if (result == YesNoDialog.PopupYesNoResult.YES)
+                            if (result == YesNoDialog.PopupYesNoResult.Yes)
                             {
                                 Time.timeScale = 1f;
                                 G.GameDataService.ClearGameData();

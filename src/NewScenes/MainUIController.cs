@@ -1,12 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using Battle.Controllers.BlockGenerator;
+using static Battle.Controllers.BlockGenerator;
 using DG.Tweening;
 using NewScenes.UI;
-using Ticket;
 using UI.Logic;
-using UI.Model;
-using UI.Model.ObserverPattern;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

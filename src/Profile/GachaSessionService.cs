@@ -1,5 +1,5 @@
 using Battle.Statistics;
-using Data.C;
+using static Data.C;
 using Newtonsoft.Json;
 using System.IO;
 

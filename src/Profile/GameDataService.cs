@@ -1,9 +1,9 @@
-using Data.C;
+using static Data.C;
 using Newtonsoft.Json;
 using UnityEngine;
 using Util;
 using System.IO;
-using Battle.Controllers.BlockGenerator;
+using static Battle.Controllers.BlockGenerator;
 
 namespace Profile
 {

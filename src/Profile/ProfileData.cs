@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using Data.Collection;
-using Data.Match.TilePicker;
-using Data.Match;
 using Util;
-using GameEvent;
 using Newtonsoft.Json;
 using Data.Achievement;
 

@@ -1,16 +1,11 @@
-using Framework.Analytics;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Data;
 using Data.Collection;
 using Data.Achievement;
-using Data.Match.TilePicker;
-using Data.Match;
-using GameEvent;
 using Profile.Achievement;
 using Util;
-using Util.DataValidation;
 using Newtonsoft.Json;
 using System.Runtime.InteropServices;
 using Firebase.Analytics;
@@ -262,7 +257,7 @@ namespace Profile
 
         #region Achievement
 
-        public void AddAchievementUnit(AchievementID id, int addUnit)
+        public void AddAchievementUnit(AchievementID id, int addUnit = 1)
         {
             addAchievementUnit(id, addUnit);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelrifen.Data;
 
 namespace Util {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
-using Services;
 using Util;
 
 namespace Battle.Constellation

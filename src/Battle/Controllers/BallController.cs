@@ -1,8 +1,6 @@
-using Framework.Analytics;
 using System.Collections;
 using System.Collections.Generic;
 using Battle.Components;
-using Framework.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

@@ -10,7 +10,7 @@ namespace Data.Shop
     public class InAppItem
     {
         public int CoinValue;
-        public ProductType Type;
+        public InAppType Type;
         public string BundleId;
         public string CostValue;
         public Sprite Sprite;
