@@ -174,12 +174,13 @@ namespace NewScenes
 
         private void saveGame()
         {
-            // Coins from the current turn are not yet in the profile, so they are committed before
-            // the profile is saved.
+            // Coins from the current turn are not yet in the profile, so they are committed and
+            // cleared before the profile is saved, so they are not counted twice.
             if (_collectedCoinInLevel > 0)
             {
                 G.ProfileService.AddCoin(_collectedCoinInLevel);
                 addMatchCollectedCoins(_collectedCoinInLevel);
+                _collectedCoinInLevel = 0;
             }
             updateBestLevel();
             G.ProfileService.Save();

@@ -24,6 +24,8 @@ namespace NewScenes
         public HomeViewController HomeViewController;
         public CollectionViewController CollectionViewController;
         public ShopViewController ShopViewController;
+        public GachaViewController GachaViewController;
+        public AchievementViewController AchievementViewController;
 
         public CanvasGroup FrameCanvasGroup;
 
@@ -60,6 +62,11 @@ namespace NewScenes
             addView(CollectionViewController);
             addView(HomeViewController);
             addView(ShopViewController);
+            addView(GachaViewController);
+            addView(AchievementViewController);
+            GachaViewController.OnCompleteTutorial += onCompleteTutorial;
+            GachaViewController.OnStartGacha += () => { blockPageRaycast(); disableScroll(); };
+            GachaViewController.OnEndGacha += () => { enablePageRaycast(); enableScroll(); };
             HomeViewController.IsResume = isResume;
             HomeViewController.GetLevelData = getLevelData;
             CollectionViewController.IsResume = isResume;

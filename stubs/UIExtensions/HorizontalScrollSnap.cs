@@ -1,0 +1,37 @@
+// Stand-in for Unity UI Extensions' HorizontalScrollSnap (UnityEngine.UI.Extensions): a scroll view
+// that snaps to whole pages; only the members this project calls. No dragging or lerp: GoToScreen
+// moves to the page at once.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI.Extensions
+{
+    public class HorizontalScrollSnap : MonoBehaviour
+    {
+        public class SelectionPageChangedEvent : UnityEvent<int>
+        {
+        }
+
+        /// <summary>Raised with the page each time GoToScreen goes to one.</summary>
+        public SelectionPageChangedEvent OnSelectionPageChangedEvent = new SelectionPageChangedEvent();
+
+        /// <summary>The scroll view it drives: the ScrollRect on its own object unless one is set.</summary>
+        public ScrollRect _scroll_rect;
+
+        public int CurrentPage { get; private set; }
+
+        void Awake()
+        {
+            if (_scroll_rect == null)
+            {
+                _scroll_rect = GetComponent<ScrollRect>();
+            }
+        }
+
+        /// <summary>Makes the page current and raises OnSelectionPageChangedEvent with it.</summary>
+        public void GoToScreen(int screenIndex)
+        {
+            CurrentPage = screenIndex;
+            OnSelectionPageChangedEvent.Invoke(screenIndex);
+        }
+    }
+}
