@@ -7,6 +7,17 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
+        internal Material()
+        {
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            _floats = new Dictionary<string, float>(source._floats);
+        }
+
         public Color color { get; set; } = Color.white;
 
         public void SetFloat(string name, float value)

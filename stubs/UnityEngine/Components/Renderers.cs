@@ -1,24 +1,32 @@
 // Stand-in for UnityEngine's renderers (Renderer, SpriteRenderer, MeshRenderer, LineRenderer,
 // TrailRenderer) and Gradient: only the members this project calls. They hold values and draw nothing.
+using System;
+
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         private Material _material;
 
+        // A clone shares the original's material until it asks for its own, as in Unity.
+        [NonSerialized]
+        private bool _ownsMaterial;
+
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
 
-        // Each renderer owns its material, made on first use.
+        // The renderer's own material, made (or copied from a shared one) on first use.
         public Material material
         {
             get
             {
-                if (_material == null)
-                    _material = new Material();
+                if (!_ownsMaterial)
+                {
+                    _material = _material == null ? new Material() : new Material(_material);
+                    _ownsMaterial = true;
+                }
                 return _material;
             }
-            set { _material = value; }
         }
     }
 

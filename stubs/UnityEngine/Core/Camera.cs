@@ -12,7 +12,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in World.Objects)
+                foreach (GameObject go in EngineWorld.Objects)
                 {
                     if (go.m_Destroyed || !go.m_ActiveInHierarchy || go.tag != "MainCamera")
                         continue;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine): only the members
-// this project calls. MonoBehaviour messages are found by reflection (World, Messages).
+// this project calls. MonoBehaviour messages are found by reflection (EngineWorld, EngineMessages).
 using System;
 using System.Collections;
 
@@ -19,7 +19,7 @@ namespace UnityEngine
             get { return m_GameObject.transform; }
         }
 
-        internal override string GetName() { return m_GameObject.name; }
+        internal override string GetName() { return m_GameObject != null ? m_GameObject.name : null; }
         internal override void SetName(string value) { m_GameObject.name = value; }
 
         public T GetComponent<T>()
@@ -42,7 +42,7 @@ namespace UnityEngine
                 m_Enabled = value;
                 MonoBehaviour mb = this as MonoBehaviour;
                 if (mb != null)
-                    World.RefreshEnabled(mb);
+                    EngineWorld.RefreshEnabled(mb);
             }
         }
     }
@@ -64,7 +64,7 @@ namespace UnityEngine
                 return null;
             }
             Coroutine c = new Coroutine(this, routine);
-            CoroutineScheduler.Add(c);
+            EngineCoroutines.Add(c);
             c.Advance();
             return c;
         }

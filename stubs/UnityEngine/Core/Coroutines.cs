@@ -105,7 +105,7 @@ namespace UnityEngine
         internal void Stop()
         {
             m_Done = true;
-            CoroutineScheduler.Remove(this);
+            EngineCoroutines.Remove(this);
         }
 
         // Runs the routine up to its next yield (or its end).
@@ -145,7 +145,7 @@ namespace UnityEngine
             if (m_Done)
                 return;
             m_Done = true;
-            CoroutineScheduler.Remove(this);
+            EngineCoroutines.Remove(this);
             foreach (Coroutine waiter in m_Waiters.ToArray())
             {
                 if (!waiter.m_Done)
@@ -198,7 +198,7 @@ namespace UnityEngine
         }
     }
 
-    internal static class CoroutineScheduler
+    internal static class EngineCoroutines
     {
         private static readonly List<Coroutine> s_Running = new List<Coroutine>();
 

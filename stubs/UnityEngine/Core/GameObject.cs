@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.GameObject (Unity engine): only the members this project calls.
 // A GameObject is active in the hierarchy when it and all its parents are active; becoming so sends
 // Awake (once) and OnEnable to its MonoBehaviours, becoming inactive sends OnDisable and stops
-// their coroutines (World.RefreshActive).
+// their coroutines (EngineWorld.RefreshActive).
 using System;
 using System.Collections.Generic;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             m_Scene = asset ? 0 : UnityEngine.SceneManagement.SceneManager.CreationHandle;
-            World.Register(this);
+            EngineWorld.Register(this);
         }
 
         public Transform transform
@@ -55,7 +55,7 @@ namespace UnityEngine
             if (m_ActiveSelf == value)
                 return;
             m_ActiveSelf = value;
-            World.RefreshActive(this);
+            EngineWorld.RefreshActive(this);
         }
 
         internal bool ComputeActiveInHierarchy()
@@ -94,9 +94,9 @@ namespace UnityEngine
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)
             {
-                World.Register(mb);
+                EngineWorld.Register(mb);
                 if (m_ActiveInHierarchy)
-                    World.Activate(mb);
+                    EngineWorld.Activate(mb);
             }
             return c;
         }

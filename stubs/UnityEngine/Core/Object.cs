@@ -21,7 +21,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            World.ScheduleDestroy(obj);
+            EngineWorld.ScheduleDestroy(obj);
         }
 
         // Only root GameObjects (or components on them) are kept, as in Unity.
@@ -42,12 +42,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null);
+            return (T)EngineCloner.Instantiate(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent);
+            return (T)EngineCloner.Instantiate(original, parent);
         }
 
         internal Object ShallowCopy()

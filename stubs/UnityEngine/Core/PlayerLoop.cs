@@ -20,15 +20,15 @@ namespace UnityEngine
             try
             {
                 Time.Advance(deltaTime);
-                World.RunStart();
-                World.RunUpdate(false);
-                CoroutineScheduler.RunAfterUpdate();
-                World.RunUpdate(true);
-                CoroutineScheduler.RunEndOfFrame();
+                EngineWorld.RunStart();
+                EngineWorld.RunUpdate(false);
+                EngineCoroutines.RunAfterUpdate();
+                EngineWorld.RunUpdate(true);
+                EngineCoroutines.RunEndOfFrame();
                 Action frameEnded = FrameEnded;
                 if (frameEnded != null)
                     frameEnded();
-                World.ProcessDestroys();
+                EngineWorld.ProcessDestroys();
             }
             finally
             {
@@ -53,8 +53,8 @@ namespace UnityEngine
         // PlayerPrefs read from disk (they are read again on next use).
         public static void Reset()
         {
-            World.Reset();
-            CoroutineScheduler.Clear();
+            EngineWorld.Reset();
+            EngineCoroutines.Clear();
             UnityEngine.SceneManagement.SceneManager.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();

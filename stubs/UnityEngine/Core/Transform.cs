@@ -113,7 +113,7 @@ namespace UnityEngine
                 gameObject.m_Scene = scene;
             if (worldPositionStays)
                 position = world;
-            World.RefreshActive(gameObject);
+            EngineWorld.RefreshActive(gameObject);
         }
 
         internal virtual void CopyLocalFrom(Transform other)

@@ -49,7 +49,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             int handle = m_Handle;
-            return World.Roots(h => h == handle).ToArray();
+            return EngineWorld.Roots(h => h == handle).ToArray();
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
@@ -109,8 +109,8 @@ namespace UnityEngine.SceneManagement
         {
             if (mode == LoadSceneMode.Single)
             {
-                foreach (GameObject go in World.Roots(h => h != DontDestroyOnLoadHandle))
-                    World.DestroyNow(go);
+                foreach (GameObject go in EngineWorld.Roots(h => h != DontDestroyOnLoadHandle))
+                    EngineWorld.DestroyNow(go);
                 s_Loaded.Clear();
                 s_Active = 0;
             }
@@ -177,8 +177,8 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene to unload is invalid");
                 return null;
             }
-            foreach (GameObject go in World.Roots(h => h == info.Handle))
-                World.DestroyNow(go);
+            foreach (GameObject go in EngineWorld.Roots(h => h == info.Handle))
+                EngineWorld.DestroyNow(go);
             s_Loaded.Remove(info);
             if (s_Active == info.Handle)
                 s_Active = s_Loaded.Count > 0 ? s_Loaded[0].Handle : 0;

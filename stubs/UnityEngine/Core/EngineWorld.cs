@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    internal static class World
+    internal static class EngineWorld
     {
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
@@ -57,12 +57,12 @@ namespace UnityEngine
             if (!mb.m_Awoken)
             {
                 mb.m_Awoken = true;
-                Messages.Send(mb, Messages.Of(mb).Awake);
+                EngineMessages.Send(mb, EngineMessages.Of(mb).Awake);
             }
             if (mb.m_Enabled && !mb.m_OnEnableSent && !mb.m_Destroyed && mb.m_GameObject.m_ActiveInHierarchy)
             {
                 mb.m_OnEnableSent = true;
-                Messages.Send(mb, Messages.Of(mb).OnEnable);
+                EngineMessages.Send(mb, EngineMessages.Of(mb).OnEnable);
             }
         }
 
@@ -71,9 +71,9 @@ namespace UnityEngine
             if (mb.m_OnEnableSent)
             {
                 mb.m_OnEnableSent = false;
-                Messages.Send(mb, Messages.Of(mb).OnDisable);
+                EngineMessages.Send(mb, EngineMessages.Of(mb).OnDisable);
             }
-            CoroutineScheduler.StopAll(mb);
+            EngineCoroutines.StopAll(mb);
         }
 
         internal static void RefreshEnabled(MonoBehaviour mb)
@@ -85,7 +85,7 @@ namespace UnityEngine
             else if (mb.m_OnEnableSent)
             {
                 mb.m_OnEnableSent = false;
-                Messages.Send(mb, Messages.Of(mb).OnDisable);
+                EngineMessages.Send(mb, EngineMessages.Of(mb).OnDisable);
             }
         }
 
@@ -175,12 +175,12 @@ namespace UnityEngine
             if (mb.m_OnEnableSent)
             {
                 mb.m_OnEnableSent = false;
-                Messages.Send(mb, Messages.Of(mb).OnDisable);
+                EngineMessages.Send(mb, EngineMessages.Of(mb).OnDisable);
             }
-            CoroutineScheduler.StopAll(mb);
+            EngineCoroutines.StopAll(mb);
             if (mb.m_Awoken)
-                Messages.Send(mb, Messages.Of(mb).OnDestroy);
-            CoroutineScheduler.StopAll(mb);
+                EngineMessages.Send(mb, EngineMessages.Of(mb).OnDestroy);
+            EngineCoroutines.StopAll(mb);
         }
 
         // Root objects of a scene (assets excluded), in creation order.
@@ -219,7 +219,7 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.m_OnEnableSent && !mb.m_Started)
                 {
                     mb.m_Started = true;
-                    Messages.Send(mb, Messages.Of(mb).Start);
+                    EngineMessages.Send(mb, EngineMessages.Of(mb).Start);
                 }
             }
         }
@@ -230,8 +230,8 @@ namespace UnityEngine
             {
                 if (!mb.m_Destroyed && mb.m_OnEnableSent && mb.m_Started)
                 {
-                    Messages m = Messages.Of(mb);
-                    Messages.Send(mb, late ? m.LateUpdate : m.Update);
+                    EngineMessages m = EngineMessages.Of(mb);
+                    EngineMessages.Send(mb, late ? m.LateUpdate : m.Update);
                 }
             }
         }
@@ -239,19 +239,19 @@ namespace UnityEngine
 
     // The message methods of a MonoBehaviour type: the most derived method of that name with no
     // parameters, of any visibility.
-    internal sealed class Messages
+    internal sealed class EngineMessages
     {
         internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
 
-        private static readonly Dictionary<Type, Messages> s_Cache = new Dictionary<Type, Messages>();
+        private static readonly Dictionary<Type, EngineMessages> s_Cache = new Dictionary<Type, EngineMessages>();
 
-        internal static Messages Of(MonoBehaviour mb)
+        internal static EngineMessages Of(MonoBehaviour mb)
         {
             Type type = mb.GetType();
-            Messages m;
+            EngineMessages m;
             if (!s_Cache.TryGetValue(type, out m))
             {
-                m = new Messages
+                m = new EngineMessages
                 {
                     Awake = Find(type, "Awake"),
                     OnEnable = Find(type, "OnEnable"),
