@@ -11,21 +11,17 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Pause()
         {
-            isPlaying = false;
         }
 
         public void UnPause()
         {
-            isPlaying = true;
         }
 
         public void PlayOneShot(AudioClip clip)

@@ -6,12 +6,9 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int i) { return Math.Abs(i); }
 
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
 
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
@@ -33,11 +30,6 @@ namespace UnityEngine
             if (value < min)
                 return min;
             return value > max ? max : value;
-        }
-
-        public static float Clamp01(float value)
-        {
-            return Clamp(value, 0f, 1f);
         }
     }
 }
