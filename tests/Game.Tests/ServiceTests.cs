@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Data.Achievement;
+using Data.Shop;
+using Firebase.RemoteConfig;
+using Framework.Ad;
+using NewScenes;
+using NewScenes.UI;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Util;
+using Xunit;
+using XButtonView = UI.Presenters.XButton;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Ads, through the game's own controllers and services.
+    /// </summary>
+    public class ServiceTests
+    {
+        [Fact]
+        public void RemoteConfigAdIdsReachAdManagerAndAreKeptForTheNextStart()
+        {
+            World.Fresh();
+            using (var server = new LocalServer(""))
+            {
+                FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object>
+                {
+                    { "update_url_android", server.Url },
+                    { "admob_banner_id_android", "remote-banner" },
+                    { "admob_interstitial_id_android", "remote-interstitial" },
+                    { "admob_reward_id_android", "remote-video" },
+                });
+                try
+                {
+                    // The first scene holds the AdManager before G.Init fetches the remote config;
+                    // the fetch ends on a thread-pool thread.
+                    Make<AdManager>("AdManager");
+                    World.Run(G.Init());
+                    Assert.True(Until(() => PlayerPrefs.GetString("AdConfigurationKey").Contains("remote-video")));
+
+                    var config = JObject.Parse(PlayerPrefs.GetString("AdConfigurationKey"));
+                    Assert.Equal(server.Url, (string)config["Remote_URL"]);
+                    Assert.Equal("remote-banner", (string)config["Admob_Banner_AUID"]);
+                    Assert.Equal("remote-interstitial", (string)config["Admob_Interstitial_AUID"]);
+                    Assert.Equal("remote-video", AdManager.Instance.ConfigData.Admob_Rewarded_AUID);
+
+                    // PlayerPrefs are saved as the app ends; the next start reads them back, and its
+                    // rewarded ad is the remote one.
+                    PlayerPrefs.Save();
+                    PlayerLoop.Reset();
+                    Make<AdManager>("AdManager");
+                    Assert.Equal(new[] { "remote-video" }, LoadRewardedAds(1));
+                }
+                finally
+                {
+                    FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object>());
+                }
+            }
+        }
+
+        [Fact]
+        public void AdManagerReadsTheMediationFromItsRemoteUrlAndPicksRewardedUnitsByTheirRatios()
+        {
+            World.Fresh();
+            const string mediation = @"{ ""adnetwork_incentive"": [ { ""ad_host"": ""admob"", ""ad_ratio"": 100,
+                ""ad_video_list"": [ { ""ad_unit_id"": ""video-a"", ""ad_unit_ratio"": 1 },
+                                     { ""ad_unit_id"": ""video-b"", ""ad_unit_ratio"": 3 },
+                                     { ""ad_unit_id"": ""video-off"", ""ad_unit_ratio"": 0 } ] } ] }";
+            using (var server = new LocalServer(mediation))
+            {
+                // The URL comes as the remote config gives it, and is read at the next start.
+                Make<AdManager>("AdManager").UpdateAdsData(server.Url, null, null, "config-video");
+                PlayerPrefs.Save();
+                PlayerLoop.Reset();
+                Make<AdManager>("AdManager");
+
+                // Until the mediation has arrived, the configured unit is used.
+                Assert.True(Until(() => LoadRewardedAds(1)[0] != "config-video"));
+                Assert.Equal("GET", server.Requests.Single().Method);
+
+                var picks = LoadRewardedAds(400);
+                Assert.Equal(new[] { "video-a", "video-b" }, picks.Distinct().OrderBy(p => p));
+                Assert.InRange(picks.Count(p => p == "video-b"), 240, 360);
+            }
+        }
+
+        [Fact]
+        public void ShopWatchVideoPaysTheWatchAdCoinsWhenTheRewardedAdCompletes()
+        {
+            World.FreshWithData();
+            MakeSoundManager();
+            Make<AdManager>("AdManager");
+            Make<IAPManager>("IAPManager");
+            var shop = MakeShop();
+            // MainUI builds and focuses its tabs, and loads a rewarded ad when it shows.
+            shop.OnCreateView();
+            shop.OnFocus();
+            AdManager.Instance.LoadRewardedAd();
+            int coins = G.ProfileService.Coin;
+            int breaks = G.ProfileService.GetAchievementUnit(AchievementID.COMMERCIAL_BREAK);
+
+            using (var scenes = new SceneWatch())
+            {
+                int free = Array.FindIndex(IAPManager.Instance.ListIAPItem, i => i.Type == InAppType.FREE);
+                var row = ((UI.Presenters.Shop.ListShopItems)Get(shop, "_pListShopItems")).ItemsParent.GetChild(free);
+                Click(row.GetComponent<UI.Presenters.Shop.ShopItem>().PurchaseBtn);
+
+                Assert.InRange(G.ProfileService.Coin - coins, 16, 23);
+                Assert.Equal(breaks + 1, G.ProfileService.GetAchievementUnit(AchievementID.COMMERCIAL_BREAK));
+                Assert.Equal(G.ProfileService.CoinText(), ((Text)Get(shop, "_shopUserCoin")).text);
+                Assert.Equal(new[] { "ReceiveCoin" }, scenes.Loaded);
+            }
+        }
+
+        [Fact]
+        public void OutOfCoinWatchOpensNoVideoUntilAnAdIsLoadedThenACompletedAdPaysTheCoins()
+        {
+            World.FreshWithData();
+            MakeSoundManager();
+            Make<AdManager>("AdManager");
+            Make<IAPManager>("IAPManager");
+            MainScene();
+            using (var scenes = new SceneWatch())
+            {
+                OutOfCoinController popup = null;
+                scenes.Build("OutOfCoin", () => popup = MakeOutOfCoin());
+                ALNOVIK.SceneManager.View("OutOfCoin");
+                int coins = G.ProfileService.Coin;
+                int breaks = G.ProfileService.GetAchievementUnit(AchievementID.COMMERCIAL_BREAK);
+
+                // No ad is loaded yet: NoVideo opens and a load starts.
+                Click(popup.WatchAdBtn);
+                Assert.Equal(new[] { "OutOfCoin", "NoVideo" }, scenes.Loaded);
+                Assert.Equal(coins, G.ProfileService.Coin);
+
+                Click(popup.WatchAdBtn);
+                int paid = G.ProfileService.Coin - coins;
+                Assert.InRange(paid, 16, 23);
+                Assert.Equal(breaks + 1, G.ProfileService.GetAchievementUnit(AchievementID.COMMERCIAL_BREAK));
+                Assert.Equal("ReceiveCoin", scenes.Loaded.Last());
+                G.Reload();
+                Assert.Equal(coins + paid, G.ProfileService.Coin);
+            }
+        }
+
+        // ---- building what a scene would hold ----
+
+        private static T Make<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
+
+        private static T Child<T>(Component parent, string name) where T : Component
+        {
+            var child = Make<T>(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            find(target.GetType(), field).SetValue(target, value);
+        }
+
+        private static object Get(object target, string field)
+        {
+            return find(target.GetType(), field).GetValue(target);
+        }
+
+        private static FieldInfo find(Type type, string field)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                    return info;
+            }
+            throw new ArgumentException(field);
+        }
+
+        private static void Texts(Component target, params string[] fields)
+        {
+            foreach (var field in fields)
+                Set(target, field, Child<Text>(target, field));
+        }
+
+        /// <summary>A panel that the popups scale and fade.</summary>
+        private static GameObject Panel(Component parent, string name)
+        {
+            var panel = Child<RectTransform>(parent, name).gameObject;
+            panel.AddComponent<CanvasGroup>();
+            return panel;
+        }
+
+        private static XButtonView ButtonView(Component parent, string name)
+        {
+            return Child<Image>(parent, name).gameObject.AddComponent<XButtonView>();
+        }
+
+        /// <summary>The popups open over the main scene, as in the game.</summary>
+        private static void MainScene()
+        {
+            ALNOVIK.SceneManager.Scene("MainUI", false);
+        }
+
+        /// <summary>Made inactive so Awake runs once its sources are set, as a scene loads it.</summary>
+        private static SoundManager MakeSoundManager()
+        {
+            var go = new GameObject("SoundManager");
+            go.SetActive(false);
+            var manager = go.AddComponent<SoundManager>();
+            Set(manager, "_sfxAudioSource", go.AddComponent<AudioSource>());
+            Set(manager, "_sfxRegularAudioSources", new List<AudioSource>());
+            Set(manager, "_bgAudioSource", go.AddComponent<AudioSource>());
+            Set(manager, "_listClip", new List<AudioClipData>());
+            go.SetActive(true);
+            return manager;
+        }
+
+        private static ShopViewController MakeShop()
+        {
+            var row = Make<UI.Presenters.Shop.ShopItem>("ShopItem");
+            row.gameObject.SetActive(false);
+            row.BundleImage = Child<UI.Presenters.XImage>(row, "Bundle");
+            row.CoinValue = Child<UI.Presenters.XLabel>(row, "Coin");
+            row.CostValue = Child<UI.Presenters.XLabel>(row, "Cost");
+            row.BonusValue = Child<UI.Presenters.XLabel>(row, "Bonus");
+            row.PurchaseBtn = ButtonView(row, "Purchase");
+            row.Tag = Child<UI.Presenters.XImage>(row, "Tag");
+            row.PurchaseImage = Child<UI.Presenters.XImage>(row, "PurchaseImage");
+            row.WatchImage = Child<UI.Presenters.XImage>(row, "Watch");
+
+            var shop = Make<ShopViewController>("Shop");
+            var list = Child<UI.Presenters.Shop.ListShopItems>(shop, "List");
+            Set(list, "_itemsParent", Child<Transform>(list, "Items"));
+            Set(list, "_itemPrefab", row);
+            Set(shop, "_pListShopItems", list);
+            Texts(shop, "_shopUserCoin");
+            return shop;
+        }
+
+        private static OutOfCoinController MakeOutOfCoin()
+        {
+            var popup = Make<OutOfCoinController>("OutOfCoin");
+            popup.WatchAdBtn = ButtonView(popup, "Watch");
+            popup.PurchaseBtn = ButtonView(popup, "Purchase");
+            popup.CloseBtn = ButtonView(popup, "Close");
+            popup.MainCanvas = popup.gameObject.AddComponent<Canvas>();
+            Texts(popup, "_title", "_content", "_watch", "_buynow");
+            return popup;
+        }
+
+        // ---- driving ----
+
+        /// <summary>A tap on a button view: its press effect plays, then the click reaches the logic.</summary>
+        private static void Click(XButtonView button)
+        {
+            button.OnPointerClick(null);
+            Steps(0.5f);
+        }
+
+        private static void Steps(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 1f / 60f)
+                PlayerLoop.Step();
+        }
+
+        /// <summary>Runs frames until done, for at most the given wall-clock time (for work off the main thread).</summary>
+        private static bool Until(Func<bool> done, double seconds = 10)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
+            while (!done())
+            {
+                if (DateTime.UtcNow > deadline)
+                    return false;
+                PlayerLoop.Step();
+                Thread.Sleep(2);
+            }
+            return true;
+        }
+
+        /// <summary>Loads that many rewarded ads and gives the ad unit each one loaded.</summary>
+        private static List<string> LoadRewardedAds(int count)
+        {
+            var units = new List<string>();
+            Action<string> loaded = units.Add;
+            AdManager.OnRewardedAdLoadedEvent += loaded;
+            try
+            {
+                for (int i = 0; i < count; i++)
+                    AdManager.Instance.LoadRewardedAd();
+            }
+            finally
+            {
+                AdManager.OnRewardedAdLoadedEvent -= loaded;
+            }
+            return units;
+        }
+
+        /// <summary>
+        /// Records the scenes that load and, for a named one, builds what that scene holds while it
+        /// loads (ahead of ALNOVIK.SceneManager, which then finds the controller).
+        /// </summary>
+        private sealed class SceneWatch : IDisposable
+        {
+            public readonly List<string> Loaded = new List<string>();
+            private readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
+
+            public SceneWatch()
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
+            }
+
+            public void Build(string scene, Action build)
+            {
+                _builders[scene] = build;
+            }
+
+            private void onLoaded(Scene scene, LoadSceneMode mode)
+            {
+                Loaded.Add(scene.name);
+                Action build;
+                if (_builders.TryGetValue(scene.name, out build))
+                    build();
+            }
+
+            public void Dispose()
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
+            }
+        }
+
+        /// <summary>
+        /// An HTTP server on 127.0.0.1 and a free port, for this test only: it answers every
+        /// request with the given body and keeps the requests it got.
+        /// </summary>
+        private sealed class LocalServer : IDisposable
+        {
+            public readonly string Url;
+            private readonly ConcurrentQueue<(string Method, string Body)> _requests = new ConcurrentQueue<(string, string)>();
+            private readonly HttpListener _listener = new HttpListener();
+
+            public LocalServer(string body)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                Url = "http://127.0.0.1:" + port + "/";
+                _listener.Prefixes.Add(Url);
+                _listener.Start();
+                Task.Run(() => serve(Encoding.UTF8.GetBytes(body)));
+            }
+
+            public List<(string Method, string Body)> Requests
+            {
+                get { return _requests.ToList(); }
+            }
+
+            private async Task serve(byte[] body)
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = await _listener.GetContextAsync();
+                        using (var reader = new StreamReader(context.Request.InputStream))
+                            _requests.Enqueue((context.Request.HttpMethod, reader.ReadToEnd()));
+                        context.Response.ContentLength64 = body.Length;
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                    // Stopped.
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Close();
+            }
+        }
+    }
+}
