@@ -26,7 +26,7 @@ using XButtonView = UI.Presenters.XButton;
 namespace Game.Tests
 {
     /// <summary>
-    /// Ads, through the game's own controllers and services.
+    /// Ads, feedback, rating and sound, through the game's own controllers and services.
     /// </summary>
     public class ServiceTests
     {
@@ -156,6 +156,120 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void FeedbackRefusesAnEmailWithoutAtOrAShortTextAndPostsAGoodOneAsJsonToTheSetUrl()
+        {
+            World.FreshWithData();
+            MakeSoundManager();
+            MainScene();
+            string setting = Environment.GetEnvironmentVariable("FEEDBACK_URL");
+            using (var server = new LocalServer("ok"))
+            using (var scenes = new SceneWatch())
+            {
+                Environment.SetEnvironmentVariable("FEEDBACK_URL", server.Url);
+                try
+                {
+                    FeedbackForm form = null;
+                    scenes.Build("Feedback", () => form = MakeFeedbackForm());
+                    ALNOVIK.SceneManager.View("Feedback", false, true, new FeedbackForm.FeedbackFormData { Stars = 2 });
+                    var email = (InputField)Get(form, "_email");
+                    var text = (InputField)Get(form, "_content");
+                    string forty = new string('x', 40);
+
+                    foreach (var bad in new[] { new[] { "player.example.com", forty }, new[] { "player@example.com", forty.Substring(1) } })
+                    {
+                        email.text = bad[0];
+                        text.text = bad[1];
+                        form.OnSendFeedBackWithEffect();
+                        Steps(1f);
+                        Assert.True(((GameObject)Get(form, "_feedBackForm")).activeSelf);
+                        Assert.Empty(server.Requests);
+                    }
+
+                    email.text = "player@example.com";
+                    text.text = forty;
+                    form.OnSendFeedBackWithEffect();
+                    Assert.True(Until(() => server.Requests.Count > 0));
+                    var request = server.Requests.Single();
+                    Assert.Equal("POST", request.Method);
+                    var json = JObject.Parse(request.Body);
+                    Assert.Equal("player@example.com", (string)json["Email"]);
+                    Assert.Equal(forty, (string)json["Feedback"]);
+                    Assert.Equal(2, (int)json["Rating"]);
+                    Assert.Equal(Application.identifier, (string)json["PackageName"]);
+
+                    // The thank-you panel shows, then the form closes itself.
+                    Assert.True(Until(() => form == null));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("FEEDBACK_URL", setting);
+                }
+            }
+        }
+
+        [Fact]
+        public void RatingOneToThreeStarsOpensFeedbackAndFourOrFiveGoToTheStore()
+        {
+            World.FreshWithData();
+            MakeSoundManager();
+            MainScene();
+            var console = new StringWriter();
+            TextWriter stdout = Console.Out;
+            Console.SetOut(console);
+            try
+            {
+                using (var scenes = new SceneWatch())
+                {
+                    RatingController rating = null;
+                    scenes.Build("Rating", () => rating = MakeRating());
+                    ALNOVIK.SceneManager.View("Rating");
+                    rating.OnUserRateGame(3);
+                    Steps(2f);
+                    Assert.Equal(new[] { "Rating", "Feedback" }, scenes.Loaded);
+                    Assert.DoesNotContain("OpenURL", console.ToString());
+                    Assert.Equal(0, PlayerPrefs.GetInt("need_show_rating"));
+
+                    ALNOVIK.SceneManager.View("Rating");
+                    rating.OnUserRateGame(4);
+                    Steps(2f);
+                    Assert.Equal(new[] { "Rating", "Feedback", "Rating" }, scenes.Loaded);
+                    Assert.Contains("OpenURL: market://details?id=" + Application.identifier, console.ToString());
+                    Assert.Equal(1, PlayerPrefs.GetInt("need_show_rating"));
+                }
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+        }
+
+        [Fact]
+        public void SoundAndMusicTogglesAreKeptInPlayerPrefsAndReadBackBySoundManager()
+        {
+            World.Fresh();
+            MakeSoundManager();
+            var sound = MakeToggle<SoundButton>();
+            PlayerLoop.Step();
+            sound.onClick.Invoke();
+            Assert.False(SoundManager.Instance.IsEnableSoundEffect);
+            Assert.Equal("off", ((Image)Get(sound.GetComponent<SoundButton>(), "_icon")).sprite.name);
+
+            // The next start reads the saved choice; music was left on.
+            PlayerLoop.Reset();
+            MakeSoundManager();
+            Assert.False(SoundManager.Instance.IsEnableSoundEffect);
+            Assert.True(SoundManager.Instance.IsEnableMusicBG);
+            var music = MakeToggle<MusicButton>();
+            PlayerLoop.Step();
+            music.onClick.Invoke();
+
+            PlayerLoop.Reset();
+            MakeSoundManager();
+            Assert.False(SoundManager.Instance.IsEnableSoundEffect);
+            Assert.False(SoundManager.Instance.IsEnableMusicBG);
+        }
+
         // ---- building what a scene would hold ----
 
         private static T Make<T>(string name) where T : Component
@@ -261,6 +375,46 @@ namespace Game.Tests
             popup.MainCanvas = popup.gameObject.AddComponent<Canvas>();
             Texts(popup, "_title", "_content", "_watch", "_buynow");
             return popup;
+        }
+
+        private static FeedbackForm MakeFeedbackForm()
+        {
+            var form = Make<FeedbackForm>("Feedback");
+            Set(form, "_feedBackForm", Panel(form, "Form"));
+            Set(form, "_thanksForYourFeedBack", Panel(form, "Thanks"));
+            Texts(form, "_feedbackTitle", "_feedbackContent1", "_feedbackContent2", "_title",
+                "_emailPlaceholder", "_feedbackPlaceholder", "_sendText");
+            foreach (var field in new[] { "_email", "_content" })
+            {
+                var input = Child<InputField>(form, field);
+                input.textComponent = Child<Text>(input, "Text");
+                Set(form, field, input);
+            }
+            return form;
+        }
+
+        private static RatingController MakeRating()
+        {
+            var rating = Make<RatingController>("Rating");
+            Set(rating, "_whatDoYouThink", Panel(rating, "WhatDoYouThink"));
+            Set(rating, "_pleaseRateUsOnStore", Panel(rating, "RateOnStore"));
+            Set(rating, "_listActiveStars", Enumerable.Range(1, 5).Select(i => Child<Transform>(rating, "Star" + i).gameObject).ToArray());
+            Texts(rating, "_title", "_content", "_titleRate", "_contentHappy", "_contentRateOnStore");
+            return rating;
+        }
+
+        /// <summary>A sound or music toggle on its button, with its icon and sprites; the button is returned.</summary>
+        private static Button MakeToggle<T>() where T : MonoBehaviour
+        {
+            var button = Make<Button>(typeof(T).Name);
+            button.gameObject.SetActive(false);
+            var toggle = button.gameObject.AddComponent<T>();
+            Set(toggle, "_button", button);
+            Set(toggle, "_icon", Child<Image>(toggle, "Icon"));
+            foreach (var field in new[] { "_spriteOn", "_spriteHighlightOn", "_spriteOff", "_spriteHighlightOff" })
+                Set(toggle, field, new Sprite { name = field == "_spriteOff" ? "off" : field });
+            button.gameObject.SetActive(true);
+            return button;
         }
 
         // ---- driving ----
