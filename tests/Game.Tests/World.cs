@@ -14,12 +14,20 @@ namespace Game.Tests
     /// </summary>
     public static class World
     {
+        // C.DataPaths fixes the save files' paths at its first use, as persistentDataPath is fixed
+        // in Unity: every test of a run has this one folder, emptied for each.
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
         public static string Fresh()
         {
             PlayerLoop.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
-            return dir;
+            if (Directory.Exists(Dir))
+            {
+                Directory.Delete(Dir, true);
+            }
+            Directory.CreateDirectory(Dir);
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Dir);
+            return Dir;
         }
 
         /// <summary>
