@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using NewScenes.Collection;
+using NewScenes.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Util;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The menus' screens (collection, gacha, achievements, shop, the MainUI tabs), driven through
+    /// their controllers as the MainUI scene joins them; views that a screen opens are seen as the
+    /// scenes that ALNOVIK.SceneManager loads.
+    /// </summary>
+    public class MenuTests
+    {
+        [Fact]
+        public void CollectionPlayingASelectedBallMakesItCurrentAndDropsOnlyItsNewBadgeAcrossAReload()
+        {
+            World.FreshWithData();
+            G.ProfileService.CollectBall("ball_common_basic_2");
+            G.CollectionNotif.AddNewBall("ball_common_basic_2");
+            G.ProfileService.CollectBall("ball_epic_basic");
+            G.CollectionNotif.AddNewBall("ball_epic_basic");
+            G.Reload();
+            Assert.True(G.CollectionNotif.IsContainBall("ball_common_basic_2"));
+            Assert.Equal(2, G.CollectionNotif.GetNumNewBall());
+
+            Build<SoundManager>();
+            var view = collectionView();
+            view.OnCreateView();
+            view.OnFocus();
+            PlayerLoop.Step();
+            var grid = Get<GridCollectionItems>(view, "_gridCollectionItems");
+            var cell = grid.Items.Find(i => i.BallId == "ball_common_basic_2");
+            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
+            using var loaded = new SceneLog();
+            Tap(Get<UI.Presenters.XButton>(view, "_actionBtn"));
+            Assert.True(PlayerLoop.RunUntil(() => loaded.Contains("Gameplay"), 120));
+
+            G.Reload();
+            Assert.True(G.ProfileService.IsCurrentBall("ball_common_basic_2"));
+            Assert.False(G.CollectionNotif.IsContainBall("ball_common_basic_2"));
+            Assert.True(G.CollectionNotif.IsContainBall("ball_epic_basic"));
+        }
+
+        private static CollectionViewController collectionView()
+        {
+            var view = Build<CollectionViewController>();
+            // As MainUIController gives them: no game is held for resuming.
+            view.IsResume = () => false;
+            view.GetLevelData = () => null;
+            view.GetBallIsToResume = () => string.Empty;
+            var typeParents = new Transform[Enum.GetValues(typeof(Data.Collection.BallType)).Length];
+            for (int i = 0; i < typeParents.Length; i++)
+            {
+                typeParents[i] = new GameObject("type " + i).transform;
+            }
+            Set(Get<GridCollectionItems>(view, "_gridCollectionItems"), "_typeParents", typeParents);
+            return view;
+        }
+
+        /// <summary>
+        /// The names of the scenes loaded while it is open.
+        /// </summary>
+        internal sealed class SceneLog : List<string>, IDisposable
+        {
+            public SceneLog()
+            {
+                SceneManager.sceneLoaded += onLoaded;
+            }
+
+            public void Dispose()
+            {
+                SceneManager.sceneLoaded -= onLoaded;
+            }
+
+            private void onLoaded(Scene scene, LoadSceneMode mode)
+            {
+                Add(scene.name);
+            }
+        }
+
+        /// <summary>
+        /// A player's tap on a button; its click comes after the press bounce, some frames later.
+        /// </summary>
+        internal static void Tap(UI.Presenters.XButton button)
+        {
+            button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
+        /// <summary>
+        /// A component as a scene holds it: every empty serialized field that names a component or
+        /// a GameObject gets one of its own on a child (filled the same way, a few levels down), and
+        /// every empty serialized list or array an empty one, as Unity's loader leaves them. Arrays
+        /// that the code indexes, and assets, are the test's to set. preset runs first, so the
+        /// fields it sets are kept; an inactive object gets no Awake or Start.
+        /// </summary>
+        internal static T Build<T>(Action<T> preset = null, bool active = true) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            var component = go.AddComponent<T>();
+            if (preset != null)
+            {
+                preset(component);
+            }
+            fill(component, 4);
+            go.SetActive(active);
+            return component;
+        }
+
+        private static void fill(Component component, int depth)
+        {
+            for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != typeof(Component); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var fieldType = field.FieldType;
+                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+                    if (!serialized || field.IsInitOnly || field.IsNotSerialized || field.GetValue(component) != null)
+                    {
+                        continue;
+                    }
+                    if (fieldType.IsArray)
+                    {
+                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    }
+                    else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        field.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                    else if (depth > 0 && (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract))
+                    {
+                        var child = new GameObject(field.Name);
+                        child.transform.SetParent(component.transform, false);
+                        if (fieldType == typeof(GameObject))
+                        {
+                            field.SetValue(component, child);
+                            continue;
+                        }
+                        var part = fieldType == typeof(Transform) ? child.transform : (Component)typeof(GameObject)
+                            .GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(fieldType).Invoke(child, null);
+                        field.SetValue(component, part);
+                        fill(part, depth - 1);
+                    }
+                }
+            }
+        }
+
+        internal static T Get<T>(object owner, string name)
+        {
+            return (T)field(owner.GetType(), name).GetValue(owner);
+        }
+
+        internal static void Set(object owner, string name, object value)
+        {
+            field(owner.GetType(), name).SetValue(owner, value);
+        }
+
+        private static FieldInfo field(Type type, string name)
+        {
+            var found = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return found ?? field(type.BaseType, name);
+        }
+    }
+}
