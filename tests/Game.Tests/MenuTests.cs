@@ -47,6 +47,66 @@ namespace Game.Tests
             Assert.True(G.CollectionNotif.IsContainBall("ball_epic_basic"));
         }
 
+        [Fact]
+        public void GachaSpendsAHundredCoinsOnABallOfTheTierTheWeightsLeaveAndCollectsAndSavesIt()
+        {
+            World.FreshWithData();
+            // Only the rare tier has a ball left: tiers are drawn by weight until that one comes.
+            foreach (var id in new[] { "ball_common_basic_2", "ball_epic_basic", "ball_legend_cluster_arrow" })
+            {
+                G.ProfileService.CollectBall(id);
+            }
+            G.ProfileService.AddCoin(130);
+            Build<SoundManager>();
+            var view = gachaView();
+            view.OnCreateView();
+            using var loaded = new SceneLog();
+            Tap(view.GetBallBtn);
+            Assert.True(PlayerLoop.RunUntil(() => loaded.Contains("CollectBall"), 1000));
+
+            Assert.Equal("Rare", view.SkeletonGacha.AnimationState.GetCurrent(0).Animation.Name);
+            Assert.Equal("30", view.Token.text);
+            G.Reload();
+            Assert.Equal(30, G.ProfileService.Coin);
+            Assert.True(G.ProfileService.IsBallCollected("ball_rare_basic"));
+            Assert.True(G.CollectionNotif.IsContainBall("ball_rare_basic"));
+            Assert.Contains("\"ball_rare_basic\"", System.IO.File.ReadAllText(Data.C.DataPaths.GachaSession));
+        }
+
+        [Fact]
+        public void GachaWithTooFewCoinsOpensOutOfCoinAndRollsNothing()
+        {
+            World.FreshWithData();
+            G.ProfileService.AddCoin(99);
+            Build<SoundManager>();
+            var view = gachaView();
+            view.OnCreateView();
+            using var loaded = new SceneLog();
+            Tap(view.GetBallBtn);
+            PlayerLoop.RunUntil(() => false, 600);
+
+            Assert.Equal(new[] { "OutOfCoin" }, loaded);
+            Assert.Equal(99, G.ProfileService.Coin);
+            Assert.Null(view.SkeletonGacha.AnimationState.GetCurrent(0));
+        }
+
+        /// <summary>
+        /// The gacha tab with a capsule skeleton that has the four tiers' animations, 10 s each.
+        /// </summary>
+        private static GachaViewController gachaView()
+        {
+            var view = Build<GachaViewController>();
+            var asset = ScriptableObject.CreateInstance<Spine.Unity.SkeletonDataAsset>();
+            foreach (var name in new[] { "Common", "Rare", "Epic", "Legend" })
+            {
+                asset.GetSkeletonData(true).Animations.Add(new Spine.Animation(name, 10f));
+            }
+            view.SkeletonGacha.skeletonDataAsset = asset;
+            view.GachaAnimDuration = 1;
+            view.Forces = new[] { new Data.Shop.GachaForce() };
+            return view;
+        }
+
         private static CollectionViewController collectionView()
         {
             var view = Build<CollectionViewController>();
