@@ -90,6 +90,35 @@ namespace Game.Tests
             Assert.Null(view.SkeletonGacha.AnimationState.GetCurrent(0));
         }
 
+        [Fact]
+        public void AchievementUnitsAddUpToATierThatIsCountedAndItsClaimPaysOnce()
+        {
+            World.FreshWithData();
+            var id = Data.Achievement.AchievementID.STRONG_FINGER;
+            G.ProfileService.AddAchievementUnit(id, 30);
+            G.ProfileService.AddAchievementUnit(id, 20);
+            Assert.Equal(50, G.ProfileService.GetAchievementUnit(id));
+            Assert.Equal(1, G.ProfileService.NotClaimedAchievement);
+
+            Build<SoundManager>();
+            var view = Build<AchievementViewController>();
+            var rows = Get<UI.Presenters.Achievement.ListAchievementItems>(view, "_pListAchievementItems");
+            Set(Get<UI.Presenters.Achievement.AchievementItem>(rows, "_itemPrefab"), "_claimBtnSprites", new Sprite[2]);
+            view.OnCreateView();
+            view.OnFocus();
+            var row = Get<UI.Logic.Achievement.ListAchievementItems>(view, "_lListAchievementItems").Items[(int)id];
+            row.ClaimBtn.Click();
+            Assert.True(PlayerLoop.RunUntil(() => Get<UnityEngine.UI.Text>(view, "_token").text == "20", 120));
+            Assert.Equal(0, G.ProfileService.NotClaimedAchievement);
+            Assert.False(row.ClaimBtn.IsRaycast);
+
+            G.ProfileService.ClaimAchievementReward((int)id, -1);
+            Assert.Equal(20, G.ProfileService.Coin);
+            G.Reload();
+            Assert.Equal(20, G.ProfileService.Coin);
+            Assert.Equal(0, G.ProfileService.GetAchievementUnlockedIndex(id));
+        }
+
         /// <summary>
         /// The gacha tab with a capsule skeleton that has the four tiers' animations, 10 s each.
         /// </summary>
