@@ -119,6 +119,41 @@ namespace Game.Tests
             Assert.Equal(0, G.ProfileService.GetAchievementUnlockedIndex(id));
         }
 
+        [Fact]
+        public void ShopCoinPackBoughtThroughIapManagerPaysOnlyWhenTheStorePays()
+        {
+            World.FreshWithData();
+            Build<SoundManager>();
+            var iap = Build<IAPManager>();
+            var view = Build<ShopViewController>();
+            view.OnCreateView();
+            view.OnFocus();
+            int failed = 0;
+            iap.OnPurchaseCoinFailed += () => failed++;
+            using var loaded = new SceneLog();
+            var pack = iap.ListIAPItem[2];
+
+            iap.BuyProductID(pack.BundleId);
+            Assert.Equal(1, failed);
+            Assert.Equal(0, G.ProfileService.Coin);
+            Assert.Empty(loaded);
+
+            UnityEngine.Purchasing.StandInStore.Pays = true;
+            try
+            {
+                iap.BuyProductID(pack.BundleId);
+            }
+            finally
+            {
+                UnityEngine.Purchasing.StandInStore.Pays = false;
+            }
+            Assert.Equal(1, failed);
+            Assert.Equal(new[] { "ReceiveCoin" }, loaded);
+            Assert.Equal(1300.ToString("N0"), Get<UnityEngine.UI.Text>(view, "_shopUserCoin").text);
+            G.Reload();
+            Assert.Equal(1300, G.ProfileService.Coin);
+        }
+
         /// <summary>
         /// The gacha tab with a capsule skeleton that has the four tiers' animations, 10 s each.
         /// </summary>
