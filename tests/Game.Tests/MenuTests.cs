@@ -33,6 +33,7 @@ namespace Game.Tests
             var view = collectionView();
             view.OnCreateView();
             view.OnFocus();
+            // The cells' Start hooks their buttons.
             PlayerLoop.Step();
             var grid = Get<GridCollectionItems>(view, "_gridCollectionItems");
             var cell = grid.Items.Find(i => i.BallId == "ball_common_basic_2");
@@ -101,9 +102,7 @@ namespace Game.Tests
             Assert.Equal(1, G.ProfileService.NotClaimedAchievement);
 
             Build<SoundManager>();
-            var view = Build<AchievementViewController>();
-            var rows = Get<UI.Presenters.Achievement.ListAchievementItems>(view, "_pListAchievementItems");
-            Set(Get<UI.Presenters.Achievement.AchievementItem>(rows, "_itemPrefab"), "_claimBtnSprites", new Sprite[2]);
+            var view = achievementView();
             view.OnCreateView();
             view.OnFocus();
             var row = Get<UI.Logic.Achievement.ListAchievementItems>(view, "_lListAchievementItems").Items[(int)id];
@@ -152,6 +151,67 @@ namespace Game.Tests
             Assert.Equal(1300.ToString("N0"), Get<UnityEngine.UI.Text>(view, "_shopUserCoin").text);
             G.Reload();
             Assert.Equal(1300, G.ProfileService.Coin);
+        }
+
+        [Fact]
+        public void MainUiFocusesGachaOnPage3AndAchievementsOnPage4AndGachaLocksTheTabsWhileItRolls()
+        {
+            World.FreshWithData();
+            G.ProfileService.AddCoin(100);
+            Build<SoundManager>();
+            Build<IAPManager>();
+            // Kept inactive, so SceneManager does not adopt it: OnActive is given here as
+            // SceneManager gives it, and OnShown (banner and ad loading) is not run.
+            var main = Build<NewScenes.MainUIController>(m =>
+            {
+                m.CollectionViewController = collectionView();
+                m.HomeViewController = Build<HomeViewController>();
+                m.ShopViewController = Build<ShopViewController>();
+                m.GachaViewController = gachaView();
+                m.AchievementViewController = achievementView();
+            }, false);
+            var views = new MonoBehaviour[] { main.CollectionViewController, main.HomeViewController, main.ShopViewController, main.GachaViewController, main.AchievementViewController };
+            Array.ForEach(views, v => v.gameObject.SetActive(false));
+            main.OnActive(null);
+
+            var snap = Get<UnityEngine.UI.Extensions.HorizontalScrollSnap>(main.TabGroupController, "_horizontalScrollSnap");
+            snap.GoToScreen(3);
+            Assert.Equal(new[] { false, false, false, true, false }, Array.ConvertAll(views, v => v.gameObject.activeSelf));
+            snap.GoToScreen(4);
+            Assert.True(main.AchievementViewController.gameObject.activeSelf);
+
+            snap.GoToScreen(3);
+            // The CollectBall view's scene holds its controller; its OnShown ends the gacha.
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> collectBall = (scene, mode) =>
+            {
+                if (scene.name == "CollectBall")
+                {
+                    Build<NewScenes.CollectBallController>();
+                }
+            };
+            SceneManager.sceneLoaded += collectBall;
+            try
+            {
+                Tap(main.GachaViewController.GetBallBtn);
+                Assert.True(PlayerLoop.RunUntil(() => !snap._scroll_rect.enabled, 60));
+                Assert.True(main._blockPageRaycast.gameObject.activeSelf);
+                Assert.True(PlayerLoop.RunUntil(() => snap._scroll_rect.enabled && !main._blockPageRaycast.gameObject.activeSelf, 1000));
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= collectBall;
+            }
+        }
+
+        /// <summary>
+        /// The achievements tab; its rows have the claim button's two sprites.
+        /// </summary>
+        private static AchievementViewController achievementView()
+        {
+            var view = Build<AchievementViewController>();
+            var rows = Get<UI.Presenters.Achievement.ListAchievementItems>(view, "_pListAchievementItems");
+            Set(Get<UI.Presenters.Achievement.AchievementItem>(rows, "_itemPrefab"), "_claimBtnSprites", new Sprite[2]);
+            return view;
         }
 
         /// <summary>
