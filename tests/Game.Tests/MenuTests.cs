@@ -305,7 +305,7 @@ namespace Game.Tests
                 {
                     var fieldType = field.FieldType;
                     bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                    if (!serialized || field.IsInitOnly || field.IsNotSerialized || field.GetValue(component) != null)
+                    if (!serialized || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || field.GetValue(component) != null)
                     {
                         continue;
                     }
