@@ -10,16 +10,22 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// A fresh world for a test: its own save folder, no objects, the clock at zero.
+    /// A fresh world for a test: an empty save folder, no objects, the clock at zero.
     /// </summary>
     public static class World
     {
+        // The game's save paths (C.DataPaths) are fixed when first read, so the process keeps one
+        // save folder and each test empties it.
+        private static readonly string s_Dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
         public static string Fresh()
         {
             PlayerLoop.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
-            return dir;
+            if (Directory.Exists(s_Dir))
+                Directory.Delete(s_Dir, true);
+            Directory.CreateDirectory(s_Dir);
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", s_Dir);
+            return s_Dir;
         }
 
         /// <summary>
