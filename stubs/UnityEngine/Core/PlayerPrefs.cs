@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.PlayerPrefs (Unity engine): only the members this project calls.
 // The values live in <Application.persistentDataPath>/playerprefs.json (Newtonsoft.Json), read
 // when first used and again whenever persistentDataPath changes; Save() writes the file.
+// Each call holds a lock: the game also calls it from the thread the Firebase fetch ends on.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -12,6 +13,7 @@ namespace UnityEngine
     {
         private static Dictionary<string, object> s_Values;
         private static string s_File;
+        private static readonly object s_Lock = new object();
 
         private static Dictionary<string, object> Values
         {
@@ -39,43 +41,53 @@ namespace UnityEngine
             }
         }
 
-        public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
-        public static void SetString(string key, string value) { Values[key] = value; }
+        public static void SetInt(string key, int value) { lock (s_Lock) Values[key] = value; }
+        public static void SetFloat(string key, float value) { lock (s_Lock) Values[key] = value; }
+        public static void SetString(string key, string value) { lock (s_Lock) Values[key] = value; }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             object v;
-            return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+            lock (s_Lock)
+                return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
         }
 
         public static float GetFloat(string key, float defaultValue = 0f)
         {
             object v;
-            return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
+            lock (s_Lock)
+                return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
             object v;
-            return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+            lock (s_Lock)
+                return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
 
         public static void DeleteKey(string key)
         {
-            Values.Remove(key);
+            lock (s_Lock)
+                Values.Remove(key);
         }
 
         public static void Save()
         {
-            Dictionary<string, object> values = Values;
-            File.WriteAllText(s_File, JsonConvert.SerializeObject(values, Formatting.Indented));
+            lock (s_Lock)
+            {
+                Dictionary<string, object> values = Values;
+                File.WriteAllText(s_File, JsonConvert.SerializeObject(values, Formatting.Indented));
+            }
         }
 
         internal static void Reset()
         {
-            s_Values = null;
-            s_File = null;
+            lock (s_Lock)
+            {
+                s_Values = null;
+                s_File = null;
+            }
         }
     }
 }

@@ -6,7 +6,8 @@
 // template GameObject in no scene (never active, never updated; Instantiate it to use it), any
 // other non-ScriptableObject asset (Sprite, AudioClip...) a new blank object. A ScriptableObject
 // with no json is missing: null. The same path and type give the same object each time, as in
-// Unity. LoadAsync loads at once: the request is already done.
+// Unity. LoadAsync loads at once: the request is already done. Loads hold a lock: the game also
+// loads from the thread the Firebase fetch ends on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +30,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        private static readonly object s_Lock = new object();
 
         private static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings
         {
@@ -48,13 +50,16 @@ namespace UnityEngine
         private static Object Load(string path, Type type)
         {
             string key = type.FullName + ":" + path;
-            Object asset;
-            if (s_Loaded.TryGetValue(key, out asset) && asset != null)
+            lock (s_Lock)
+            {
+                Object asset;
+                if (s_Loaded.TryGetValue(key, out asset) && asset != null)
+                    return asset;
+                asset = Read(path, type);
+                if (asset != null)
+                    s_Loaded[key] = asset;
                 return asset;
-            asset = Read(path, type);
-            if (asset != null)
-                s_Loaded[key] = asset;
-            return asset;
+            }
         }
 
         private static Object Read(string path, Type type)
@@ -85,7 +90,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_Loaded.Clear();
+            lock (s_Lock)
+                s_Loaded.Clear();
         }
 
         // Unity's serialised members: public fields and [SerializeField] fields, inherited ones too.
