@@ -1,0 +1,325 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using C = Battle.C;
+using Battle.Components;
+using Battle.Controllers;
+using Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Util;
+using Xunit;
+using static Battle.Controllers.BlockGenerator;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A match: the board's turns and pieces (BlockGenerator, Block, Coin, ItemAddBall), and the
+    /// gameplay scene's pickups, save, one more chance and game over (GameplayController, the
+    /// OneMoreChance and GameOver views). Ball flight and aiming need physics and touches, which
+    /// the stand-in has not: the tests start where those would have led.
+    /// </summary>
+    public class MatchTests
+    {
+        [Fact]
+        public void ANewRowHasOneAddBallItemAndBlocksOfTheLevelsWeightsWithHpOfTheLevelAndBossesOnTenthLevels()
+        {
+            World.FreshWithData();
+            // Levels 1 to 10: blocks only. The level gives weight 0 to every block type but two,
+            // which keep their default weights.
+            var level = G.DataCenter.Levels[0];
+            level.BlockWeight = 1;
+            level.CoinWeight = level.ItemWeight = level.EmptyWeight = 0;
+            level.BlockWeights = C.NormalBlocks.Concat(C.BossBlocks)
+                .Where(t => t != BlockDataType.BlockNormalTriangle_3 && t != BlockDataType.BlockBossTriangle_4)
+                .Select(t => new BlockWeightByType { BlockType = t, Weight = 0 }).ToList();
+            var board = Scene.Board();
+            PlayerLoop.Step();
+
+            Assert.Equal("continue", board.Blocks.AddNewRowAndMoveDownThenCheckLose());
+            var row = Scene.Row(board.Blocks, 1);
+            Assert.Single(row.OfType<ItemAddBall>());
+            Assert.Equal(BlockGenerator.Columns - 1, row.OfType<Block>().Count());
+            Assert.All(row.OfType<Block>(), b =>
+            {
+                Assert.Equal(BlockDataType.BlockNormalTriangle_3, b.Type);
+                Assert.Equal(1, b.Value);
+            });
+
+            // Level 10 (resumed from level 9 on an empty board): each block may be a boss of
+            // twice the level's HP.
+            int bosses = 0;
+            for (int i = 0; i < 5 && bosses == 0; i++)
+            {
+                board.Blocks.Reset();
+                board.Blocks.LoadBlocksFromCache(new LevelData { Level = 9 });
+                board.Blocks.AddNewRowAndMoveDownThenCheckLose();
+                row = Scene.Row(board.Blocks, 1);
+                Assert.Single(row.OfType<ItemAddBall>());
+                foreach (var b in row.OfType<Block>())
+                {
+                    bool boss = b.Type == BlockDataType.BlockBossTriangle_4;
+                    Assert.True(boss || b.Type == BlockDataType.BlockNormalTriangle_3, b.Type.ToString());
+                    Assert.Equal(boss ? 20 : 10, b.Value);
+                    bosses += boss ? 1 : 0;
+                }
+            }
+            Assert.True(bosses > 0, "no boss block on level 10");
+        }
+
+        [Fact]
+        public void TheBoardMovesDownOneRowATurnDropsItemsBeforeTheLastRowAndLosesWhenABlockReachesIt()
+        {
+            World.FreshWithData();
+            var board = Scene.Board();
+            PlayerLoop.Step();
+            int coinsCollected = 0;
+            board.Blocks.OnCoinCollected = (pos, n) => coinsCollected += n;
+            var data = new LevelData { Level = 5 };
+            Scene.Cell(data, 6, 2, BlockDataType.BlockNormalSquare, 5, 3);
+            Scene.Cell(data, 7, 4, BlockDataType.Coin, 0, 0);
+            board.Blocks.LoadBlocksFromCache(data);
+            var block = board.Blocks.Grid[6, 2];
+            var coin = board.Blocks.Grid[7, 4];
+
+            Assert.Equal("continue", board.Blocks.AddNewRowAndMoveDownThenCheckLose());
+            Assert.Same(block, board.Blocks.Grid[7, 2]);
+            Assert.Equal(7, block.Y);
+            Assert.Null(board.Blocks.Grid[8, 4]);
+            Assert.Equal(0, coinsCollected);
+            Assert.Equal(6, board.Blocks.CacheData.Level);
+            PlayerLoop.Step();
+            Assert.True(coin.gameObject == null, "the dropped coin is still there");
+
+            Assert.Equal("lose", board.Blocks.AddNewRowAndMoveDownThenCheckLose());
+            Assert.Same(block, board.Blocks.Grid[8, 2]);
+            Assert.Equal(7, board.Blocks.Level);
+            Assert.Equal(6, board.Blocks.CacheData.Level);
+        }
+
+        [Fact]
+        public void ABlockTakesDamageUpToItsHpAndOnItsDeathLeavesTheBoardOnceThroughAssets()
+        {
+            World.FreshWithData();
+            var board = Scene.Board();
+            PlayerLoop.Step();
+            var data = new LevelData { Level = 4 };
+            Scene.Cell(data, 2, 3, BlockDataType.BlockNormalSquare, 4, 3);
+            board.Blocks.LoadBlocksFromCache(data);
+            var block = (Block)board.Blocks.Grid[2, 3];
+            var text = block.Text;
+            int destroyed = 0, cleared = 0;
+            var onDestroy = block.OnDestroy;
+            block.OnDestroy = b => { destroyed++; onDestroy(b); };
+            board.Blocks.OnBoardCleared = () => cleared++;
+            int kills = G.ProfileService.GetAchievementUnit(global::Data.Achievement.AchievementID.BLOCK_MINATOR);
+
+            Assert.Equal(1, block.TakeDamage(1));
+            Assert.Equal("2", text.text);
+            Assert.Same(block, board.Blocks.Grid[2, 3]);
+            Assert.Equal(0, cleared);
+
+            Assert.Equal(2, block.TakeDamage(10));
+            Assert.Equal(0, block.Value);
+            Assert.Null(board.Blocks.Grid[2, 3]);
+            Assert.Null(block.Text);
+            Assert.Equal(1, cleared);
+            Assert.Equal(kills + 1, G.ProfileService.GetAchievementUnit(global::Data.Achievement.AchievementID.BLOCK_MINATOR));
+            block.Destroy();
+            Assert.Equal(1, destroyed);
+            PlayerLoop.Step();
+            Assert.True(block == null && text == null, "the block or its HP text is still there");
+        }
+
+        /// <summary>
+        /// Builds the objects a scene would hold, the way the scene wires them.
+        /// </summary>
+        private static class Scene
+        {
+            private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+            public sealed class BoardParts
+            {
+                public BlockGenerator Blocks;
+                public BallController Balls;
+            }
+
+            /// <summary>
+            /// The board and the balls: BlockGenerator with a prefab for each piece, BallController
+            /// with its BallCreator and ball prefab, the main camera and the canvas. Sound too.
+            /// </summary>
+            public static BoardParts Board()
+            {
+                Sound();
+                var root = new GameObject("board");
+                root.SetActive(false);
+                var prefabs = Child(root, "prefabs");
+                prefabs.SetActive(false);
+
+                var camera = Child(root, "camera").AddComponent<Camera>();
+                camera.gameObject.tag = "MainCamera";
+                var canvas = Child(root, "canvas").AddComponent<RectTransform>();
+                canvas.sizeDelta = new Vector2(1080, 1920);
+
+                var plus = Child(prefabs, "plus").AddComponent<PlusEffect>();
+                Fill(plus);
+                var pieces = new List<GameObject>();
+                foreach (BlockDataType type in Enum.GetValues(typeof(BlockDataType)))
+                {
+                    var piece = Child(prefabs, type.ToString());
+                    if (type == BlockDataType.Coin)
+                        Set(piece.AddComponent<Coin>(), "_plusOneEffect", plus.gameObject);
+                    else if (type == BlockDataType.ItemAddBall)
+                        Set(piece.AddComponent<ItemAddBall>(), "_plusOneEffect", plus.gameObject);
+                    else if (type == BlockDataType.SpreadBall)
+                        piece.AddComponent<ItemSpreadBall>();
+                    else
+                    {
+                        var block = piece.AddComponent<Block>();
+                        Set(block, "_type", type);
+                        Set(block, "_plusOneEffect", plus.gameObject);
+                        Fill(block);
+                    }
+                    pieces.Add(piece);
+                }
+
+                var ball = Child(prefabs, "ball").AddComponent<Ball>();
+                Fill(ball);
+                Get<SpriteRenderer>(ball, "_spriteRenderer").sprite = new Sprite();
+
+                var blocks = Child(root, "blocks").AddComponent<BlockGenerator>();
+                var balls = Child(root, "balls").AddComponent<BallController>();
+                blocks.Blocks = pieces.ToArray();
+                blocks.HpPrefab = Child(prefabs, "hp").AddComponent<Text>();
+                blocks.HpParent = canvas;
+                blocks.BallController = balls;
+                Set(blocks, "_canvas", canvas);
+                Set(blocks, "_gameplayCamera", camera);
+                Fill(blocks);
+                balls.BlockGenerator = blocks;
+                Set(balls, "_ballPrefab", ball);
+                Fill(balls);
+
+                root.SetActive(true);
+                return new BoardParts { Blocks = blocks, Balls = balls };
+            }
+
+            public static void Sound()
+            {
+                var go = new GameObject("sound");
+                go.SetActive(false);
+                var sound = go.AddComponent<SoundManager>();
+                Set(sound, "_sfxRegularAudioSources", new List<AudioSource>());
+                Set(sound, "_listClip", new List<AudioClipData>());
+                Fill(sound);
+                go.SetActive(true);
+            }
+
+            /// <summary>
+            /// A saved cell: a piece of the given type, spawned at startValue, with hp left.
+            /// </summary>
+            public static void Cell(LevelData data, int row, int col, BlockDataType type, int startValue, int hp)
+            {
+                var cell = data.Grid[row, col];
+                cell.IsNull = false;
+                cell.MainData = new BlockData { Type = type, Value = startValue };
+                cell.CurrentValue = hp;
+            }
+
+            public static List<IBlock> Row(BlockGenerator blocks, int row)
+            {
+                var pieces = new List<IBlock>();
+                for (int j = 0; j < BlockGenerator.Columns; j++)
+                {
+                    if (blocks.Grid[row, j] != null)
+                        pieces.Add(blocks.Grid[row, j]);
+                }
+                return pieces;
+            }
+
+            public static GameObject Child(GameObject parent, string name)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(parent.transform, false);
+                return go;
+            }
+
+            public static void Set(object target, string name, object value)
+            {
+                Field(target.GetType(), name).SetValue(target, value);
+            }
+
+            public static T Get<T>(object target, string name)
+            {
+                return (T)Field(target.GetType(), name).GetValue(target);
+            }
+
+            private static FieldInfo Field(Type type, string name)
+            {
+                for (Type t = type; t != null; t = t.BaseType)
+                {
+                    var f = t.GetField(name, Fields);
+                    if (f != null)
+                        return f;
+                }
+                throw new MissingFieldException(type.Name, name);
+            }
+
+            /// <summary>
+            /// Gives each still empty reference that the editor would show (public or
+            /// [SerializeField]) a new object of its type under the component's object, or one of
+            /// the shared components that fits. New components of the project are filled the same
+            /// way.
+            /// </summary>
+            public static void Fill(Component component, params Component[] shared)
+            {
+                for (Type t = component.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+                {
+                    foreach (var f in t.GetFields(Fields))
+                    {
+                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || !ReferenceEquals(f.GetValue(component), null))
+                            continue;
+                        var value = Make(f.FieldType, f.Name, component.gameObject, shared);
+                        if (value != null)
+                            f.SetValue(component, value);
+                    }
+                }
+            }
+
+            private static object Make(Type type, string name, GameObject parent, Component[] shared)
+            {
+                if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
+                {
+                    var array = Array.CreateInstance(type.GetElementType(), 1);
+                    array.SetValue(Make(type.GetElementType(), name, parent, shared), 0);
+                    return array;
+                }
+                if (!typeof(UnityEngine.Object).IsAssignableFrom(type))
+                    return null;
+                var fit = shared.FirstOrDefault(type.IsInstanceOfType);
+                if (fit != null)
+                    return fit;
+                if (type == typeof(GameObject))
+                    return Child(parent, name);
+                if (type == typeof(Transform))
+                    return Child(parent, name).transform;
+                if (typeof(Component).IsAssignableFrom(type))
+                {
+                    var concrete = type == typeof(Collider2D) ? typeof(BoxCollider2D) : type == typeof(Graphic) ? typeof(Image) : type;
+                    if (concrete.IsAbstract)
+                        return null;
+                    var go = Child(parent, name);
+                    var add = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(concrete);
+                    var component = (Component)add.Invoke(go, null);
+                    if (!(concrete.Namespace ?? "").StartsWith("UnityEngine"))
+                        Fill(component, shared);
+                    return component;
+                }
+                if (!type.IsAbstract && !typeof(ScriptableObject).IsAssignableFrom(type))
+                    return Activator.CreateInstance(type, true);
+                return null;
+            }
+        }
+    }
+}
