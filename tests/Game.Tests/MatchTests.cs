@@ -9,7 +9,11 @@ using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using Xunit;
+using NewScenes;
+using USceneManager = UnityEngine.SceneManagement.SceneManager;
 using static Battle.Controllers.BlockGenerator;
 
 namespace Game.Tests
@@ -34,11 +38,11 @@ namespace Game.Tests
             level.BlockWeights = C.NormalBlocks.Concat(C.BossBlocks)
                 .Where(t => t != BlockDataType.BlockNormalTriangle_3 && t != BlockDataType.BlockBossTriangle_4)
                 .Select(t => new BlockWeightByType { BlockType = t, Weight = 0 }).ToList();
-            var board = Scene.Board();
+            var board = Rig.Board();
             PlayerLoop.Step();
 
             Assert.Equal("continue", board.Blocks.AddNewRowAndMoveDownThenCheckLose());
-            var row = Scene.Row(board.Blocks, 1);
+            var row = Rig.Row(board.Blocks, 1);
             Assert.Single(row.OfType<ItemAddBall>());
             Assert.Equal(BlockGenerator.Columns - 1, row.OfType<Block>().Count());
             Assert.All(row.OfType<Block>(), b =>
@@ -55,7 +59,7 @@ namespace Game.Tests
                 board.Blocks.Reset();
                 board.Blocks.LoadBlocksFromCache(new LevelData { Level = 9 });
                 board.Blocks.AddNewRowAndMoveDownThenCheckLose();
-                row = Scene.Row(board.Blocks, 1);
+                row = Rig.Row(board.Blocks, 1);
                 Assert.Single(row.OfType<ItemAddBall>());
                 foreach (var b in row.OfType<Block>())
                 {
@@ -72,13 +76,13 @@ namespace Game.Tests
         public void TheBoardMovesDownOneRowATurnDropsItemsBeforeTheLastRowAndLosesWhenABlockReachesIt()
         {
             World.FreshWithData();
-            var board = Scene.Board();
+            var board = Rig.Board();
             PlayerLoop.Step();
             int coinsCollected = 0;
             board.Blocks.OnCoinCollected = (pos, n) => coinsCollected += n;
             var data = new LevelData { Level = 5 };
-            Scene.Cell(data, 6, 2, BlockDataType.BlockNormalSquare, 5, 3);
-            Scene.Cell(data, 7, 4, BlockDataType.Coin, 0, 0);
+            Rig.Cell(data, 6, 2, BlockDataType.BlockNormalSquare, 5, 3);
+            Rig.Cell(data, 7, 4, BlockDataType.Coin, 0, 0);
             board.Blocks.LoadBlocksFromCache(data);
             var block = board.Blocks.Grid[6, 2];
             var coin = board.Blocks.Grid[7, 4];
@@ -102,10 +106,10 @@ namespace Game.Tests
         public void ABlockTakesDamageUpToItsHpAndOnItsDeathLeavesTheBoardOnceThroughAssets()
         {
             World.FreshWithData();
-            var board = Scene.Board();
+            var board = Rig.Board();
             PlayerLoop.Step();
             var data = new LevelData { Level = 4 };
-            Scene.Cell(data, 2, 3, BlockDataType.BlockNormalSquare, 4, 3);
+            Rig.Cell(data, 2, 3, BlockDataType.BlockNormalSquare, 4, 3);
             board.Blocks.LoadBlocksFromCache(data);
             var block = (Block)board.Blocks.Grid[2, 3];
             var text = block.Text;
@@ -132,10 +136,59 @@ namespace Game.Tests
             Assert.True(block == null && text == null, "the block or its HP text is still there");
         }
 
+        [Fact]
+        public void PickedUpCoinsAndBallsAreCountedAndAPauseCreditsTheTurnsCoinsOnce()
+        {
+            World.FreshWithData();
+            Rig.Services();
+            var data = Rig.Saved(12, 2);
+            Rig.Cell(data, 3, 1, BlockDataType.Coin, 0, 0);
+            Rig.Cell(data, 3, 2, BlockDataType.ItemAddBall, 0, 0);
+            Rig.Cell(data, 2, 4, BlockDataType.BlockNormalSquare, 12, 12);
+            var gameplay = Rig.Play(data);
+            int coins = G.ProfileService.Coin;
+
+            // What a ball's trigger on them does (OnTriggerEnter2D needs physics).
+            ((Coin)gameplay.BlockGenerator.Grid[3, 1]).Collect();
+            ((ItemAddBall)gameplay.BlockGenerator.Grid[3, 2]).Collect();
+            Assert.Null(gameplay.BlockGenerator.Grid[3, 1]);
+            Assert.Null(gameplay.BlockGenerator.Grid[3, 2]);
+            Assert.Equal(1, gameplay.BallController.NewBallCount);
+            Assert.Equal(coins, G.ProfileService.Coin);
+
+            gameplay.OnApplicationPause(true);
+            Assert.Equal(coins + 1, G.ProfileService.Coin);
+            gameplay.OnApplicationPause(true);
+            Assert.Equal(coins + 1, G.ProfileService.Coin);
+        }
+
+        [Fact]
+        public void APausedGamesBoardIsSavedByGameDataServiceAndComesBackWhenResumed()
+        {
+            World.FreshWithData();
+            Rig.Services();
+            var data = Rig.Saved(12, 3);
+            Rig.Cell(data, 2, 3, BlockDataType.BlockNormalTriangle_2, 12, 5);
+            Rig.Cell(data, 4, 0, BlockDataType.BlockBossSquare, 10, 20);
+            Rig.Cell(data, 5, 6, BlockDataType.Coin, 0, 0);
+            Rig.Cell(data, 1, 1, BlockDataType.SpreadBall, 0, 0);
+            var gameplay = Rig.Play(data);
+
+            gameplay.OnApplicationPause(true);
+            G.Reload();
+            Assert.True(G.GameDataService.HasSaved);
+            gameplay = Rig.Play(G.GameDataService.GetGameData);
+
+            Assert.Equal(12, gameplay.BlockGenerator.Level);
+            Assert.Equal(3, gameplay.BallController.ListBallCount);
+            Assert.Equal(new[] { "1,1:SpreadBall", "2,3:BlockNormalTriangle_2:5/12", "4,0:BlockBossSquare:20/10", "5,6:Coin" },
+                Rig.Snapshot(gameplay.BlockGenerator));
+        }
+
         /// <summary>
         /// Builds the objects a scene would hold, the way the scene wires them.
         /// </summary>
-        private static class Scene
+        private static class Rig
         {
             private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -143,6 +196,7 @@ namespace Game.Tests
             {
                 public BlockGenerator Blocks;
                 public BallController Balls;
+                public GameObject Prefabs;
             }
 
             /// <summary>
@@ -202,7 +256,126 @@ namespace Game.Tests
                 Fill(balls);
 
                 root.SetActive(true);
-                return new BoardParts { Blocks = blocks, Balls = balls };
+                return new BoardParts { Blocks = blocks, Balls = balls, Prefabs = prefabs };
+            }
+
+            /// <summary>
+            /// The gameplay scene: GameplayController (on a root object, where the scene manager
+            /// looks for it) over the board, with everything else it refers to. Built while the
+            /// "Gameplay" scene loads.
+            /// </summary>
+            public static GameplayController Gameplay()
+            {
+                var board = Board();
+                var go = new GameObject("gameplay");
+                go.SetActive(false);
+                var gameplay = go.AddComponent<GameplayController>();
+                // The collect effects are prefabs: templates, not live in the scene.
+                var coinEffect = Child(board.Prefabs, "coin effect").AddComponent<global::UI.CollectCoinEffect>();
+                var ballEffect = Child(board.Prefabs, "ball effect").AddComponent<global::UI.CollectBallEffect>();
+                Fill(coinEffect);
+                Fill(ballEffect);
+                Set(gameplay, "_addCoinEffect", coinEffect);
+                Set(gameplay, "_addBalLEffect", ballEffect);
+                Fill(gameplay, board.Balls, board.Blocks, Get<Camera>(board.Blocks, "_gameplayCamera"));
+                go.SetActive(true);
+                return gameplay;
+            }
+
+            /// <summary>
+            /// A view's controller on a root object, built while its scene loads.
+            /// </summary>
+            public static T View<T>() where T : ALNOVIK.Controller
+            {
+                var go = new GameObject(typeof(T).Name);
+                go.SetActive(false);
+                var view = go.AddComponent<T>();
+                Fill(view);
+                go.SetActive(true);
+                return view;
+            }
+
+            /// <summary>
+            /// What the start leaves running for every scene: sound, ads and purchases.
+            /// </summary>
+            public static void Services()
+            {
+                Sound();
+                new GameObject("ads").AddComponent<Framework.Ad.AdManager>();
+                new GameObject("iap").AddComponent<IAPManager>();
+            }
+
+            /// <summary>
+            /// A saved game to resume with the default ball.
+            /// </summary>
+            public static LevelData Saved(int level, int balls)
+            {
+                return new LevelData { Level = level, BallCount = balls, CurrentBallId = G.ProfileService.CurrentBallData().Id };
+            }
+
+            /// <summary>
+            /// Opens the gameplay scene as the home screen does, resuming data when given, and
+            /// runs until its board is in.
+            /// </summary>
+            public static GameplayController Play(LevelData resume = null)
+            {
+                GameplayController gameplay = null;
+                UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> build = (scene, mode) =>
+                {
+                    if (scene.name == "Gameplay")
+                        gameplay = Gameplay();
+                };
+                USceneManager.sceneLoaded += build;
+                try
+                {
+                    ALNOVIK.SceneManager.Scene("Gameplay", true, new GameplayController.GameplayData
+                    {
+                        NeedResumeGame = resume != null,
+                        LevelData = resume
+                    });
+                }
+                finally
+                {
+                    USceneManager.sceneLoaded -= build;
+                }
+                Assert.True(PlayerLoop.RunUntil(() => gameplay.BlockGenerator.Level > 0, 600), "the board did not come");
+                return gameplay;
+            }
+
+            /// <summary>
+            /// Runs action while the scene named name is built by build when it loads.
+            /// </summary>
+            public static void WithView(string name, Action build, Action action)
+            {
+                UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> handler = (scene, mode) =>
+                {
+                    if (scene.name == name)
+                        build();
+                };
+                USceneManager.sceneLoaded += handler;
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    USceneManager.sceneLoaded -= handler;
+                }
+            }
+
+            /// <summary>
+            /// A press on a button, as the event system sends it; its click comes after the press
+            /// effect.
+            /// </summary>
+            public static void Press(object owner, string button, Func<bool> until)
+            {
+                Get<global::UI.Presenters.XButton>(owner, button).OnPointerClick(null);
+                Assert.True(PlayerLoop.RunUntil(until, 600), button + " had no effect");
+            }
+
+            public static object Call(object target, string method)
+            {
+                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
             }
 
             public static void Sound()
@@ -236,6 +409,20 @@ namespace Game.Tests
                         pieces.Add(blocks.Grid[row, j]);
                 }
                 return pieces;
+            }
+
+            /// <summary>
+            /// Each piece on the board as "row,column:type", with ":hp/start level" for blocks.
+            /// </summary>
+            public static List<string> Snapshot(BlockGenerator blocks)
+            {
+                var cells = new List<string>();
+                for (int i = 0; i < BlockGenerator.Rows; i++)
+                {
+                    foreach (var piece in Row(blocks, i))
+                        cells.Add(i + "," + piece.X + ":" + piece.Type + (piece is Block ? ":" + piece.Value + "/" + ((Block)piece).StartLevel : ""));
+                }
+                return cells;
             }
 
             public static GameObject Child(GameObject parent, string name)
