@@ -19,6 +19,11 @@ namespace Game.Tests
             PlayerLoop.Reset();
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
+            // The game's save files (Data.C.DataPaths) are found once, in the folder of the first
+            // test that used them: a fresh world has none of them.
+            foreach (string file in new[] { Data.C.DataPaths.Profile, Data.C.DataPaths.GameData, Data.C.DataPaths.MatchSession,
+                         Data.C.DataPaths.GachaSession, Data.C.DataPaths.GameItem, Data.C.DataPaths.IAPItem, Data.C.DataPaths.CloudProfile })
+                File.Delete(file);
             return dir;
         }
 
