@@ -2,27 +2,28 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using C = Battle.C;
 using Battle.Components;
 using Battle.Controllers;
 using Data;
+using NewScenes;
 using UnityEngine;
-using UnityEngine.UI;
-using Util;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Util;
 using Xunit;
-using NewScenes;
-using USceneManager = UnityEngine.SceneManagement.SceneManager;
 using static Battle.Controllers.BlockGenerator;
+using C = Battle.C;
+using USceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace Game.Tests
 {
     /// <summary>
     /// A match: the board's turns and pieces (BlockGenerator, Block, Coin, ItemAddBall), and the
-    /// gameplay scene's pickups, save, one more chance and game over (GameplayController, the
-    /// OneMoreChance and GameOver views). Ball flight and aiming need physics and touches, which
-    /// the stand-in has not: the tests start where those would have led.
+    /// gameplay scene's pickups, save, one more chance and game over (GameplayController and
+    /// GameplayController2, the OneMoreChance and GameOver views). Ball flight and aiming need
+    /// physics and touches, which the stand-in has not: the tests start where those would have led
+    /// (a ball's trigger collects a piece; a shot's "lose" opens one more chance).
     /// </summary>
     public class MatchTests
     {
@@ -136,8 +137,10 @@ namespace Game.Tests
             Assert.True(block == null && text == null, "the block or its HP text is still there");
         }
 
-        [Fact]
-        public void PickedUpCoinsAndBallsAreCountedAndAPauseCreditsTheTurnsCoinsOnce()
+        [Theory]
+        [InlineData("Gameplay")]
+        [InlineData("Gameplay2")]
+        public void PickedUpCoinsAndBallsAreCountedAndAPauseCreditsTheTurnsCoinsOnce(string scene)
         {
             World.FreshWithData();
             Rig.Services();
@@ -145,7 +148,7 @@ namespace Game.Tests
             Rig.Cell(data, 3, 1, BlockDataType.Coin, 0, 0);
             Rig.Cell(data, 3, 2, BlockDataType.ItemAddBall, 0, 0);
             Rig.Cell(data, 2, 4, BlockDataType.BlockNormalSquare, 12, 12);
-            var gameplay = Rig.Play(data);
+            var gameplay = Rig.Play(scene, data);
             int coins = G.ProfileService.Coin;
 
             // What a ball's trigger on them does (OnTriggerEnter2D needs physics).
@@ -162,8 +165,10 @@ namespace Game.Tests
             Assert.Equal(coins + 1, G.ProfileService.Coin);
         }
 
-        [Fact]
-        public void APausedGamesBoardIsSavedByGameDataServiceAndComesBackWhenResumed()
+        [Theory]
+        [InlineData("Gameplay")]
+        [InlineData("Gameplay2")]
+        public void APausedGamesBoardIsSavedByGameDataServiceAndComesBackWhenResumed(string scene)
         {
             World.FreshWithData();
             Rig.Services();
@@ -172,17 +177,81 @@ namespace Game.Tests
             Rig.Cell(data, 4, 0, BlockDataType.BlockBossSquare, 10, 20);
             Rig.Cell(data, 5, 6, BlockDataType.Coin, 0, 0);
             Rig.Cell(data, 1, 1, BlockDataType.SpreadBall, 0, 0);
-            var gameplay = Rig.Play(data);
+            var gameplay = Rig.Play(scene, data);
 
             gameplay.OnApplicationPause(true);
             G.Reload();
             Assert.True(G.GameDataService.HasSaved);
-            gameplay = Rig.Play(G.GameDataService.GetGameData);
+            gameplay = Rig.Play(scene, G.GameDataService.GetGameData);
 
             Assert.Equal(12, gameplay.BlockGenerator.Level);
             Assert.Equal(3, gameplay.BallController.ListBallCount);
             Assert.Equal(new[] { "1,1:SpreadBall", "2,3:BlockNormalTriangle_2:5/12", "4,0:BlockBossSquare:20/10", "5,6:Coin" },
                 Rig.Snapshot(gameplay.BlockGenerator));
+        }
+
+        [Theory]
+        [InlineData("Gameplay")]
+        [InlineData("Gameplay2")]
+        public void OneMoreChancePaidWithCoinsTakesItsCostThenClearsTheFourBottomRowsKeepingTheirBallsAndPlayGoesOn(string scene)
+        {
+            World.FreshWithData();
+            Rig.Services();
+            var data = Rig.Saved(30, 3);
+            for (int row = 3; row < BlockGenerator.Rows; row++)
+                Rig.Cell(data, row, 0, BlockDataType.BlockNormalSquare, 30, 30);
+            Rig.Cell(data, 6, 3, BlockDataType.ItemAddBall, 0, 0);
+            var gameplay = Rig.Play(scene, data);
+            var kept = gameplay.BlockGenerator.Grid[4, 0];
+            G.ProfileService.AddCoin(100);
+
+            // The game loop offers one more chance when a shot ends in "lose".
+            OMCController chance = null;
+            Rig.WithView("OneMoreChance", () => chance = Rig.View<OMCController>(), () => Rig.Call(gameplay.Controller, "showOneMoreChance"));
+            Assert.Equal("58", Rig.Get<Text>(chance, "_costText").text);
+            Rig.Press(chance, "_payCoin", () => gameplay.BlockGenerator.Level == 31);
+
+            Assert.Equal(100 - 58, G.ProfileService.Coin);
+            // Rows 5 to 8 went; the next row then moved the board down one row.
+            Assert.Same(kept, gameplay.BlockGenerator.Grid[5, 0]);
+            for (int row = 6; row < BlockGenerator.Rows; row++)
+                Assert.Empty(Rig.Row(gameplay.BlockGenerator, row));
+            Assert.Equal(4, gameplay.BallController.ListBallCount);
+
+            // SubCoin never leaves fewer than no coins.
+            G.ProfileService.SubCoin(G.ProfileService.Coin + 1);
+            Assert.Equal(0, G.ProfileService.Coin);
+        }
+
+        [Theory]
+        [InlineData("Gameplay")]
+        [InlineData("Gameplay2")]
+        public void SkippingOneMoreChanceEndsTheGameRaisingTheBestAndLifetimeLevelsThatGameOverShows(string scene)
+        {
+            World.FreshWithData();
+            Rig.Services();
+            // A player with a best level of 20 and 15 levels played, who has already been asked
+            // for a rating.
+            G.ProfileService.SetBestLevel(20);
+            G.ProfileService.LifeTimeLevel = 15;
+            PlayerPrefs.SetInt("need_show_rating", 1);
+            var data = Rig.Saved(40, 1);
+            Rig.Cell(data, 8, 2, BlockDataType.BlockNormalSquare, 40, 40);
+            var gameplay = Rig.Play(scene, data);
+
+            OMCController chance = null;
+            GameoverController gameOver = null;
+            Rig.WithView("OneMoreChance", () => chance = Rig.View<OMCController>(), () => Rig.Call(gameplay.Controller, "showOneMoreChance"));
+            Rig.WithView("GameOver", () => gameOver = Rig.View<GameoverController>(),
+                () => Rig.Press(chance, "_panelBt", () => gameOver != null));
+
+            Assert.Equal(40, G.ProfileService.BestLevel);
+            Assert.Equal(15 + 40, G.ProfileService.LifeTimeLevel);
+            Assert.Equal("40", Rig.Get<Text>(gameOver, "_currentLevel").text);
+            Assert.Equal("40", Rig.Get<Text>(gameOver, "_bestLevel").text);
+            G.Reload();
+            Assert.False(G.GameDataService.HasSaved);
+            Assert.Equal(40, G.ProfileService.BestLevel);
         }
 
         /// <summary>
@@ -260,16 +329,34 @@ namespace Game.Tests
             }
 
             /// <summary>
-            /// The gameplay scene: GameplayController (on a root object, where the scene manager
-            /// looks for it) over the board, with everything else it refers to. Built while the
-            /// "Gameplay" scene loads.
+            /// A gameplay scene's controller and the board it plays on.
             /// </summary>
-            public static GameplayController Gameplay()
+            public sealed class Match
+            {
+                public ALNOVIK.Controller Controller;
+                public BlockGenerator BlockGenerator;
+                public BallController BallController;
+
+                /// <summary>
+                /// The message the engine sends when the app goes to the background.
+                /// </summary>
+                public void OnApplicationPause(bool pause)
+                {
+                    Controller.GetType().GetMethod("OnApplicationPause").Invoke(Controller, new object[] { pause });
+                }
+            }
+
+            /// <summary>
+            /// A gameplay scene: its controller (GameplayController, or GameplayController2 for
+            /// the pull control) on a root object, where the scene manager looks for it, over the
+            /// board, with everything else it refers to. Built while the scene loads.
+            /// </summary>
+            public static Match Gameplay(Type type)
             {
                 var board = Board();
-                var go = new GameObject("gameplay");
+                var go = new GameObject(type.Name);
                 go.SetActive(false);
-                var gameplay = go.AddComponent<GameplayController>();
+                var gameplay = (ALNOVIK.Controller)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(go, null);
                 // The collect effects are prefabs: templates, not live in the scene.
                 var coinEffect = Child(board.Prefabs, "coin effect").AddComponent<global::UI.CollectCoinEffect>();
                 var ballEffect = Child(board.Prefabs, "ball effect").AddComponent<global::UI.CollectBallEffect>();
@@ -279,7 +366,7 @@ namespace Game.Tests
                 Set(gameplay, "_addBalLEffect", ballEffect);
                 Fill(gameplay, board.Balls, board.Blocks, Get<Camera>(board.Blocks, "_gameplayCamera"));
                 go.SetActive(true);
-                return gameplay;
+                return new Match { Controller = gameplay, BlockGenerator = board.Blocks, BallController = board.Balls };
             }
 
             /// <summary>
@@ -314,21 +401,21 @@ namespace Game.Tests
             }
 
             /// <summary>
-            /// Opens the gameplay scene as the home screen does, resuming data when given, and
-            /// runs until its board is in.
+            /// Opens the gameplay scene of that name as the home screen does, resuming data when
+            /// given, and runs until its board is in.
             /// </summary>
-            public static GameplayController Play(LevelData resume = null)
+            public static Match Play(string name, LevelData resume = null)
             {
-                GameplayController gameplay = null;
+                Match gameplay = null;
                 UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> build = (scene, mode) =>
                 {
-                    if (scene.name == "Gameplay")
-                        gameplay = Gameplay();
+                    if (scene.name == name)
+                        gameplay = Gameplay(name == "Gameplay2" ? typeof(GameplayController2) : typeof(GameplayController));
                 };
                 USceneManager.sceneLoaded += build;
                 try
                 {
-                    ALNOVIK.SceneManager.Scene("Gameplay", true, new GameplayController.GameplayData
+                    ALNOVIK.SceneManager.Scene(name, true, new GameplayController.GameplayData
                     {
                         NeedResumeGame = resume != null,
                         LevelData = resume
