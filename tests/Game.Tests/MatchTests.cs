@@ -7,14 +7,11 @@ using Battle.Controllers;
 using Data;
 using NewScenes;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Util;
 using Xunit;
 using static Battle.Controllers.BlockGenerator;
+using static Game.Tests.Scenes;
 using C = Battle.C;
-using USceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace Game.Tests
 {
@@ -143,7 +140,7 @@ namespace Game.Tests
         public void PickedUpCoinsAndBallsAreCountedAndAPauseCreditsTheTurnsCoinsOnce(string scene)
         {
             World.FreshWithData();
-            Rig.Services();
+            Services();
             var data = Rig.Saved(12, 2);
             Rig.Cell(data, 3, 1, BlockDataType.Coin, 0, 0);
             Rig.Cell(data, 3, 2, BlockDataType.ItemAddBall, 0, 0);
@@ -171,7 +168,7 @@ namespace Game.Tests
         public void APausedGamesBoardIsSavedByGameDataServiceAndComesBackWhenResumed(string scene)
         {
             World.FreshWithData();
-            Rig.Services();
+            Services();
             var data = Rig.Saved(12, 3);
             Rig.Cell(data, 2, 3, BlockDataType.BlockNormalTriangle_2, 12, 5);
             Rig.Cell(data, 4, 0, BlockDataType.BlockBossSquare, 10, 20);
@@ -196,7 +193,7 @@ namespace Game.Tests
         public void OneMoreChancePaidWithCoinsTakesItsCostThenClearsTheFourBottomRowsKeepingTheirBallsAndPlayGoesOn(string scene)
         {
             World.FreshWithData();
-            Rig.Services();
+            Services();
             var data = Rig.Saved(30, 3);
             for (int row = 3; row < BlockGenerator.Rows; row++)
                 Rig.Cell(data, row, 0, BlockDataType.BlockNormalSquare, 30, 30);
@@ -207,8 +204,9 @@ namespace Game.Tests
 
             // The game loop offers one more chance when a shot ends in "lose".
             OMCController chance = null;
-            Rig.WithView("OneMoreChance", () => chance = Rig.View<OMCController>(), () => Rig.Call(gameplay.Controller, "showOneMoreChance"));
-            Assert.Equal("58", Rig.Get<Text>(chance, "_costText").text);
+            using (new SceneWatch().Build("OneMoreChance", () => chance = Build<OMCController>()))
+                Rig.Call(gameplay.Controller, "showOneMoreChance");
+            Assert.Equal("58", Get<Text>(chance, "_costText").text);
             Rig.Press(chance, "_payCoin", () => gameplay.BlockGenerator.Level == 31);
 
             Assert.Equal(100 - 58, G.ProfileService.Coin);
@@ -229,7 +227,7 @@ namespace Game.Tests
         public void SkippingOneMoreChanceEndsTheGameRaisingTheBestAndLifetimeLevelsThatGameOverShows(string scene)
         {
             World.FreshWithData();
-            Rig.Services();
+            Services();
             // A player with a best level of 20 and 15 levels played, who has already been asked
             // for a rating.
             G.ProfileService.SetBestLevel(20);
@@ -241,14 +239,15 @@ namespace Game.Tests
 
             OMCController chance = null;
             GameoverController gameOver = null;
-            Rig.WithView("OneMoreChance", () => chance = Rig.View<OMCController>(), () => Rig.Call(gameplay.Controller, "showOneMoreChance"));
-            Rig.WithView("GameOver", () => gameOver = Rig.View<GameoverController>(),
-                () => Rig.Press(chance, "_panelBt", () => gameOver != null));
+            using (new SceneWatch().Build("OneMoreChance", () => chance = Build<OMCController>()))
+                Rig.Call(gameplay.Controller, "showOneMoreChance");
+            using (new SceneWatch().Build("GameOver", () => gameOver = Build<GameoverController>()))
+                Rig.Press(chance, "_panelBt", () => gameOver != null);
 
             Assert.Equal(40, G.ProfileService.BestLevel);
             Assert.Equal(15 + 40, G.ProfileService.LifeTimeLevel);
-            Assert.Equal("40", Rig.Get<Text>(gameOver, "_currentLevel").text);
-            Assert.Equal("40", Rig.Get<Text>(gameOver, "_bestLevel").text);
+            Assert.Equal("40", Get<Text>(gameOver, "_currentLevel").text);
+            Assert.Equal("40", Get<Text>(gameOver, "_bestLevel").text);
             G.Reload();
             Assert.False(G.GameDataService.HasSaved);
             Assert.Equal(40, G.ProfileService.BestLevel);
@@ -259,8 +258,6 @@ namespace Game.Tests
         /// </summary>
         private static class Rig
         {
-            private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
             public sealed class BoardParts
             {
                 public BlockGenerator Blocks;
@@ -370,29 +367,6 @@ namespace Game.Tests
             }
 
             /// <summary>
-            /// A view's controller on a root object, built while its scene loads.
-            /// </summary>
-            public static T View<T>() where T : ALNOVIK.Controller
-            {
-                var go = new GameObject(typeof(T).Name);
-                go.SetActive(false);
-                var view = go.AddComponent<T>();
-                Fill(view);
-                go.SetActive(true);
-                return view;
-            }
-
-            /// <summary>
-            /// What the start leaves running for every scene: sound, ads and purchases.
-            /// </summary>
-            public static void Services()
-            {
-                Sound();
-                new GameObject("ads").AddComponent<Framework.Ad.AdManager>();
-                new GameObject("iap").AddComponent<IAPManager>();
-            }
-
-            /// <summary>
             /// A saved game to resume with the default ball.
             /// </summary>
             public static LevelData Saved(int level, int balls)
@@ -407,13 +381,7 @@ namespace Game.Tests
             public static Match Play(string name, LevelData resume = null)
             {
                 Match gameplay = null;
-                UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> build = (scene, mode) =>
-                {
-                    if (scene.name == name)
-                        gameplay = Gameplay(name == "Gameplay2" ? typeof(GameplayController2) : typeof(GameplayController));
-                };
-                USceneManager.sceneLoaded += build;
-                try
+                using (new SceneWatch().Build(name, () => gameplay = Gameplay(name == "Gameplay2" ? typeof(GameplayController2) : typeof(GameplayController))))
                 {
                     ALNOVIK.SceneManager.Scene(name, true, new GameplayController.GameplayData
                     {
@@ -421,33 +389,8 @@ namespace Game.Tests
                         LevelData = resume
                     });
                 }
-                finally
-                {
-                    USceneManager.sceneLoaded -= build;
-                }
                 Assert.True(PlayerLoop.RunUntil(() => gameplay.BlockGenerator.Level > 0, 600), "the board did not come");
                 return gameplay;
-            }
-
-            /// <summary>
-            /// Runs action while the scene named name is built by build when it loads.
-            /// </summary>
-            public static void WithView(string name, Action build, Action action)
-            {
-                UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> handler = (scene, mode) =>
-                {
-                    if (scene.name == name)
-                        build();
-                };
-                USceneManager.sceneLoaded += handler;
-                try
-                {
-                    action();
-                }
-                finally
-                {
-                    USceneManager.sceneLoaded -= handler;
-                }
             }
 
             /// <summary>
@@ -463,17 +406,6 @@ namespace Game.Tests
             public static object Call(object target, string method)
             {
                 return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
-            }
-
-            public static void Sound()
-            {
-                var go = new GameObject("sound");
-                go.SetActive(false);
-                var sound = go.AddComponent<SoundManager>();
-                Set(sound, "_sfxRegularAudioSources", new List<AudioSource>());
-                Set(sound, "_listClip", new List<AudioClipData>());
-                Fill(sound);
-                go.SetActive(true);
             }
 
             /// <summary>
@@ -510,89 +442,6 @@ namespace Game.Tests
                         cells.Add(i + "," + piece.X + ":" + piece.Type + (piece is Block ? ":" + piece.Value + "/" + ((Block)piece).StartLevel : ""));
                 }
                 return cells;
-            }
-
-            public static GameObject Child(GameObject parent, string name)
-            {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent.transform, false);
-                return go;
-            }
-
-            public static void Set(object target, string name, object value)
-            {
-                Field(target.GetType(), name).SetValue(target, value);
-            }
-
-            public static T Get<T>(object target, string name)
-            {
-                return (T)Field(target.GetType(), name).GetValue(target);
-            }
-
-            private static FieldInfo Field(Type type, string name)
-            {
-                for (Type t = type; t != null; t = t.BaseType)
-                {
-                    var f = t.GetField(name, Fields);
-                    if (f != null)
-                        return f;
-                }
-                throw new MissingFieldException(type.Name, name);
-            }
-
-            /// <summary>
-            /// Gives each still empty reference that the editor would show (public or
-            /// [SerializeField]) a new object of its type under the component's object, or one of
-            /// the shared components that fits. New components of the project are filled the same
-            /// way.
-            /// </summary>
-            public static void Fill(Component component, params Component[] shared)
-            {
-                for (Type t = component.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
-                {
-                    foreach (var f in t.GetFields(Fields))
-                    {
-                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || !ReferenceEquals(f.GetValue(component), null))
-                            continue;
-                        var value = Make(f.FieldType, f.Name, component.gameObject, shared);
-                        if (value != null)
-                            f.SetValue(component, value);
-                    }
-                }
-            }
-
-            private static object Make(Type type, string name, GameObject parent, Component[] shared)
-            {
-                if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
-                {
-                    var array = Array.CreateInstance(type.GetElementType(), 1);
-                    array.SetValue(Make(type.GetElementType(), name, parent, shared), 0);
-                    return array;
-                }
-                if (!typeof(UnityEngine.Object).IsAssignableFrom(type))
-                    return null;
-                var fit = shared.FirstOrDefault(type.IsInstanceOfType);
-                if (fit != null)
-                    return fit;
-                if (type == typeof(GameObject))
-                    return Child(parent, name);
-                if (type == typeof(Transform))
-                    return Child(parent, name).transform;
-                if (typeof(Component).IsAssignableFrom(type))
-                {
-                    var concrete = type == typeof(Collider2D) ? typeof(BoxCollider2D) : type == typeof(Graphic) ? typeof(Image) : type;
-                    if (concrete.IsAbstract)
-                        return null;
-                    var go = Child(parent, name);
-                    var add = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(concrete);
-                    var component = (Component)add.Invoke(go, null);
-                    if (!(concrete.Namespace ?? "").StartsWith("UnityEngine"))
-                        Fill(component, shared);
-                    return component;
-                }
-                if (!type.IsAbstract && !typeof(ScriptableObject).IsAssignableFrom(type))
-                    return Activator.CreateInstance(type, true);
-                return null;
             }
         }
     }

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using NewScenes.Collection;
 using NewScenes.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using Util;
 using Xunit;
+using static Game.Tests.Scenes;
 
 namespace Game.Tests
 {
@@ -29,7 +26,7 @@ namespace Game.Tests
             Assert.True(G.CollectionNotif.IsContainBall("ball_common_basic_2"));
             Assert.Equal(2, G.CollectionNotif.GetNumNewBall());
 
-            Build<SoundManager>();
+            Sound();
             var view = collectionView();
             view.OnCreateView();
             view.OnFocus();
@@ -38,9 +35,9 @@ namespace Game.Tests
             var grid = Get<GridCollectionItems>(view, "_gridCollectionItems");
             var cell = grid.Items.Find(i => i.BallId == "ball_common_basic_2");
             Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
-            using var loaded = new SceneLog();
+            using var scenes = new SceneWatch();
             Tap(Get<UI.Presenters.XButton>(view, "_actionBtn"));
-            Assert.True(PlayerLoop.RunUntil(() => loaded.Contains("Gameplay"), 120));
+            Assert.True(PlayerLoop.RunUntil(() => scenes.Loaded.Contains("Gameplay"), 120));
 
             G.Reload();
             Assert.True(G.ProfileService.IsCurrentBall("ball_common_basic_2"));
@@ -58,12 +55,12 @@ namespace Game.Tests
                 G.ProfileService.CollectBall(id);
             }
             G.ProfileService.AddCoin(130);
-            Build<SoundManager>();
+            Sound();
             var view = gachaView();
             view.OnCreateView();
-            using var loaded = new SceneLog();
+            using var scenes = new SceneWatch();
             Tap(view.GetBallBtn);
-            Assert.True(PlayerLoop.RunUntil(() => loaded.Contains("CollectBall"), 1000));
+            Assert.True(PlayerLoop.RunUntil(() => scenes.Loaded.Contains("CollectBall"), 1000));
 
             Assert.Equal("Rare", view.SkeletonGacha.AnimationState.GetCurrent(0).Animation.Name);
             Assert.Equal("30", view.Token.text);
@@ -79,14 +76,14 @@ namespace Game.Tests
         {
             World.FreshWithData();
             G.ProfileService.AddCoin(99);
-            Build<SoundManager>();
+            Sound();
             var view = gachaView();
             view.OnCreateView();
-            using var loaded = new SceneLog();
+            using var scenes = new SceneWatch();
             Tap(view.GetBallBtn);
             PlayerLoop.RunUntil(() => false, 600);
 
-            Assert.Equal(new[] { "OutOfCoin" }, loaded);
+            Assert.Equal(new[] { "OutOfCoin" }, scenes.Loaded);
             Assert.Equal(99, G.ProfileService.Coin);
             Assert.Null(view.SkeletonGacha.AnimationState.GetCurrent(0));
         }
@@ -101,7 +98,7 @@ namespace Game.Tests
             Assert.Equal(50, G.ProfileService.GetAchievementUnit(id));
             Assert.Equal(1, G.ProfileService.NotClaimedAchievement);
 
-            Build<SoundManager>();
+            Sound();
             var view = achievementView();
             view.OnCreateView();
             view.OnFocus();
@@ -122,20 +119,20 @@ namespace Game.Tests
         public void ShopCoinPackBoughtThroughIapManagerPaysOnlyWhenTheStorePays()
         {
             World.FreshWithData();
-            Build<SoundManager>();
+            Sound();
             var iap = Build<IAPManager>();
             var view = Build<ShopViewController>();
             view.OnCreateView();
             view.OnFocus();
             int failed = 0;
             iap.OnPurchaseCoinFailed += () => failed++;
-            using var loaded = new SceneLog();
+            using var scenes = new SceneWatch();
             var pack = iap.ListIAPItem[2];
 
             iap.BuyProductID(pack.BundleId);
             Assert.Equal(1, failed);
             Assert.Equal(0, G.ProfileService.Coin);
-            Assert.Empty(loaded);
+            Assert.Empty(scenes.Loaded);
 
             UnityEngine.Purchasing.StandInStore.Pays = true;
             try
@@ -147,7 +144,7 @@ namespace Game.Tests
                 UnityEngine.Purchasing.StandInStore.Pays = false;
             }
             Assert.Equal(1, failed);
-            Assert.Equal(new[] { "ReceiveCoin" }, loaded);
+            Assert.Equal(new[] { "ReceiveCoin" }, scenes.Loaded);
             Assert.Equal(1300.ToString("N0"), Get<UnityEngine.UI.Text>(view, "_shopUserCoin").text);
             G.Reload();
             Assert.Equal(1300, G.ProfileService.Coin);
@@ -158,7 +155,7 @@ namespace Game.Tests
         {
             World.FreshWithData();
             G.ProfileService.AddCoin(100);
-            Build<SoundManager>();
+            Sound();
             Build<IAPManager>();
             // Kept inactive, so SceneManager does not adopt it: OnActive is given here as
             // SceneManager gives it, and OnShown (banner and ad loading) is not run.
@@ -182,24 +179,12 @@ namespace Game.Tests
 
             snap.GoToScreen(3);
             // The CollectBall view's scene holds its controller; its OnShown ends the gacha.
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> collectBall = (scene, mode) =>
-            {
-                if (scene.name == "CollectBall")
-                {
-                    Build<NewScenes.CollectBallController>();
-                }
-            };
-            SceneManager.sceneLoaded += collectBall;
-            try
+            using (new SceneWatch().Build("CollectBall", () => Build<NewScenes.CollectBallController>()))
             {
                 Tap(main.GachaViewController.GetBallBtn);
                 Assert.True(PlayerLoop.RunUntil(() => !snap._scroll_rect.enabled, 60));
                 Assert.True(main._blockPageRaycast.gameObject.activeSelf);
                 Assert.True(PlayerLoop.RunUntil(() => snap._scroll_rect.enabled && !main._blockPageRaycast.gameObject.activeSelf, 1000));
-            }
-            finally
-            {
-                SceneManager.sceneLoaded -= collectBall;
             }
         }
 
@@ -248,107 +233,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The names of the scenes loaded while it is open.
-        /// </summary>
-        internal sealed class SceneLog : List<string>, IDisposable
-        {
-            public SceneLog()
-            {
-                SceneManager.sceneLoaded += onLoaded;
-            }
-
-            public void Dispose()
-            {
-                SceneManager.sceneLoaded -= onLoaded;
-            }
-
-            private void onLoaded(Scene scene, LoadSceneMode mode)
-            {
-                Add(scene.name);
-            }
-        }
-
-        /// <summary>
         /// A player's tap on a button; its click comes after the press bounce, some frames later.
         /// </summary>
         internal static void Tap(UI.Presenters.XButton button)
         {
             button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-        }
-
-        /// <summary>
-        /// A component as a scene holds it: every empty serialized field that names a component or
-        /// a GameObject gets one of its own on a child (filled the same way, a few levels down), and
-        /// every empty serialized list or array an empty one, as Unity's loader leaves them. Arrays
-        /// that the code indexes, and assets, are the test's to set. preset runs first, so the
-        /// fields it sets are kept; an inactive object gets no Awake or Start.
-        /// </summary>
-        internal static T Build<T>(Action<T> preset = null, bool active = true) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            var component = go.AddComponent<T>();
-            if (preset != null)
-            {
-                preset(component);
-            }
-            fill(component, 4);
-            go.SetActive(active);
-            return component;
-        }
-
-        private static void fill(Component component, int depth)
-        {
-            for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != typeof(Component); type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    var fieldType = field.FieldType;
-                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                    if (!serialized || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || field.GetValue(component) != null)
-                    {
-                        continue;
-                    }
-                    if (fieldType.IsArray)
-                    {
-                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-                    }
-                    else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        field.SetValue(component, Activator.CreateInstance(fieldType));
-                    }
-                    else if (depth > 0 && (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract))
-                    {
-                        var child = new GameObject(field.Name);
-                        child.transform.SetParent(component.transform, false);
-                        if (fieldType == typeof(GameObject))
-                        {
-                            field.SetValue(component, child);
-                            continue;
-                        }
-                        var part = fieldType == typeof(Transform) ? child.transform : (Component)typeof(GameObject)
-                            .GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(fieldType).Invoke(child, null);
-                        field.SetValue(component, part);
-                        fill(part, depth - 1);
-                    }
-                }
-            }
-        }
-
-        internal static T Get<T>(object owner, string name)
-        {
-            return (T)field(owner.GetType(), name).GetValue(owner);
-        }
-
-        internal static void Set(object owner, string name, object value)
-        {
-            field(owner.GetType(), name).SetValue(owner, value);
-        }
-
-        private static FieldInfo field(Type type, string name)
-        {
-            var found = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return found ?? field(type.BaseType, name);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -17,10 +16,10 @@ using NewScenes;
 using NewScenes.UI;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Util;
 using Xunit;
+using static Game.Tests.Scenes;
 using XButtonView = UI.Presenters.XButton;
 
 namespace Game.Tests
@@ -101,9 +100,7 @@ namespace Game.Tests
         public void ShopWatchVideoPaysTheWatchAdCoinsWhenTheRewardedAdCompletes()
         {
             World.FreshWithData();
-            MakeSoundManager();
-            Make<AdManager>("AdManager");
-            Make<IAPManager>("IAPManager");
+            Services();
             var shop = MakeShop();
             // MainUI builds and focuses its tabs, and loads a rewarded ad when it shows.
             shop.OnCreateView();
@@ -115,12 +112,12 @@ namespace Game.Tests
             using (var scenes = new SceneWatch())
             {
                 int free = Array.FindIndex(IAPManager.Instance.ListIAPItem, i => i.Type == InAppType.FREE);
-                var row = ((UI.Presenters.Shop.ListShopItems)Get(shop, "_pListShopItems")).ItemsParent.GetChild(free);
+                var row = Get<UI.Presenters.Shop.ListShopItems>(shop, "_pListShopItems").ItemsParent.GetChild(free);
                 Click(row.GetComponent<UI.Presenters.Shop.ShopItem>().PurchaseBtn);
 
                 Assert.InRange(G.ProfileService.Coin - coins, 16, 23);
                 Assert.Equal(breaks + 1, G.ProfileService.GetAchievementUnit(AchievementID.COMMERCIAL_BREAK));
-                Assert.Equal(G.ProfileService.CoinText(), ((Text)Get(shop, "_shopUserCoin")).text);
+                Assert.Equal(G.ProfileService.CoinText(), Get<Text>(shop, "_shopUserCoin").text);
                 Assert.Equal(new[] { "ReceiveCoin" }, scenes.Loaded);
             }
         }
@@ -129,9 +126,7 @@ namespace Game.Tests
         public void OutOfCoinWatchOpensNoVideoUntilAnAdIsLoadedThenACompletedAdPaysTheCoins()
         {
             World.FreshWithData();
-            MakeSoundManager();
-            Make<AdManager>("AdManager");
-            Make<IAPManager>("IAPManager");
+            Services();
             MainScene();
             using (var scenes = new SceneWatch())
             {
@@ -160,7 +155,7 @@ namespace Game.Tests
         public void FeedbackRefusesAnEmailWithoutAtOrAShortTextAndPostsAGoodOneAsJsonToTheSetUrl()
         {
             World.FreshWithData();
-            MakeSoundManager();
+            Sound();
             MainScene();
             string setting = Environment.GetEnvironmentVariable("FEEDBACK_URL");
             using (var server = new LocalServer("ok"))
@@ -172,8 +167,8 @@ namespace Game.Tests
                     FeedbackForm form = null;
                     scenes.Build("Feedback", () => form = MakeFeedbackForm());
                     ALNOVIK.SceneManager.View("Feedback", false, true, new FeedbackForm.FeedbackFormData { Stars = 2 });
-                    var email = (InputField)Get(form, "_email");
-                    var text = (InputField)Get(form, "_content");
+                    var email = Get<InputField>(form, "_email");
+                    var text = Get<InputField>(form, "_content");
                     string forty = new string('x', 40);
 
                     foreach (var bad in new[] { new[] { "player.example.com", forty }, new[] { "player@example.com", forty.Substring(1) } })
@@ -182,7 +177,7 @@ namespace Game.Tests
                         text.text = bad[1];
                         form.OnSendFeedBackWithEffect();
                         Steps(1f);
-                        Assert.True(((GameObject)Get(form, "_feedBackForm")).activeSelf);
+                        Assert.True(Get<GameObject>(form, "_feedBackForm").activeSelf);
                         Assert.Empty(server.Requests);
                     }
 
@@ -212,7 +207,7 @@ namespace Game.Tests
         public void RatingOneToThreeStarsOpensFeedbackAndFourOrFiveGoToTheStore()
         {
             World.FreshWithData();
-            MakeSoundManager();
+            Sound();
             MainScene();
             var console = new StringWriter();
             TextWriter stdout = Console.Out;
@@ -248,16 +243,16 @@ namespace Game.Tests
         public void SoundAndMusicTogglesAreKeptInPlayerPrefsAndReadBackBySoundManager()
         {
             World.Fresh();
-            MakeSoundManager();
+            Sound();
             var sound = MakeToggle<SoundButton>();
             PlayerLoop.Step();
             sound.onClick.Invoke();
             Assert.False(SoundManager.Instance.IsEnableSoundEffect);
-            Assert.Equal("off", ((Image)Get(sound.GetComponent<SoundButton>(), "_icon")).sprite.name);
+            Assert.Equal("off", Get<Image>(sound.GetComponent<SoundButton>(), "_icon").sprite.name);
 
             // The next start reads the saved choice; music was left on.
             PlayerLoop.Reset();
-            MakeSoundManager();
+            Sound();
             Assert.False(SoundManager.Instance.IsEnableSoundEffect);
             Assert.True(SoundManager.Instance.IsEnableMusicBG);
             var music = MakeToggle<MusicButton>();
@@ -265,7 +260,7 @@ namespace Game.Tests
             music.onClick.Invoke();
 
             PlayerLoop.Reset();
-            MakeSoundManager();
+            Sound();
             Assert.False(SoundManager.Instance.IsEnableSoundEffect);
             Assert.False(SoundManager.Instance.IsEnableMusicBG);
         }
@@ -282,27 +277,6 @@ namespace Game.Tests
             var child = Make<T>(name);
             child.transform.SetParent(parent.transform, false);
             return child;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            find(target.GetType(), field).SetValue(target, value);
-        }
-
-        private static object Get(object target, string field)
-        {
-            return find(target.GetType(), field).GetValue(target);
-        }
-
-        private static FieldInfo find(Type type, string field)
-        {
-            for (; type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                    return info;
-            }
-            throw new ArgumentException(field);
         }
 
         private static void Texts(Component target, params string[] fields)
@@ -328,20 +302,6 @@ namespace Game.Tests
         private static void MainScene()
         {
             ALNOVIK.SceneManager.Scene("MainUI", false);
-        }
-
-        /// <summary>Made inactive so Awake runs once its sources are set, as a scene loads it.</summary>
-        private static SoundManager MakeSoundManager()
-        {
-            var go = new GameObject("SoundManager");
-            go.SetActive(false);
-            var manager = go.AddComponent<SoundManager>();
-            Set(manager, "_sfxAudioSource", go.AddComponent<AudioSource>());
-            Set(manager, "_sfxRegularAudioSources", new List<AudioSource>());
-            Set(manager, "_bgAudioSource", go.AddComponent<AudioSource>());
-            Set(manager, "_listClip", new List<AudioClipData>());
-            go.SetActive(true);
-            return manager;
         }
 
         private static ShopViewController MakeShop()
@@ -462,39 +422,6 @@ namespace Game.Tests
                 AdManager.OnRewardedAdLoadedEvent -= loaded;
             }
             return units;
-        }
-
-        /// <summary>
-        /// Records the scenes that load and, for a named one, builds what that scene holds while it
-        /// loads (ahead of ALNOVIK.SceneManager, which then finds the controller).
-        /// </summary>
-        private sealed class SceneWatch : IDisposable
-        {
-            public readonly List<string> Loaded = new List<string>();
-            private readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
-
-            public SceneWatch()
-            {
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
-            }
-
-            public void Build(string scene, Action build)
-            {
-                _builders[scene] = build;
-            }
-
-            private void onLoaded(Scene scene, LoadSceneMode mode)
-            {
-                Loaded.Add(scene.name);
-                Action build;
-                if (_builders.TryGetValue(scene.name, out build))
-                    build();
-            }
-
-            public void Dispose()
-            {
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
-            }
         }
 
         /// <summary>

@@ -1,13 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using Battle.Controllers;
 using Data;
 using NewScenes;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using USceneManager = UnityEngine.SceneManagement.SceneManager;
 
@@ -116,40 +113,19 @@ namespace Game.Tests
         private string start()
         {
             _mainUIData = null;
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> putMainUI = (scene, mode) =>
-            {
-                if (scene.name == "MainUI")
-                    new GameObject("MainUI").AddComponent<MainUIProbe>().Test = this;
-            };
-            USceneManager.sceneLoaded += putMainUI;
-            try
+            using (new SceneWatch().Build("MainUI", () => new GameObject("MainUI").AddComponent<MainUIProbe>().Test = this))
             {
                 USceneManager.LoadScene("Entrance");
 
-                var sound = new GameObject("SoundManager");
-                sound.SetActive(false);
-                var soundManager = sound.AddComponent<Util.SoundManager>();
-                setField(soundManager, "_sfxAudioSource", sound.AddComponent<AudioSource>());
-                setField(soundManager, "_bgAudioSource", sound.AddComponent<AudioSource>());
-                setField(soundManager, "_sfxRegularAudioSources", new List<AudioSource>());
-                sound.SetActive(true);
+                Scenes.Sound();
                 new GameObject("AdManager").AddComponent<Framework.Ad.AdManager>();
                 new GameObject("Entrance").AddComponent<Entrance>();
 
                 Assert.True(PlayerLoop.RunUntil(() => USceneManager.GetActiveScene().name != "Entrance", 600), "no route taken");
             }
-            finally
-            {
-                USceneManager.sceneLoaded -= putMainUI;
-            }
             // The remote-config fetch ends on a thread-pool thread: let it end before going on.
             Assert.True(SpinWait.SpinUntil(() => G.AdsService.FetchDataCompleted, 5000), "the remote-config fetch did not end");
             return USceneManager.GetActiveScene().name;
-        }
-
-        private static void setField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         private class MainUIProbe : ALNOVIK.Controller
