@@ -105,7 +105,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo f in t.GetFields(flags))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly)
+                        if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly)
                             continue;
                         if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                             members.Add(f);
