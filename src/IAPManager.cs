@@ -112,11 +112,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
         _storeController = controller;
     }
 
-    public void OnInitializeFailed(InitializationFailureReason error)
-    {
-        Debug.LogWarning("[IAP] Store failed to start: " + error);
-    }
-
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
     {
         var productId = args.purchasedProduct.definition.id;

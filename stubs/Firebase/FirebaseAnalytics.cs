@@ -1,6 +1,5 @@
 // Stand-in for Firebase Analytics (namespace Firebase.Analytics): only the members this project
 // calls. Nothing is sent: each event and user property is written to the log as "[Analytics] ...".
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -9,7 +8,7 @@ namespace Firebase.Analytics
     public class Parameter
     {
         readonly string _name;
-        readonly object _value;
+        readonly string _value;
 
         public Parameter(string parameterName, string parameterValue)
         {
@@ -17,21 +16,9 @@ namespace Firebase.Analytics
             _value = parameterValue;
         }
 
-        public Parameter(string parameterName, long parameterValue)
-        {
-            _name = parameterName;
-            _value = parameterValue;
-        }
-
-        public Parameter(string parameterName, double parameterValue)
-        {
-            _name = parameterName;
-            _value = parameterValue;
-        }
-
         public override string ToString()
         {
-            return _name + "=" + System.Convert.ToString(_value, CultureInfo.InvariantCulture);
+            return _name + "=" + _value;
         }
     }
 

@@ -27,7 +27,7 @@ namespace Firebase.RemoteConfig
     {
         public LastFetchStatus LastFetchStatus { get; internal set; }
         public FetchFailureReason LastFetchFailureReason { get; internal set; }
-        public DateTime ThrottledEndTime { get; internal set; }
+        public DateTime ThrottledEndTime { get; }
     }
 
     public struct ConfigValue

@@ -6,13 +6,6 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    public class MobileAds
-    {
-        public static void Initialize(string appId)
-        {
-        }
-    }
-
     public class AdRequest
     {
         public class Builder
@@ -32,20 +25,16 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize();
         public static readonly AdSize SmartBanner = new AdSize();
     }
 
     public enum AdPosition
     {
-        Top,
         Bottom
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     static class AdLoader
@@ -83,8 +72,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
@@ -104,10 +91,6 @@ namespace GoogleMobileAds.Api
         public void Hide()
         {
         }
-
-        public void Destroy()
-        {
-        }
     }
 
     public class InterstitialAd
@@ -117,7 +100,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId)
@@ -135,7 +117,7 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
-        /// <summary>A loaded ad opens and closes at once; it is then used up.</summary>
+        /// <summary>A loaded ad closes at once; it is then used up.</summary>
         public void Show()
         {
             if (!_loaded)
@@ -143,13 +125,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loaded = false;
-            AdLoader.Raise(this, OnAdOpening);
             AdLoader.Raise(this, OnAdClosed);
-        }
-
-        public void Destroy()
-        {
-            _loaded = false;
         }
     }
 
@@ -160,11 +136,8 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         RewardBasedVideoAd()
         {
@@ -185,7 +158,7 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
-        /// <summary>A loaded video plays through at once: opening, started, rewarded (Type "reward", Amount 1), closed. It is then used up.</summary>
+        /// <summary>A loaded video plays through at once: rewarded, then closed. It is then used up.</summary>
         public void Show()
         {
             if (!_loaded)
@@ -193,11 +166,9 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loaded = false;
-            AdLoader.Raise(this, OnAdOpening);
-            AdLoader.Raise(this, OnAdStarted);
             if (OnAdRewarded != null)
             {
-                OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded(this, new Reward());
             }
             AdLoader.Raise(this, OnAdClosed);
         }

@@ -13,22 +13,12 @@ namespace UnityEngine.Purchasing
 
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
-    }
-
-    public enum InitializationFailureReason
-    {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        Consumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
@@ -39,14 +29,12 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class Product
@@ -103,7 +91,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
     }
@@ -128,7 +115,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(new ProductDefinition(id, type)));
+            products.Add(new Product(new ProductDefinition(id)));
             return this;
         }
     }

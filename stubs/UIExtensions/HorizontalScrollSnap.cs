@@ -17,8 +17,6 @@ namespace UnityEngine.UI.Extensions
         /// <summary>The scroll view it drives: the ScrollRect on its own object unless one is set.</summary>
         public ScrollRect _scroll_rect;
 
-        public int CurrentPage { get; private set; }
-
         void Awake()
         {
             if (_scroll_rect == null)
@@ -27,10 +25,9 @@ namespace UnityEngine.UI.Extensions
             }
         }
 
-        /// <summary>Makes the page current and raises OnSelectionPageChangedEvent with it.</summary>
+        /// <summary>Raises OnSelectionPageChangedEvent with the page.</summary>
         public void GoToScreen(int screenIndex)
         {
-            CurrentPage = screenIndex;
             OnSelectionPageChangedEvent.Invoke(screenIndex);
         }
     }

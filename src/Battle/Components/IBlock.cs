@@ -16,7 +16,7 @@ namespace Battle.Components
         BlockGenerator.BlockDataType Type { get; }
         int X { get; set; }
         int Y { get; set; }
-        int Value { get; set; }
+        int Value { get; }
 
         void Destroy();
         void ForceDestroy();

@@ -9,7 +9,7 @@ namespace UnityEngine
         private float _playStartTime;
         private float _duration = 5f;
         private int _maxParticles = 1000;
-        private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
+        private MinMaxGradient _startColor;
         private float _shapeArc = 360f;
         private Vector3 _shapeBox = Vector3.one;
         private bool _emissionEnabled = true;
@@ -84,25 +84,19 @@ namespace UnityEngine
             public bool enabled { get { return _system._emissionEnabled; } set { _system._emissionEnabled = value; } }
         }
 
+        // Nothing is drawn, so a gradient keeps no colours.
         public struct MinMaxGradient
         {
-            public Color color;
-
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-            }
-
             public static implicit operator MinMaxGradient(Color color)
             {
-                return new MinMaxGradient(color);
+                return new MinMaxGradient();
             }
         }
 
         public struct Particle
         {
             public Vector3 position { get; set; }
-            public float startLifetime { get; set; }
+            public float startLifetime { get; }
             public float remainingLifetime { get; set; }
         }
     }

@@ -33,15 +33,15 @@ namespace UnityEngine
     // Sent to OnCollisionEnter2D; the stand-in never raises it itself.
     public class Collision2D
     {
-        public GameObject gameObject { get; set; }
+        public GameObject gameObject { get; }
     }
 
     public struct RaycastHit2D
     {
-        public Collider2D collider { get; set; }
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Vector2 centroid { get; set; }
+        public Collider2D collider { get; }
+        public Vector2 point { get; }
+        public Vector2 normal { get; }
+        public Vector2 centroid { get; }
     }
 
     public static class Physics2D

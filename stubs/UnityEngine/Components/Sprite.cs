@@ -4,6 +4,6 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Bounds bounds { get; set; } = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
+        public Bounds bounds { get; } = new Bounds { size = new Vector3(1f, 1f, 0f) };
     }
 }

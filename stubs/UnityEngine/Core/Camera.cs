@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
+        public float orthographicSize { get; } = 5f;
 
         // The first enabled camera on an active object tagged "MainCamera", as in Unity.
         public static Camera main

@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine): only the members this project and its
 // scene manager use. Scenes are not stored as files here: loading a scene by any name makes a new
 // empty scene, which gets only what a sceneLoaded handler creates while it runs.
-// Loading and unloading are SYNCHRONOUS: LoadScene and LoadSceneAsync do the whole load (old
-// objects destroyed for Single, the scene made active for Single, sceneLoaded raised) before they
-// return, and LoadSceneAsync/UnloadSceneAsync return an AsyncOperation that is already done.
+// Loading and unloading are SYNCHRONOUS: LoadScene does the whole load (old objects destroyed for
+// Single, the scene made active for Single, sceneLoaded raised) before it returns, and
+// UnloadSceneAsync returns an AsyncOperation that is already done.
 // A new GameObject belongs to the scene being loaded while sceneLoaded runs, otherwise to the
 // active scene (or to no scene, before any load; such objects go on the next Single load).
 using System;
@@ -41,19 +41,12 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.Find(m_Handle) != null; }
         }
 
-        public bool IsValid()
-        {
-            return SceneManager.Find(m_Handle) != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             int handle = m_Handle;
             return EngineWorld.Roots(h => h == handle).ToArray();
         }
 
-        public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
-        public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).m_Handle == m_Handle; }
         public override int GetHashCode() { return m_Handle; }
     }
@@ -90,14 +83,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene()
         {
             return new Scene(s_Active);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Handle <= 0 || Find(scene.m_Handle) == null)
-                return false;
-            s_Active = scene.m_Handle;
-            return true;
         }
 
         public static void LoadScene(string sceneName)
@@ -144,29 +129,6 @@ namespace UnityEngine.SceneManagement
             {
                 s_Loading = previous;
             }
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            LoadScene(sceneName, mode);
-            return new AsyncOperation { m_IsDone = true };
-        }
-
-        // Unloads the first loaded scene of that name; null (and an error logged) if there is none.
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            SceneInfo info = s_Loaded.Find(s => s.Name == sceneName);
-            if (info == null)
-            {
-                Debug.LogError("Scene to unload is invalid: " + sceneName);
-                return null;
-            }
-            return UnloadSceneAsync(new Scene(info.Handle));
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)

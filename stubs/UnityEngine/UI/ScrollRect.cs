@@ -14,7 +14,7 @@ namespace UnityEngine.UI
         // 1 is the top of the list, where a new scroll view starts.
         private float _verticalNormalizedPosition = 1f;
 
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
 
         public float verticalNormalizedPosition
         {
