@@ -22,8 +22,11 @@ namespace Spine.Unity
         }
     }
 
-    /// <summary>A skeleton in the world.</summary>
-    public class SkeletonAnimation : MonoBehaviour
+    /// <summary>
+    /// What both components share: the asset, the time scale and the playing state, made from
+    /// the asset on first use (no asset: an empty skeleton, which has no animations).
+    /// </summary>
+    public abstract class SkeletonPlayer : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
         public float timeScale = 1f;
@@ -31,13 +34,14 @@ namespace Spine.Unity
         [NonSerialized]
         AnimationState _state;
 
-        public AnimationState state
+        internal AnimationState playingState
         {
             get
             {
                 if (_state == null)
                 {
-                    _state = SkeletonComponents.NewState(skeletonDataAsset);
+                    var data = skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData();
+                    _state = new AnimationState(new AnimationStateData(data));
                 }
                 return _state;
             }
@@ -45,44 +49,25 @@ namespace Spine.Unity
 
         void Update()
         {
-            state.Update(Time.deltaTime * timeScale);
+            playingState.Update(Time.deltaTime * timeScale);
+        }
+    }
+
+    /// <summary>A skeleton in the world.</summary>
+    public class SkeletonAnimation : SkeletonPlayer
+    {
+        public AnimationState state
+        {
+            get { return playingState; }
         }
     }
 
     /// <summary>A skeleton on a UI canvas.</summary>
-    public class SkeletonGraphic : MonoBehaviour, IAnimationStateComponent
+    public class SkeletonGraphic : SkeletonPlayer, IAnimationStateComponent
     {
-        public SkeletonDataAsset skeletonDataAsset;
-        public float timeScale = 1f;
-
-        [NonSerialized]
-        AnimationState _state;
-
         public AnimationState AnimationState
         {
-            get
-            {
-                if (_state == null)
-                {
-                    _state = SkeletonComponents.NewState(skeletonDataAsset);
-                }
-                return _state;
-            }
-        }
-
-        void Update()
-        {
-            AnimationState.Update(Time.deltaTime * timeScale);
-        }
-    }
-
-    static class SkeletonComponents
-    {
-        /// <summary>No asset set: an empty skeleton, which has no animations.</summary>
-        internal static AnimationState NewState(SkeletonDataAsset asset)
-        {
-            var data = asset != null ? asset.GetSkeletonData(false) : new SkeletonData();
-            return new AnimationState(new AnimationStateData(data));
+            get { return playingState; }
         }
     }
 }
