@@ -12,11 +12,15 @@ public static class Assets
         T clone = Object.Instantiate(original);
         GameObject gameObject = clone as GameObject;
         if (gameObject == null && clone is Component)
+        {
             gameObject = (clone as Component).gameObject;
+        }
         if (gameObject != null)
         {
             foreach (var listener in gameObject.GetComponentsInChildren<IPoolListener>(true))
+            {
                 listener.OnSpawn();
+            }
         }
         return clone;
     }
@@ -24,9 +28,13 @@ public static class Assets
     public static void Destroy(GameObject gameObject)
     {
         if (gameObject == null)
+        {
             return;
+        }
         foreach (var listener in gameObject.GetComponentsInChildren<IPoolListener>(true))
+        {
             listener.OnRecycle();
+        }
         Object.Destroy(gameObject);
     }
 }

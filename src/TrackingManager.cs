@@ -64,7 +64,9 @@ public static class TrackingManager
     {
         var list = toParameters(parameters);
         if (value != null)
+        {
             list.Add(new Parameter("value", text(value)));
+        }
         FirebaseAnalytics.LogEvent(eventType.ToString(), list.ToArray());
     }
 
@@ -102,7 +104,9 @@ public static class TrackingManager
         foreach (var bound in bounds)
         {
             if (minutes < bound)
+            {
                 return low + "-" + bound;
+            }
             low = bound;
         }
         return low + "+";
@@ -114,7 +118,9 @@ public static class TrackingManager
         if (parameters != null)
         {
             foreach (var pair in parameters)
+            {
                 list.Add(new Parameter(pair.Key, text(pair.Value)));
+            }
         }
         return list;
     }

@@ -63,7 +63,9 @@ namespace ALNOVIK
             if (show)
             {
                 if (_tab == null && !isPending(SceneType.TAB))
+                {
                     load(TabSceneName, SceneType.TAB, null, LoadSceneMode.Additive);
+                }
             }
             else if (_tab != null)
             {
@@ -82,7 +84,9 @@ namespace ALNOVIK
             if (show)
             {
                 if (_loading == null && !isPending(SceneType.LOADING))
+                {
                     load(LoadingSceneName, SceneType.LOADING, null, LoadSceneMode.Additive);
+                }
             }
             else if (_loading != null)
             {
@@ -100,7 +104,9 @@ namespace ALNOVIK
         {
             runner();
             for (int i = _stack.Count - 1; i >= 0; i--)
+            {
                 hide(_stack[i], false);
+            }
             _stack.Clear();
             if (_tab != null)
             {
@@ -152,7 +158,9 @@ namespace ALNOVIK
         {
             runner();
             if (_stack.Count > 0 || isPending(SceneType.SCENE) || isKnown(controller))
+            {
                 return;
+            }
 
             var entry = new Entry { Name = controller.SceneName(), Type = SceneType.SCENE, Controller = controller };
             _stack.Add(entry);
@@ -187,7 +195,9 @@ namespace ALNOVIK
         {
             int index = _pending.FindIndex(p => p.Name == scene.name);
             if (index < 0)
+            {
                 return;
+            }
 
             var entry = _pending[index];
             _pending.RemoveAt(index);
@@ -195,18 +205,26 @@ namespace ALNOVIK
             entry.Controller = findController(scene);
 
             if (entry.Type == SceneType.TAB)
+            {
                 _tab = entry;
+            }
             else if (entry.Type == SceneType.LOADING)
+            {
                 _loading = entry;
+            }
             else
+            {
                 _stack.Add(entry);
+            }
             show(entry);
 
             if (entry.Type == SceneType.SCENE)
             {
                 Loading(false);
                 if (_tabShown)
+                {
                     Tab(true);
+                }
             }
         }
 
@@ -216,7 +234,9 @@ namespace ALNOVIK
             {
                 var controller = root.GetComponent<Controller>();
                 if (controller != null)
+                {
                     return controller;
+                }
             }
             Debug.Log("[ALNOVIK] Scene '" + scene.name + "' holds no Controller: nothing to show.");
             return null;
@@ -225,27 +245,37 @@ namespace ALNOVIK
         private static void show(Entry entry)
         {
             if (entry.Controller == null)
+            {
                 return;
+            }
             entry.Controller.OnActive(entry.Data);
             entry.Controller.OnShown();
             if (entry.Data != null && entry.Data.OnShown != null)
+            {
                 entry.Data.OnShown(entry.Controller);
+            }
         }
 
         private static void hide(Entry entry, bool withData)
         {
             // A controller already destroyed with its scene still gets the call.
             if (ReferenceEquals(entry.Controller, null))
+            {
                 return;
+            }
             entry.Controller.OnHidden();
             if (withData && entry.Data != null && entry.Data.OnHidden != null)
+            {
                 entry.Data.OnHidden(entry.Controller);
+            }
         }
 
         private static void unload(Entry entry)
         {
             if (entry.Scene.isLoaded)
+            {
                 USceneManager.UnloadSceneAsync(entry.Scene);
+            }
         }
 
         private static bool isPending(SceneType type)
@@ -256,7 +286,9 @@ namespace ALNOVIK
         private static bool isKnown(Controller controller)
         {
             if (_tab != null && _tab.Controller == controller || _loading != null && _loading.Controller == controller)
+            {
                 return true;
+            }
             return _stack.Exists(e => e.Controller == controller);
         }
 

@@ -37,9 +37,13 @@ namespace Util
             while (routine.MoveNext())
             {
                 if (routine.Current is T)
+                {
                     handle.Value = (T)routine.Current;
+                }
                 else
+                {
                     yield return routine.Current;
+                }
             }
         }
     }

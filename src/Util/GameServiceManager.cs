@@ -17,14 +17,18 @@ namespace Util
         public static void Authenticate()
         {
             if (GameService.IsAuthenticated)
+            {
                 return;
+            }
             GameService.Authenticate(success => Debug.Log("[GameService] signed in: " + success));
         }
 
         public static void SendScore(int score)
         {
             if (GameService.IsAuthenticated)
+            {
                 GameService.ReportScore(score, LeaderboardId, null);
+            }
         }
 
         public static void SetLoadScoreCallback(Action<int> callback)
@@ -35,11 +39,15 @@ namespace Util
         public static void LoadScore()
         {
             if (!GameService.IsAuthenticated)
+            {
                 return;
+            }
             GameService.LoadScore(LeaderboardId, score =>
             {
                 if (_loadScoreCallback != null)
+                {
                     _loadScoreCallback((int)score);
+                }
             });
         }
 
@@ -49,13 +57,19 @@ namespace Util
         public static void ShowLeaderboard()
         {
             if (GameService.IsAuthenticated)
+            {
                 GameService.ShowLeaderboardUI(LeaderboardId);
+            }
             else
+            {
                 GameService.Authenticate(success =>
                 {
                     if (success)
+                    {
                         GameService.ShowLeaderboardUI(LeaderboardId);
+                    }
                 });
+            }
         }
     }
 }

@@ -26,7 +26,9 @@ namespace Util
         {
             int option = PlayerPrefs.GetInt(C.PlayerPrefsKey.ControlOption, -1);
             if (option >= 0)
+            {
                 return option == 1;
+            }
             var remote = remoteValue(C.FirebaseRemoteKey.Control);
             return remote == "1" || remote == "true";
         }
@@ -41,9 +43,13 @@ namespace Util
         {
             var remote = remoteValue(C.FirebaseRemoteKey.VFX);
             if (remote == "" || remote == "1" || remote == "true")
+            {
                 return true;
+            }
             if (remote == "0" || remote == "false")
+            {
                 return false;
+            }
             return Array.IndexOf(remote.Split(','), type.ToString().ToLowerInvariant()) >= 0;
         }
 

@@ -20,7 +20,9 @@ namespace Util
         {
             var country = PlayerPrefs.GetString(CountryKey, string.Empty);
             if (!string.IsNullOrEmpty(country))
+            {
                 return country;
+            }
             return RegionInfo.CurrentRegion.TwoLetterISORegionName.ToUpperInvariant();
         }
 
@@ -32,12 +34,16 @@ namespace Util
         {
             var url = Environment.GetEnvironmentVariable("GAME_COUNTRY_URL");
             if (string.IsNullOrEmpty(url))
+            {
                 yield break;
+            }
 
             var www = new WWW(url);
             yield return www;
             if (!string.IsNullOrEmpty(www.error))
+            {
                 yield break;
+            }
             var country = www.text.Trim().ToUpperInvariant();
             if (country.Length == 2)
             {

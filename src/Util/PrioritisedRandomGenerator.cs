@@ -18,15 +18,21 @@ namespace Util
         {
             int total = 0;
             foreach (var priority in _priorities.Values)
+            {
                 total += priority;
+            }
             if (total <= 0)
+            {
                 return default(T);
+            }
 
             int r = XRandom.Range(0, total);
             foreach (var pair in _priorities)
             {
                 if (r < pair.Value)
+                {
                     return pair.Key;
+                }
                 r -= pair.Value;
             }
             return default(T);

@@ -12,13 +12,17 @@ namespace Util
         {
             float total = 0;
             for (int i = 0; i < weights.Count; i++)
+            {
                 total += weights[i];
+            }
 
             float r = (float)(XRandom.NextDouble() * total);
             for (int i = 0; i < weights.Count; i++)
             {
                 if (r < weights[i])
+                {
                     return i;
+                }
                 r -= weights[i];
             }
             return weights.Count - 1;

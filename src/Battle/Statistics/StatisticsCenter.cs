@@ -74,7 +74,9 @@ namespace Battle.Statistics
         private MatchSession current()
         {
             if (_match == null)
+            {
                 NewMatch();
+            }
             return _match;
         }
     }

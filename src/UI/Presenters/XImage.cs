@@ -22,19 +22,31 @@ namespace UI.Presenters
             // would otherwise overwrite what the prefab was made with.
             logic.SpriteSetter = sprite =>
             {
-                if (_image != null) { _image.sprite = sprite; }
+                if (_image != null)
+                {
+                    _image.sprite = sprite;
+                }
             };
             logic.MaterialSetter = material =>
             {
-                if (_image != null) { _image.material = material; }
+                if (_image != null)
+                {
+                    _image.material = material;
+                }
             };
             logic.ColorSetter = color =>
             {
-                if (_image != null) { _image.color = color; }
+                if (_image != null)
+                {
+                    _image.color = color;
+                }
             };
             logic.AlphaSetter = alpha =>
             {
-                if (_image == null) { return; }
+                if (_image == null)
+                {
+                    return;
+                }
                 var color = _image.color;
                 color.a = alpha;
                 _image.color = color;
