@@ -11,7 +11,7 @@ namespace Util
     /// </summary>
     public static class EncryptionUtil
     {
-        private static readonly byte[] Key = SHA256.HashData(Encoding.UTF8.GetBytes("Util.EncryptionUtil.SaveKey"));
+        private static readonly byte[] Key = sha256(Encoding.UTF8.GetBytes("Util.EncryptionUtil.SaveKey"));
 
         public static string Encrypt(string plainText)
         {
@@ -33,7 +33,10 @@ namespace Util
         }
 
         /// <summary>
-        /// Throws (FormatException or CryptographicException) on text that Encrypt did not make.
+        /// On text that Encrypt did not make: FormatException if not Base64, ArgumentNullException
+        /// for null, ArgumentException under 16 bytes (e.g. ""), CryptographicException for a
+        /// partial block or bad padding. Exactly 16 bytes give "", and other data can, rarely (a
+        /// few in a thousand), pass the padding check and come back as garbage text.
         /// </summary>
         public static string Decrypt(string cipherText)
         {
@@ -49,6 +52,14 @@ namespace Util
                     var bytes = decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
                     return Encoding.UTF8.GetString(bytes);
                 }
+            }
+        }
+
+        private static byte[] sha256(byte[] bytes)
+        {
+            using (var sha = SHA256.Create())
+            {
+                return sha.ComputeHash(bytes);
             }
         }
     }
