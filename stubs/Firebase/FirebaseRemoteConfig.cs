@@ -1,6 +1,6 @@
 // Stand-in for Firebase Remote Config (namespace Firebase.RemoteConfig): only the members this
-// project calls. There is no server: the values are the ones given to SetDefaults (by a test or a
-// run); with none, a fetch still succeeds and every value is empty.
+// project calls. There is no server: the values are the ones given to SetDefaults, which only
+// tests call; with none given, a fetch still succeeds and every value is empty.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

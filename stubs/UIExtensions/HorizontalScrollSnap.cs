@@ -1,6 +1,6 @@
 // Stand-in for Unity UI Extensions' HorizontalScrollSnap (UnityEngine.UI.Extensions): a scroll view
-// that snaps to whole pages; only the members this project calls. No dragging or lerp: GoToScreen
-// moves to the page at once.
+// that snaps to whole pages; only the members this project calls. Nothing scrolls or moves:
+// GoToScreen only raises OnSelectionPageChangedEvent with the page.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI.Extensions
@@ -11,10 +11,10 @@ namespace UnityEngine.UI.Extensions
         {
         }
 
-        /// <summary>Raised with the page each time GoToScreen goes to one.</summary>
+        /// <summary>Raised with the page each time GoToScreen is called.</summary>
         public SelectionPageChangedEvent OnSelectionPageChangedEvent = new SelectionPageChangedEvent();
 
-        /// <summary>The scroll view it drives: the ScrollRect on its own object unless one is set.</summary>
+        /// <summary>The ScrollRect on its own object unless one is set; this stand-in never scrolls it.</summary>
         public ScrollRect _scroll_rect;
 
         void Awake()
