@@ -33,10 +33,9 @@ namespace Util
         }
 
         /// <summary>
-        /// On text that Encrypt did not make: FormatException if not Base64, ArgumentNullException
-        /// for null, ArgumentException under 16 bytes (e.g. ""), CryptographicException for a
-        /// partial block or bad padding. Exactly 16 bytes give "", and other data can, rarely (a
-        /// few in a thousand), pass the padding check and come back as garbage text.
+        /// Text that Encrypt did not make throws FormatException (not Base64), ArgumentException
+        /// (under 16 bytes) or CryptographicException (a bad block or padding); rarely it passes
+        /// and comes back as garbage text.
         /// </summary>
         public static string Decrypt(string cipherText)
         {
