@@ -25,7 +25,7 @@ namespace Game.Tests
     public class MatchTests
     {
         [Fact]
-        public void ANewRowHasOneAddBallItemAndBlocksOfTheLevelsWeightsWithHpOfTheLevelAndBossesOnTenthLevels()
+        public void ANewRowHasOneAddBallItemAndBlocksOfTheLevelsWeightsWithHpOfTheLevelAndBossesOnlyOnTenthLevels()
         {
             World.FreshWithData();
             // Levels 1 to 10: blocks only. The level gives weight 0 to every block type but two,
@@ -68,6 +68,19 @@ namespace Game.Tests
                 }
             }
             Assert.True(bosses > 0, "no boss block on level 10");
+
+            // Level 15 is not a tenth level: no boss.
+            for (int i = 0; i < 5; i++)
+            {
+                board.Blocks.Reset();
+                board.Blocks.LoadBlocksFromCache(new LevelData { Level = 14 });
+                board.Blocks.AddNewRowAndMoveDownThenCheckLose();
+                Assert.All(Rig.Row(board.Blocks, 1).OfType<Block>(), b =>
+                {
+                    Assert.DoesNotContain(b.Type, C.BossBlocks);
+                    Assert.Equal(15, b.Value);
+                });
+            }
         }
 
         [Fact]
@@ -190,7 +203,7 @@ namespace Game.Tests
         [Theory]
         [InlineData("Gameplay")]
         [InlineData("Gameplay2")]
-        public void OneMoreChancePaidWithCoinsTakesItsCostThenClearsTheFourBottomRowsKeepingTheirBallsAndPlayGoesOn(string scene)
+        public void OneMoreChanceWithTooFewCoinsOpensOutOfCoinAndWithItsCostPaysThenClearsTheFourBottomRowsKeepingTheirBalls(string scene)
         {
             World.FreshWithData();
             Services();
@@ -200,16 +213,24 @@ namespace Game.Tests
             Rig.Cell(data, 6, 3, BlockDataType.ItemAddBall, 0, 0);
             var gameplay = Rig.Play(scene, data);
             var kept = gameplay.BlockGenerator.Grid[4, 0];
-            G.ProfileService.AddCoin(100);
+            G.ProfileService.AddCoin(57);
 
             // The game loop offers one more chance when a shot ends in "lose".
             OMCController chance = null;
             using (new SceneWatch().Build("OneMoreChance", () => chance = Build<OMCController>()))
                 Rig.Call(gameplay.Controller, "showOneMoreChance");
             Assert.Equal("58", Get<Text>(chance, "_costText").text);
+            using (var scenes = new SceneWatch())
+                Rig.Press(chance, "_payCoin", () => scenes.Loaded.Contains("OutOfCoin"));
+            Assert.Equal(57, G.ProfileService.Coin);
+            Assert.Equal(30, gameplay.BlockGenerator.Level);
+
+            // The player closes OutOfCoin, gets one more coin and pays.
+            ALNOVIK.SceneManager.Close();
+            G.ProfileService.AddCoin(1);
             Rig.Press(chance, "_payCoin", () => gameplay.BlockGenerator.Level == 31);
 
-            Assert.Equal(100 - 58, G.ProfileService.Coin);
+            Assert.Equal(0, G.ProfileService.Coin);
             // Rows 5 to 8 went; the next row then moved the board down one row.
             Assert.Same(kept, gameplay.BlockGenerator.Grid[5, 0]);
             for (int row = 6; row < BlockGenerator.Rows; row++)
@@ -217,22 +238,25 @@ namespace Game.Tests
             Assert.Equal(4, gameplay.BallController.ListBallCount);
 
             // SubCoin never leaves fewer than no coins.
-            G.ProfileService.SubCoin(G.ProfileService.Coin + 1);
+            G.ProfileService.SubCoin(1);
             Assert.Equal(0, G.ProfileService.Coin);
         }
 
         [Theory]
-        [InlineData("Gameplay")]
-        [InlineData("Gameplay2")]
-        public void SkippingOneMoreChanceEndsTheGameRaisingTheBestAndLifetimeLevelsThatGameOverShows(string scene)
+        [InlineData("Gameplay", 20)]
+        [InlineData("Gameplay2", 20)]
+        [InlineData("Gameplay", 60)]
+        [InlineData("Gameplay2", 60)]
+        public void SkippingOneMoreChanceEndsTheGameRaisingTheLifetimeLevelAndABestBelowItThatGameOverShows(string scene, int best)
         {
             World.FreshWithData();
             Services();
-            // A player with a best level of 20 and 15 levels played, who has already been asked
-            // for a rating.
-            G.ProfileService.SetBestLevel(20);
+            // A player with that best level and 15 levels played, who has already been asked for
+            // a rating.
+            G.ProfileService.SetBestLevel(best);
             G.ProfileService.LifeTimeLevel = 15;
             PlayerPrefs.SetInt("need_show_rating", 1);
+            G.ProfileService.Save();
             var data = Rig.Saved(40, 1);
             Rig.Cell(data, 8, 2, BlockDataType.BlockNormalSquare, 40, 40);
             var gameplay = Rig.Play(scene, data);
@@ -244,13 +268,14 @@ namespace Game.Tests
             using (new SceneWatch().Build("GameOver", () => gameOver = Build<GameoverController>()))
                 Rig.Press(chance, "_panelBt", () => gameOver != null);
 
-            Assert.Equal(40, G.ProfileService.BestLevel);
+            int newBest = Math.Max(best, 40);
+            Assert.Equal(newBest, G.ProfileService.BestLevel);
             Assert.Equal(15 + 40, G.ProfileService.LifeTimeLevel);
             Assert.Equal("40", Get<Text>(gameOver, "_currentLevel").text);
-            Assert.Equal("40", Get<Text>(gameOver, "_bestLevel").text);
+            Assert.Equal(newBest.ToString(), Get<Text>(gameOver, "_bestLevel").text);
             G.Reload();
             Assert.False(G.GameDataService.HasSaved);
-            Assert.Equal(40, G.ProfileService.BestLevel);
+            Assert.Equal(newBest, G.ProfileService.BestLevel);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using NewScenes;
 using NewScenes.Collection;
 using NewScenes.UI;
 using UnityEngine;
@@ -43,6 +44,104 @@ namespace Game.Tests
             Assert.True(G.ProfileService.IsCurrentBall("ball_common_basic_2"));
             Assert.False(G.CollectionNotif.IsContainBall("ball_common_basic_2"));
             Assert.True(G.CollectionNotif.IsContainBall("ball_epic_basic"));
+        }
+
+        [Fact]
+        public void CollectionBuysAnUncollectedBallForTheBallCostAndWithTooFewCoinsOpensOutOfCoinTakingNothing()
+        {
+            World.FreshWithData();
+            G.ProfileService.AddCoin(Data.C.BallCost - 1);
+            Sound();
+            var view = collectionView();
+            view.OnCreateView();
+            view.OnFocus();
+            PlayerLoop.Step();
+            var cell = Get<GridCollectionItems>(view, "_gridCollectionItems").Items.Find(i => i.BallId == "ball_common_basic_2");
+            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
+            var action = Get<UI.Presenters.XButton>(view, "_actionBtn");
+            using var scenes = new SceneWatch();
+
+            Tap(action);
+            Assert.True(PlayerLoop.RunUntil(() => scenes.Loaded.Contains("OutOfCoin"), 120));
+            Assert.Equal(Data.C.BallCost - 1, G.ProfileService.Coin);
+            Assert.False(G.ProfileService.IsBallCollected("ball_common_basic_2"));
+
+            G.ProfileService.AddCoin(1);
+            Tap(action);
+            Assert.True(PlayerLoop.RunUntil(() => G.ProfileService.Coin == 0, 120));
+            G.Reload();
+            Assert.Equal(0, G.ProfileService.Coin);
+            Assert.True(G.ProfileService.IsBallCollected("ball_common_basic_2"));
+        }
+
+        [Fact]
+        public void CollectionPlayingAnotherBallThanTheHeldGamesAsksFirstAndYesClearsTheSaveBeforeGameplayOpens()
+        {
+            World.FreshWithData();
+            G.ProfileService.CollectBall("ball_common_basic_2");
+            var held = new Battle.Controllers.BlockGenerator.LevelData { Level = 17, BallCount = 5, CurrentBallId = "ball_lite_basic_1" };
+            G.GameDataService.SetGameData(held);
+            G.GameDataService.Save();
+            Sound();
+            var view = collectionView();
+            view.GetBallIsToResume = () => held.CurrentBallId;
+            view.OnCreateView();
+            view.OnFocus();
+            PlayerLoop.Step();
+            var cell = Get<GridCollectionItems>(view, "_gridCollectionItems").Items.Find(i => i.BallId == "ball_common_basic_2");
+            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
+
+            YesNoDialog dialog = null;
+            bool savedWhenGameplayOpened = true;
+            using var scenes = new SceneWatch()
+                .Build("YesNoDialog", () => dialog = Build<YesNoDialog>())
+                .Build("Gameplay", () => savedWhenGameplayOpened = G.GameDataService.HasSaved);
+            Tap(Get<UI.Presenters.XButton>(view, "_actionBtn"));
+            Assert.True(PlayerLoop.RunUntil(() => dialog != null, 120));
+            Assert.True(G.GameDataService.HasSaved);
+            Assert.DoesNotContain("Gameplay", scenes.Loaded);
+
+            Tap(dialog.YesBt);
+            Assert.True(PlayerLoop.RunUntil(() => scenes.Loaded.Contains("Gameplay"), 120));
+            Assert.False(savedWhenGameplayOpened);
+            Assert.True(G.ProfileService.IsCurrentBall("ball_common_basic_2"));
+        }
+
+        [Fact]
+        public void GachaDrawsEachTierThatHasBallsLeftAboutAsOftenAsItsWeight()
+        {
+            World.FreshWithData();
+            // Each tier has one ball left. Every roll starts from this saved profile, so none
+            // runs out.
+            G.ProfileService.AddCoin(100);
+            G.ProfileService.Save();
+            string profile = System.IO.File.ReadAllText(Data.C.DataPaths.Profile);
+            ALNOVIK.SceneManager.Scene("MainUI", false);
+            Sound();
+            var view = gachaView();
+            view.OnCreateView();
+            var tiers = new[] { "Common", "Rare", "Epic", "Legend" };
+            var drawn = new int[tiers.Length];
+            const int rolls = 1000;
+            // The rolls open over the main scene; the player closes each ball shown.
+            using (new SceneWatch().Build("CollectBall", () => Build<NewScenes.CollectBallController>()))
+            {
+                for (int i = 0; i < rolls; i++)
+                {
+                    Tap(view.GetBallBtn);
+                    Assert.True(PlayerLoop.RunUntil(() => G.ProfileService.Coin == 0, 1000, 0.1f), "roll " + i);
+                    drawn[Array.IndexOf(tiers, view.SkeletonGacha.AnimationState.GetCurrent(0).Animation.Name)]++;
+                    ALNOVIK.SceneManager.Close();
+                    System.IO.File.WriteAllText(Data.C.DataPaths.Profile, profile);
+                    G.Reload();
+                }
+            }
+
+            // Weights 0.52, 0.305, 0.155 and 0.02, within five standard deviations.
+            Assert.InRange(drawn[0], 441, 599);
+            Assert.InRange(drawn[1], 232, 378);
+            Assert.InRange(drawn[2], 98, 212);
+            Assert.InRange(drawn[3], 0, 42);
         }
 
         [Fact]
@@ -188,6 +287,41 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void MainUiOpenedToResumeASavedMatchStartsOnHomeAndItsPlayOpensGameplayToResumeTheSavedBoard()
+        {
+            World.FreshWithData();
+            Services();
+            // What Entrance hands MainUI for a saved match.
+            var saved = new Battle.Controllers.BlockGenerator.LevelData { Level = 17, BallCount = 5, CurrentBallId = "ball_lite_basic_1" };
+            NewScenes.MainUIController main = null;
+            MonoBehaviour[] views = null;
+            GameplayController.GameplayData played = null;
+            using var scenes = new SceneWatch()
+                .Build("MainUI", () =>
+                {
+                    main = Build<NewScenes.MainUIController>(m =>
+                    {
+                        m.CollectionViewController = collectionView();
+                        m.HomeViewController = Build<HomeViewController>();
+                        m.ShopViewController = Build<ShopViewController>();
+                        m.GachaViewController = gachaView();
+                        m.AchievementViewController = achievementView();
+                    });
+                    views = new MonoBehaviour[] { main.CollectionViewController, main.HomeViewController, main.ShopViewController, main.GachaViewController, main.AchievementViewController };
+                    Array.ForEach(views, v => v.gameObject.SetActive(false));
+                })
+                .Build("Gameplay", () => new GameObject("Gameplay").AddComponent<GameplayProbe>().Played = data => played = data);
+            ALNOVIK.SceneManager.Scene("MainUI", true, new NewScenes.MainUIController.MainUIData { PageIndexToGo = 1, HoldToResume = true, LevelData = saved });
+
+            Assert.True(PlayerLoop.RunUntil(() => main.TabGroupController.CurrentTabActive == 1, 120));
+            Assert.Equal(new[] { false, true, false, false, false }, Array.ConvertAll(views, v => v.gameObject.activeSelf));
+            Tap(main.HomeViewController.Play);
+            Assert.True(PlayerLoop.RunUntil(() => played != null, 120));
+            Assert.True(played.NeedResumeGame);
+            Assert.Same(saved, played.LevelData);
+        }
+
         /// <summary>
         /// The achievements tab; its rows have the claim button's two sprites.
         /// </summary>
@@ -230,6 +364,24 @@ namespace Game.Tests
             }
             Set(Get<GridCollectionItems>(view, "_gridCollectionItems"), "_typeParents", typeParents);
             return view;
+        }
+
+        /// <summary>
+        /// The gameplay scene's controller, reduced to the data it is opened with.
+        /// </summary>
+        private class GameplayProbe : ALNOVIK.Controller
+        {
+            public Action<GameplayController.GameplayData> Played;
+
+            public override string SceneName()
+            {
+                return "Gameplay";
+            }
+
+            public override void OnActive(ALNOVIK.Data data)
+            {
+                Played((GameplayController.GameplayData)data);
+            }
         }
 
         /// <summary>

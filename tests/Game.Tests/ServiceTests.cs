@@ -97,7 +97,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShopWatchVideoPaysTheWatchAdCoinsWhenTheRewardedAdCompletes()
+        public void ShopWatchVideoPaysAndSavesTheWatchAdCoinsWhenTheRewardedAdCompletes()
         {
             World.FreshWithData();
             Services();
@@ -120,6 +120,9 @@ namespace Game.Tests
                 Assert.Equal(G.ProfileService.CoinText(), Get<Text>(shop, "_shopUserCoin").text);
                 Assert.Equal(new[] { "ReceiveCoin" }, scenes.Loaded);
             }
+            int paid = G.ProfileService.Coin - coins;
+            G.Reload();
+            Assert.Equal(coins + paid, G.ProfileService.Coin);
         }
 
         [Fact]

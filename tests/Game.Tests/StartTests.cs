@@ -28,6 +28,7 @@ namespace Game.Tests
             Assert.DoesNotContain("ball_lite_basic_1", text);
             G.Reload();
             Assert.True(G.ProfileService.IsBallCollected("ball_lite_basic_1"));
+            Assert.True(G.ProfileService.IsCurrentBall("ball_lite_basic_1"));
         }
 
         [Fact]
