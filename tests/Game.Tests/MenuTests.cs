@@ -29,13 +29,7 @@ namespace Game.Tests
 
             Sound();
             var view = collectionView();
-            view.OnCreateView();
-            view.OnFocus();
-            // The cells' Start hooks their buttons.
-            PlayerLoop.Step();
-            var grid = Get<GridCollectionItems>(view, "_gridCollectionItems");
-            var cell = grid.Items.Find(i => i.BallId == "ball_common_basic_2");
-            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
+            select(view, "ball_common_basic_2");
             using var scenes = new SceneWatch();
             Tap(Get<UI.Presenters.XButton>(view, "_actionBtn"));
             Assert.True(PlayerLoop.RunUntil(() => scenes.Loaded.Contains("Gameplay"), 120));
@@ -53,11 +47,7 @@ namespace Game.Tests
             G.ProfileService.AddCoin(Data.C.BallCost - 1);
             Sound();
             var view = collectionView();
-            view.OnCreateView();
-            view.OnFocus();
-            PlayerLoop.Step();
-            var cell = Get<GridCollectionItems>(view, "_gridCollectionItems").Items.Find(i => i.BallId == "ball_common_basic_2");
-            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
+            select(view, "ball_common_basic_2");
             var action = Get<UI.Presenters.XButton>(view, "_actionBtn");
             using var scenes = new SceneWatch();
 
@@ -85,11 +75,7 @@ namespace Game.Tests
             Sound();
             var view = collectionView();
             view.GetBallIsToResume = () => held.CurrentBallId;
-            view.OnCreateView();
-            view.OnFocus();
-            PlayerLoop.Step();
-            var cell = Get<GridCollectionItems>(view, "_gridCollectionItems").Items.Find(i => i.BallId == "ball_common_basic_2");
-            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
+            select(view, "ball_common_basic_2");
 
             YesNoDialog dialog = null;
             bool savedWhenGameplayOpened = true;
@@ -258,16 +244,8 @@ namespace Game.Tests
             Build<IAPManager>();
             // Kept inactive, so SceneManager does not adopt it: OnActive is given here as
             // SceneManager gives it, and OnShown (banner and ad loading) is not run.
-            var main = Build<NewScenes.MainUIController>(m =>
-            {
-                m.CollectionViewController = collectionView();
-                m.HomeViewController = Build<HomeViewController>();
-                m.ShopViewController = Build<ShopViewController>();
-                m.GachaViewController = gachaView();
-                m.AchievementViewController = achievementView();
-            }, false);
-            var views = new MonoBehaviour[] { main.CollectionViewController, main.HomeViewController, main.ShopViewController, main.GachaViewController, main.AchievementViewController };
-            Array.ForEach(views, v => v.gameObject.SetActive(false));
+            var main = mainUI(false);
+            var views = tabs(main);
             main.OnActive(null);
 
             var snap = Get<UnityEngine.UI.Extensions.HorizontalScrollSnap>(main.TabGroupController, "_horizontalScrollSnap");
@@ -295,31 +273,44 @@ namespace Game.Tests
             // What Entrance hands MainUI for a saved match.
             var saved = new Battle.Controllers.BlockGenerator.LevelData { Level = 17, BallCount = 5, CurrentBallId = "ball_lite_basic_1" };
             NewScenes.MainUIController main = null;
-            MonoBehaviour[] views = null;
             GameplayController.GameplayData played = null;
             using var scenes = new SceneWatch()
-                .Build("MainUI", () =>
-                {
-                    main = Build<NewScenes.MainUIController>(m =>
-                    {
-                        m.CollectionViewController = collectionView();
-                        m.HomeViewController = Build<HomeViewController>();
-                        m.ShopViewController = Build<ShopViewController>();
-                        m.GachaViewController = gachaView();
-                        m.AchievementViewController = achievementView();
-                    });
-                    views = new MonoBehaviour[] { main.CollectionViewController, main.HomeViewController, main.ShopViewController, main.GachaViewController, main.AchievementViewController };
-                    Array.ForEach(views, v => v.gameObject.SetActive(false));
-                })
+                .Build("MainUI", () => main = mainUI(true))
                 .Build("Gameplay", () => new GameObject("Gameplay").AddComponent<GameplayProbe>().Played = data => played = data);
             ALNOVIK.SceneManager.Scene("MainUI", true, new NewScenes.MainUIController.MainUIData { PageIndexToGo = 1, HoldToResume = true, LevelData = saved });
 
             Assert.True(PlayerLoop.RunUntil(() => main.TabGroupController.CurrentTabActive == 1, 120));
-            Assert.Equal(new[] { false, true, false, false, false }, Array.ConvertAll(views, v => v.gameObject.activeSelf));
+            Assert.Equal(new[] { false, true, false, false, false }, Array.ConvertAll(tabs(main), v => v.gameObject.activeSelf));
             Tap(main.HomeViewController.Play);
             Assert.True(PlayerLoop.RunUntil(() => played != null, 120));
             Assert.True(played.NeedResumeGame);
             Assert.Same(saved, played.LevelData);
+        }
+
+        /// <summary>
+        /// The MainUI scene's controller with its five tab views, each hidden until MainUI
+        /// focuses it.
+        /// </summary>
+        private static NewScenes.MainUIController mainUI(bool active)
+        {
+            var main = Build<NewScenes.MainUIController>(m =>
+            {
+                m.CollectionViewController = collectionView();
+                m.HomeViewController = Build<HomeViewController>();
+                m.ShopViewController = Build<ShopViewController>();
+                m.GachaViewController = gachaView();
+                m.AchievementViewController = achievementView();
+            }, active);
+            Array.ForEach(tabs(main), v => v.gameObject.SetActive(false));
+            return main;
+        }
+
+        /// <summary>
+        /// MainUI's tab views in page order.
+        /// </summary>
+        private static MonoBehaviour[] tabs(NewScenes.MainUIController main)
+        {
+            return new MonoBehaviour[] { main.CollectionViewController, main.HomeViewController, main.ShopViewController, main.GachaViewController, main.AchievementViewController };
         }
 
         /// <summary>
@@ -382,6 +373,19 @@ namespace Game.Tests
             {
                 Played((GameplayController.GameplayData)data);
             }
+        }
+
+        /// <summary>
+        /// Opens the collection tab and taps that ball's cell; the cells' Start hooks their
+        /// buttons.
+        /// </summary>
+        private static void select(CollectionViewController view, string ballId)
+        {
+            view.OnCreateView();
+            view.OnFocus();
+            PlayerLoop.Step();
+            var cell = Get<GridCollectionItems>(view, "_gridCollectionItems").Items.Find(i => i.BallId == ballId);
+            Get<UnityEngine.UI.Button>(cell, "_selectBtn").onClick.Invoke();
         }
 
         /// <summary>
