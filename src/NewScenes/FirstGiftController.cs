@@ -58,9 +58,11 @@ namespace NewScenes
             G.ProfileService.SaveTutorialCurrentStep(3);
             G.ProfileService.AddCoin(150);
             G.ProfileService.Save();
-            // Added on each show and removed in OnHidden, which keeps one listener per showing.
+            // Added on each show and removed on the first tap (and in OnHidden), so one showing
+            // plays the coin animation once.
             Close.onClick.AddListener(() =>
             {
+                Close.onClick.RemoveAllListeners();
                 Util.SoundManager.Instance.PlayOneShot(Util.AudioTag.BUTTON);
                 showCollectCoinEffect();
             });

@@ -1073,9 +1073,10 @@ namespace NewScenes
             }
             else
             {
-                // The stored string is written with DateTime.Now.ToString() in showRating, so
-                // reading it back depends on the same culture format.
-                DateTime lastTime = DateTime.Parse(strLastTimeShowed);
+                // showRating writes the time in the invariant culture, so a change of the device's
+                // language or region doesn't matter; a time it can't read counts as long ago.
+                DateTime lastTime;
+                DateTime.TryParse(strLastTimeShowed, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out lastTime);
                 double totalHoursPassed = DateTime.Now.Subtract(lastTime).TotalSeconds;
 
                 // Compares seconds, and 60 * 60 * 24 = 86400 is one day. The prompt comes back
@@ -1140,7 +1141,7 @@ namespace NewScenes
 
         private void showRating()
         {
-            PlayerPrefs.SetString("last_time_show_rating", DateTime.Now.ToString());
+            PlayerPrefs.SetString("last_time_show_rating", DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
 
             SceneManager.View("Rating", false, true, new Data
@@ -1220,6 +1221,14 @@ namespace NewScenes
         private IEnumerator onReset()
         {
             BlockGenerator.OnBoardCleared = null;
+            // Stops any loop still running before the board is cleared, so that it adds no row,
+            // coins or loss meanwhile and the new one is the only loop.
+            if (_gameLoopCoroutine != null)
+            {
+                StopCoroutine(_gameLoopCoroutine);
+                _gameLoopCoroutine = null;
+                BallController.Reset();
+            }
             yield return new WaitForSeconds(SceneManager.SceneAnimationTime * 1.1f);
             yield return new WaitForEndOfFrame();
 
@@ -1243,13 +1252,6 @@ namespace NewScenes
             FastForwardButton.SetActive(false);
             EndFastForward();
             updateCollectedBall();
-            // Stops any loop still running so that the new one is the only loop.
-            if (_gameLoopCoroutine != null)
-            {
-                StopCoroutine(_gameLoopCoroutine);
-                _gameLoopCoroutine = null;
-                BallController.Reset();
-            }
             if (!Framework.Ad.AdManager.Instance.IsRewardedAdLoaded())
                 Framework.Ad.AdManager.Instance.LoadRewardedAd();
             if (!Framework.Ad.AdManager.Instance.IsInterstitialLoaded())

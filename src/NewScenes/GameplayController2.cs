@@ -1037,8 +1037,8 @@ namespace NewScenes
 
         /// <summary>
         /// The rating prompt needs at least 10 coins, at least 100 lifetime levels, and no prompt
-        /// in the last 24 hours. The time is stored as local DateTime text and read back with
-        /// DateTime.Parse.
+        /// in the last 24 hours. The time is stored as local DateTime text in the invariant
+        /// culture; a time that can't be read counts as long ago.
         /// </summary>
         bool isCanShowRating()
         {
@@ -1057,7 +1057,8 @@ namespace NewScenes
                 }
                 else
                 {
-                    System.DateTime lastTime = System.DateTime.Parse(lastTimeRating);
+                    System.DateTime lastTime;
+                    System.DateTime.TryParse(lastTimeRating, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out lastTime);
                     if ((System.DateTime.Now - lastTime).TotalSeconds > 24 * 60 * 60)
                     {
                         return true;
@@ -1116,7 +1117,7 @@ namespace NewScenes
 
         void showRating()
         {
-            PlayerPrefs.SetString("last_time_show_rating", System.DateTime.Now.ToString());
+            PlayerPrefs.SetString("last_time_show_rating", System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
             ALNOVIK.SceneManager.View("Rating", false, true, new ALNOVIK.Data()
             {
@@ -1196,6 +1197,14 @@ namespace NewScenes
         IEnumerator onReset()
         {
             BlockGenerator.OnBoardCleared = null;
+            // Stops any loop still running before the board is cleared, so that it adds no row,
+            // coins or loss meanwhile.
+            if (_gameLoopCoroutine != null)
+            {
+                StopCoroutine(_gameLoopCoroutine);
+                _gameLoopCoroutine = null;
+                BallController.Reset();
+            }
             // 1.1 times the scene animation time, so the closing dialog has finished before the
             // board changes.
             yield return new WaitForSeconds(ALNOVIK.SceneManager.SceneAnimationTime * 1.1f);
@@ -1219,12 +1228,6 @@ namespace NewScenes
             FastForwardButton.SetActive(false);
             EndFastForward();
             updateCollectedBall();
-            if (_gameLoopCoroutine != null)
-            {
-                StopCoroutine(_gameLoopCoroutine);
-                _gameLoopCoroutine = null;
-                BallController.Reset();
-            }
             if (!Framework.Ad.AdManager.Instance.IsRewardedAdLoaded())
                 Framework.Ad.AdManager.Instance.LoadRewardedAd();
             if (!Framework.Ad.AdManager.Instance.IsInterstitialLoaded())

@@ -18,7 +18,7 @@ namespace NewScenes
         private global::UI.Logic.XButton _watchAdBtn;
         private global::UI.Logic.XButton _purchaseBtn;
         private global::UI.Logic.XButton _closeBtn;
-        private bool _isReceivedReward = true;
+        private bool _isReceivedReward;
         public Canvas MainCanvas;
 
         [SerializeField]

@@ -139,6 +139,11 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<Reward> OnAdRewarded;
 
+        /// <summary>Stand-in only (not in the SDK): the viewer closes each video before its end,
+        /// so it brings no reward. Off by default; a test's own call may set it, and should set it
+        /// back.</summary>
+        public static bool ClosedEarly;
+
         RewardBasedVideoAd()
         {
         }
@@ -158,7 +163,8 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
-        /// <summary>A loaded video plays through at once: rewarded, then closed. It is then used up.</summary>
+        /// <summary>A loaded video plays through at once: rewarded (unless ClosedEarly), then closed.
+        /// It is then used up.</summary>
         public void Show()
         {
             if (!_loaded)
@@ -166,7 +172,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loaded = false;
-            if (OnAdRewarded != null)
+            if (OnAdRewarded != null && !ClosedEarly)
             {
                 OnAdRewarded(this, new Reward());
             }

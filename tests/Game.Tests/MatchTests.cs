@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Battle.Components;
@@ -114,13 +115,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABlockTakesDamageUpToItsHpAndOnItsDeathLeavesTheBoardOnceThroughAssets()
+        public void TheOneBouncePreviewOfTheAimThatReachesNoBorderPutsItsHitMarkerAtItsEnd()
+        {
+            World.Fresh();
+            var arrow = Build<ArrowController2>(a => Set(a, "_lazerLines", new[]
+            {
+                Child(a.gameObject, "line 1").AddComponent<LineRenderer>(),
+                Child(a.gameObject, "line 2").AddComponent<LineRenderer>()
+            }));
+            arrow.BallController.StartPosition.position = new Vector3(1, -4, 0);
+
+            arrow.Show(new Vector2(0, 2), 0.5f);
+            Assert.Equal(new Vector3(1, 1, 0), Get<SpriteRenderer>(arrow, "_hitEffect").transform.position);
+        }
+
+        [Fact]
+        public void ABlockTakesDamageUpToItsHpFlashingBackToItsColourAndOnItsDeathLeavesTheBoardOnceThroughAssets()
         {
             World.FreshWithData();
             var board = Rig.Board();
             PlayerLoop.Step();
             var data = new LevelData { Level = 4 };
-            Rig.Cell(data, 2, 3, BlockDataType.BlockNormalSquare, 4, 3);
+            Rig.Cell(data, 2, 3, BlockDataType.BlockNormalSquare, 4, 4);
             board.Blocks.LoadBlocksFromCache(data);
             var block = (Block)board.Blocks.Grid[2, 3];
             var text = block.Text;
@@ -129,8 +145,16 @@ namespace Game.Tests
             block.OnDestroy = b => { destroyed++; onDestroy(b); };
             board.Blocks.OnBoardCleared = () => cleared++;
             int kills = G.ProfileService.GetAchievementUnit(global::Data.Achievement.AchievementID.BLOCK_MINATOR);
+            var flash = Build<FlashingEffect>(f => f.Block = block);
+            var sprite = Get<SpriteRenderer>(flash, "_spriteRenderer");
+            sprite.color = Color.red;
 
+            // The second hit comes while the first one's flash is still white.
             Assert.Equal(1, block.TakeDamage(1));
+            Assert.Equal(Color.white, sprite.color);
+            Assert.Equal(1, block.TakeDamage(1));
+            PlayerLoop.RunUntil(() => !sprite.color.Equals(Color.white), 60);
+            Assert.Equal(Color.red, sprite.color);
             Assert.Equal("2", text.text);
             Assert.Same(block, board.Blocks.Grid[2, 3]);
             Assert.Equal(0, cleared);
@@ -276,6 +300,35 @@ namespace Game.Tests
             G.Reload();
             Assert.False(G.GameDataService.HasSaved);
             Assert.Equal(newBest, G.ProfileService.BestLevel);
+        }
+
+        [Theory]
+        [InlineData("Gameplay")]
+        [InlineData("Gameplay2")]
+        public void TheRatingPromptShownAtAGameOverIsNotAskedForAgainWithinADayAfterTheDeviceLanguageChanges(string scene)
+        {
+            World.FreshWithData();
+            Services();
+            G.ProfileService.AddCoin(10);
+            G.ProfileService.LifeTimeLevel = 100;
+            var gameplay = Rig.Play(scene, Rig.Saved(40, 1));
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.True((bool)Rig.Call(gameplay.Controller, "isCanShowRating"));
+                Rig.Call(gameplay.Controller, "showRating");
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.False((bool)Rig.Call(gameplay.Controller, "isCanShowRating"));
+                // And the other way round.
+                Rig.Call(gameplay.Controller, "showRating");
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.False((bool)Rig.Call(gameplay.Controller, "isCanShowRating"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>

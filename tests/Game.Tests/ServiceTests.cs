@@ -126,7 +126,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OutOfCoinWatchOpensNoVideoUntilAnAdIsLoadedThenACompletedAdPaysTheCoins()
+        public void OutOfCoinWatchOpensNoVideoUntilAnAdIsLoadedThenOnlyACompletedAdPaysTheCoins()
         {
             World.FreshWithData();
             Services();
@@ -144,6 +144,20 @@ namespace Game.Tests
                 Assert.Equal(new[] { "OutOfCoin", "NoVideo" }, scenes.Loaded);
                 Assert.Equal(coins, G.ProfileService.Coin);
 
+                // A video closed before its end pays nothing.
+                GoogleMobileAds.Api.RewardBasedVideoAd.ClosedEarly = true;
+                try
+                {
+                    Click(popup.WatchAdBtn);
+                }
+                finally
+                {
+                    GoogleMobileAds.Api.RewardBasedVideoAd.ClosedEarly = false;
+                }
+                Assert.Equal(coins, G.ProfileService.Coin);
+                Assert.Equal(breaks, G.ProfileService.GetAchievementUnit(AchievementID.COMMERCIAL_BREAK));
+
+                AdManager.Instance.LoadRewardedAd();
                 Click(popup.WatchAdBtn);
                 int paid = G.ProfileService.Coin - coins;
                 Assert.InRange(paid, 16, 23);

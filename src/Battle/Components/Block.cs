@@ -107,6 +107,7 @@ namespace Battle.Components
             {
                 return;
             }
+            _isRemoved = true;
 
             if (OnDestroy != null)
             {

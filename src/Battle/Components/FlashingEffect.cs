@@ -37,9 +37,13 @@ namespace Battle.Components
 
 		void flashing()
 		{
+			// A blink stopped in its white phase gives the sprite its colour back first, so
+			// _lastColor is not captured while the sprite is still white.
+			if (_corPlayHitColor != null && _spriteRenderer.color.Equals(Color.white))
+			{
+				_spriteRenderer.color = _lastColor;
+			}
 			stopCurrentCoroutine();
-			// Any running blink is stopped first so _lastColor is not captured while the sprite is
-			// already white.
 			_corPlayHitColor = StartCoroutine(BlinkHelper.BlinkFull(1, 0.05f,blinker));
 		}
 

@@ -31,11 +31,13 @@ namespace Battle.Components
 		}
 
 		/// <summary>
-		/// Colour is reset because the coin and ball popups tint the shared renderer.
+		/// Colour is reset because the coin and ball popups tint the shared renderer, and the sub
+		/// item's fade is undone.
 		/// </summary>
 		public void OnRecycle()
 		{
 			_spriteRenderer.color = Color.white;
+			_subItem.color = new Color(_subItem.color.r, _subItem.color.g, _subItem.color.b, 1f);
 		}
 
 		/// <summary>

@@ -163,6 +163,9 @@ namespace Battle.Constellation
             }
             else
             {
+                // The spent hits leave the saved count here too, as SetCurrentConstellation does
+                // above, so they don't carry into the next constellation.
+                currentConstellation.CurrentHit = _currentHitCount;
                 unlockLastStar();
             }
             // Reached for both branches, so the last star is also tracked, with a 1-based star

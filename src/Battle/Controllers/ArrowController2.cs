@@ -108,6 +108,11 @@ namespace Battle.Controllers
                     firstTransparentLinePoint = Vector2.Lerp(startPosition, hit.point, firstDistance/lastDistance);
                     lastTransparentLinePoint = hit.point;
                 }
+                else
+                {
+                    // No border within reach: the marker goes to the preview's end.
+                    hit.point = lastTransparentLinePoint;
+                }
 
               
 

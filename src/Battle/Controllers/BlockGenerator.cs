@@ -859,7 +859,7 @@ namespace Battle.Controllers
                     case 2:
                         rowData[i] = new BlockData()
                         {
-                            Type = C.Items[XRandom.Range(0, C.Items.Count)],
+                            Type = C.Items[RandomHelper.WeightedChoice(itemBlockWeights)],
                             Value = 0
                         };
                         break;

@@ -186,9 +186,9 @@ namespace Battle.Controllers
 
         /// <summary>
         /// Clamps the aim so it never points flatter than about 11 degrees above horizontal.
-        /// Example: dir (1, 0) normalizes to (1, 0); y becomes 1 * 0.19 / 1 = 0.19, giving (1,
-        /// 0.19). Only y is changed and the length is not normalized. A pure downward dir has
-        /// normalized x of 0, which makes the division yield infinity or NaN.
+        /// Example: dir (1, 0) has length 1, so y becomes 1 * 0.19 = 0.19, giving (1, 0.19). Only
+        /// y is changed and the length is not normalized. A pure downward dir becomes straight up,
+        /// and no dir at all stays (0, 0).
         /// </summary>
         private Vector2 normalizeArrowDir(Vector2 dir)
         {
@@ -197,7 +197,7 @@ namespace Battle.Controllers
             var y = dir.y;
             if (normalizedDir.y <= 0.19f)
             {
-                y = x * 0.19f / normalizedDir.x;
+                y = dir.magnitude * 0.19f;
             }
             return new Vector2(x, y);
         }
@@ -305,7 +305,10 @@ namespace Battle.Controllers
 
         private void touchCanceled(Vector3 position)
         {
+            // Ends the aim as a release does, without a shot.
+            _halfCircleAroundPlayer.gameObject.SetActive(false);
             Arrow.Hide();
+            _isAiming = false;
         }
     }
 }

@@ -181,7 +181,7 @@ namespace Battle.Controllers
             var y = dir.y;
             if (normalizedDir.y <= 0.19f)
             {
-                y = x * 0.19f / normalizedDir.x;
+                y = dir.magnitude * 0.19f;
             }
             return new Vector2(x, y);
         }
@@ -315,6 +315,7 @@ namespace Battle.Controllers
         {
             _halfCircleAroundPlayer.gameObject.SetActive(false);
             this.ArrowController.Hide();
+            _isAiming = false;
         }
     }
 }

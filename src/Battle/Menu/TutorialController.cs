@@ -19,6 +19,8 @@ namespace Battle.Menu
         [SerializeField] Image _hand;
 
         Sequence _textMoveLeftRightSeq;
+        Sequence _handSeq;
+        Sequence _releaseToShootSeq;
 
         float _startX;
         const float DeltaX = 450f;
@@ -61,10 +63,9 @@ namespace Battle.Menu
                 .SetLoops(-1);
             _arrow.gameObject.SetActive(true);
             _hand.gameObject.SetActive(true);
-            var seq = DOTween.Sequence();
-            // Loops forever and is not stored, so ShowTextReleaseToShoot can only hide the hand,
-            // not stop this tween.
-            seq.Append(_hand.rectTransform.DOAnchorPosX(_startX + DeltaX, 1.0f, false)).
+            // Loops forever; ShowTextReleaseToShoot and HideTutorial stop it with the hand.
+            _handSeq = DOTween.Sequence();
+            _handSeq.Append(_hand.rectTransform.DOAnchorPosX(_startX + DeltaX, 1.0f, false)).
                 Append(_hand.rectTransform.DOAnchorPosX(_startX, 1.0f, false)).SetLoops(-1);
 
             // Arms the release hint so it appears once, on the first long drag after this hint.
@@ -85,14 +86,14 @@ namespace Battle.Menu
             _needShowReleaseToShoot = false;
             _arrow.gameObject.SetActive(false);
             _hand.gameObject.SetActive(false);
-            // Stops the looping fade before the text is hidden; only this sequence is kept for
-            // killing.
+            // Stops the looping fade and hand before they are hidden.
             _textMoveLeftRightSeq.Kill();
+            _handSeq.Kill();
             _moveLeftRightAim.gameObject.SetActive(false);
             _releaseToShoot.gameObject.SetActive(true);
 
-            var seq = DOTween.Sequence();
-            seq
+            _releaseToShootSeq = DOTween.Sequence();
+            _releaseToShootSeq
             .Append(_releaseToShoot.DOFade(0f, 1f))
             .Append(_releaseToShoot.DOFade(1f, 1f))
             .SetLoops(-1);
@@ -103,6 +104,16 @@ namespace Battle.Menu
         /// </summary>
         public void HideTutorial()
         {
+            // The hints' loops stop with them.
+            if (_textMoveLeftRightSeq != null)
+            {
+                _textMoveLeftRightSeq.Kill();
+                _handSeq.Kill();
+            }
+            if (_releaseToShootSeq != null)
+            {
+                _releaseToShootSeq.Kill();
+            }
             this.gameObject.SetActive(false);
             onPassTutorial();
         }

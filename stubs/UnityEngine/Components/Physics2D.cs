@@ -39,7 +39,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; }
-        public Vector2 point { get; }
+        public Vector2 point { get; set; }
         public Vector2 normal { get; }
         public Vector2 centroid { get; }
     }
