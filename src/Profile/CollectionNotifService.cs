@@ -36,7 +36,8 @@ namespace Profile
                 return 0;
             }
 
-            // -1 counts every id. Any other value counts only ids whose BallData type equals it.
+            // -1 counts every id. Any other value counts only ids whose BallData type equals it;
+            // an id with no BallData is skipped.
             if (type == -1)
             {
                 return _listNewBall.Count;
@@ -53,10 +54,6 @@ namespace Profile
                         {
                             count++;
                         }
-                    } else {
-                        // An id with no BallData makes typed counting throw instead of skipping
-                        // it.
-                        throw new System.InvalidOperationException();
                     }
                 }
                 return count;

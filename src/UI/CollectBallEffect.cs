@@ -48,10 +48,9 @@ namespace UI {
                         onCompleteCB();
                     isCompleted = true;
                 } else {
-                    // The step has a fixed length of 20 × deltaTime, so the transitionTime
-                    // argument has no effect. It can overshoot when a frame step is longer than
-                    // 0.5 units.
-                    particleSystem.transform.position += velocity * (targetPosition - particleSystem.transform.position).normalized * Time.deltaTime;
+                    // The step is 20 × deltaTime, so the transitionTime argument has no effect. It
+                    // is cut to the distance left, so it stops at the target instead of passing it.
+                    particleSystem.transform.position += Mathf.Min(velocity * Time.deltaTime, dis) * (targetPosition - particleSystem.transform.position).normalized;
                 }
             } else if (!particleSystem.isPlaying) {
                 Assets.Destroy(gameObject);

@@ -59,7 +59,7 @@ namespace UI
 
             var main = this.particleSystem.main;
             main.maxParticles = amount;
-            if (amount > 0)
+            if (amount >= 0)
             {
                 this.particles = new ParticleSystem.Particle[amount];
             }
@@ -97,9 +97,9 @@ namespace UI
                         else
                         {
                             // At 20 units/s and 60 fps a particle moves about 0.33 units per
-                            // frame. That is less than the 0.5 stop radius, so it lands inside the
-                            // radius instead of stepping past it.
-                            this.particles[i].position = this.particles[i].position + this.velocity * ((this.targetPosition - particles[i].position).normalized) * Time.deltaTime;
+                            // frame. The step is cut to the distance left, so even a long frame
+                            // lands it on the target instead of stepping past it.
+                            this.particles[i].position = this.particles[i].position + Mathf.Min(this.velocity * Time.deltaTime, distance) * ((this.targetPosition - particles[i].position).normalized);
                         }
                     }
 

@@ -1,5 +1,7 @@
 using System;
 using Data.Achievement;
+using Data.Collection;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -37,6 +39,30 @@ namespace Game.Tests
             Assert.Equal(42, G.ProfileService.BestLevel);
             Assert.True(G.ProfileService.IsBallCollected(ball));
             Assert.Equal(7, G.ProfileService.GetAchievementUnit(AchievementID.BLOCK_MINATOR));
+        }
+
+        [Fact]
+        public void TheTypedNewBallCountSkipsASavedIdWithNoBallData()
+        {
+            World.FreshWithData();
+            G.CollectionNotif.AddNewBall("ball_no_longer_in_data");
+            G.CollectionNotif.AddNewBall("ball_common_basic_2");
+            G.Reload();
+
+            Assert.Equal(1, G.CollectionNotif.GetNumNewBall((int)BallType.COMMON));
+        }
+
+        [Fact]
+        public void TheBallEffectOnLongFramesReachesItsTargetRunsItsCallbackAndIsRemoved()
+        {
+            World.Fresh();
+            var effect = Scenes.Build<UI.CollectBallEffect>();
+            bool done = false;
+            // 0.06 s frames step 1.2 units, more than twice the 0.5 stop distance.
+            effect.StartAnim(new Vector3(1.8f, 0f, 0f), Vector3.zero, 2f, () => done = true);
+
+            Assert.True(PlayerLoop.RunUntil(() => effect == null, 200, 0.06f), "the effect is still there");
+            Assert.True(done);
         }
     }
 }
