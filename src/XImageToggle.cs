@@ -48,14 +48,17 @@ public class XImageToggle : MonoBehaviour
     public bool IsOn
     {
         get { return _isOn; }
-        // Calls onChange directly and also sets the Toggle. If the Toggle's value actually
-        // changes, its onValueChanged calls onChange as well, so subscribers can be notified
-        // twice.
+        // Sets the Toggle. If its value actually changes, its onValueChanged calls onChange;
+        // otherwise onChange is called directly, so subscribers are notified once.
         set 
         { 
+            bool changed = _toggle.isOn != value;
             _isOn = value; 
             _toggle.isOn = _isOn; 
-            onChange(_isOn); 
+            if (!changed)
+            {
+                onChange(_isOn);
+            }
         }
     }
 

@@ -202,7 +202,7 @@ namespace Data
         {
             public const string HoldToAnim = "TAP TO START";
             public const string HoldToResume = "TAP TO RESUME";
-            public const string WarningLostData = "Your current game will be cleared, all items will \u0003not be saved";
+            public const string WarningLostData = "Your current game will be cleared, all items will not be saved";
             public const string WarningLostSaveGame = "Choosing new ball will delete your current save game. " +
                 "Do you wish to continue?";
 

@@ -64,10 +64,10 @@ namespace Profile
             // Written encrypted. parseGameData must decrypt with the same EncryptionUtil before
             // deserializing.
             json = EncryptionUtil.Encrypt(json);
-            StreamWriter writer;
-            writer = File.CreateText(DataPaths.GameData);
-            writer.Write(json);
-            writer.Close();
+            using (StreamWriter writer = File.CreateText(DataPaths.GameData))
+            {
+                writer.Write(json);
+            }
         }
 
         /// <summary>

@@ -128,9 +128,10 @@ namespace Profile
 
             // CreateText truncates an existing file, so an exception mid-write can leave a partial
             // profile.
-            StreamWriter writer = System.IO.File.CreateText(C.DataPaths.Profile);
-            writer.Write(jsonBalls);
-            writer.Close();
+            using (StreamWriter writer = System.IO.File.CreateText(C.DataPaths.Profile))
+            {
+                writer.Write(jsonBalls);
+            }
         }
 
         public void Save()

@@ -25,7 +25,7 @@ namespace Profile {
 		}
 
 		public override int GetHashCode() {
-			return BallId.GetHashCode();
+			return BallId != null ? BallId.GetHashCode() : 0;
 		}
 
 		public bool Equals(UserBall other) {
