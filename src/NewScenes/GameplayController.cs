@@ -391,7 +391,7 @@ namespace NewScenes
                 _isShowingWarningDialog = true;
                 SceneManager.View("YesNoDialog", false, true, new YesNoDialog.YesNoDialogData
                 {
-                    Content = "Your current game will be cleared, all items will \u0003not be saved",
+                    Content = "Your current game will be cleared, all items will not be saved",
                     Title = "ARE YOU SURE?",
                     OnShown = ctrl =>
                     {

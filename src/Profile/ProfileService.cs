@@ -502,7 +502,7 @@ namespace Profile
         {
             get
             {
-                // Grows 820 per constellation step from a base of 1700: index -1 gives 2340, index
+                // Grows 820 per constellation step from a base of 1700: index -1 gives 2520, index
                 // 0 gives 3340.
                 return (this._profileData.CurrentConstellation.CurrentIndex + 2) * 820 + 1700;
             }
