@@ -302,6 +302,38 @@ namespace Game.Tests
             Assert.Equal(newBest, G.ProfileService.BestLevel);
         }
 
+        [Fact]
+        public void TheFirstGiftsCloseTappedTwiceBeforeItsCoinsLandGivesTheCoinsAndGameOverOnce()
+        {
+            World.FreshWithData();
+            Sound();
+            int received = 0, gameOvers = 0;
+            FirstGiftController gift = null;
+            // The coin effect is a template, not live in the scene.
+            using (new SceneWatch().Build("FirstGift", () => gift = Build<FirstGiftController>(g =>
+            {
+                var template = Child(g.gameObject, "templates");
+                template.SetActive(false);
+                g.CoinEffect = Child(template, "coin effect").AddComponent<global::UI.CollectCoinEffect>();
+                Fill(g.CoinEffect);
+            })))
+            {
+                ALNOVIK.SceneManager.View("FirstGift", false, true, new FirstGiftController.FirstGiftData
+                {
+                    OnReceivedCoin = () => received++,
+                    OnShowGameOver = () => gameOvers++
+                });
+            }
+            Assert.True(PlayerLoop.RunUntil(() => G.ProfileService.Coin == 150, 600), "the gift was not shown");
+
+            gift.Close.onClick.Invoke();
+            gift.Close.onClick.Invoke();
+            Assert.True(PlayerLoop.RunUntil(() => gameOvers > 0, 600), "the coins did not land");
+            PlayerLoop.RunUntil(() => gameOvers > 1, 600);
+            Assert.Equal(1, received);
+            Assert.Equal(1, gameOvers);
+        }
+
         [Theory]
         [InlineData("Gameplay")]
         [InlineData("Gameplay2")]
