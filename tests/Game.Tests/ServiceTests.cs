@@ -97,6 +97,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AdManagerFailsTheAdLoadsWithoutThrowingWhenTheMediationGivesANetworkARatioButNoUnits()
+        {
+            World.Fresh();
+            const string mediation = @"{ ""adnetwork_nonincentive"": [ { ""ad_host"": ""admob"", ""ad_ratio"": 100, ""ad_banners"": [] } ],
+                ""adnetwork_incentive"": [ { ""ad_host"": ""admob"", ""ad_ratio"": 100 } ] }";
+            using (var server = new LocalServer(mediation))
+            {
+                Make<AdManager>("AdManager").UpdateAdsData(server.Url, null, null, "config-video");
+                PlayerPrefs.Save();
+                PlayerLoop.Reset();
+                Make<AdManager>("AdManager");
+
+                // Once the mediation has arrived, each ad fails to load for want of a unit, and nothing throws.
+                Assert.True(Until(() => LoadRewardedAds(1).Count == 0));
+                Assert.False(AdManager.Instance.IsRewardedAdLoaded());
+                AdManager.Instance.LoadBanner();
+                AdManager.Instance.LoadInterstitial();
+                Assert.False(AdManager.Instance.IsInterstitialLoaded());
+            }
+        }
+
+        [Fact]
         public void ShopWatchVideoPaysAndSavesTheWatchAdCoinsWhenTheRewardedAdCompletes()
         {
             World.FreshWithData();

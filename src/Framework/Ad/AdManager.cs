@@ -554,7 +554,7 @@ namespace Framework.Ad
         }
         string getBannerId(IAdType adType){
             var n = getAdNetwork(adType);
-            if(n == null) return string.Empty;
+            if(n == null || n.ad_banners == null) return string.Empty;
             var policies = new Dictionary<string,int>();
             foreach(var adUnit in n.ad_banners){
                 if(adUnit.ad_unit_ratio > 0) {
@@ -566,7 +566,7 @@ namespace Framework.Ad
         }
         string getInterstitialId(IAdType adType){
             var n = getAdNetwork(adType);
-            if(n == null) return string.Empty;
+            if(n == null || n.ad_interstitials == null) return string.Empty;
             var policies = new Dictionary<string,int>();
             foreach(var adUnit in n.ad_interstitials){
                 if(adUnit.ad_unit_ratio > 0) {
@@ -578,7 +578,7 @@ namespace Framework.Ad
         }
         string getRewardedId(IAdType adType){
             var n = getAdNetwork(adType);
-            if(n == null) return string.Empty;
+            if(n == null || n.ad_video_list == null) return string.Empty;
             var policies = new Dictionary<string,int>();
             foreach(var adUnit in n.ad_video_list){
                 if(adUnit.ad_unit_ratio > 0) {
