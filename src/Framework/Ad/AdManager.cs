@@ -226,7 +226,9 @@ namespace Framework.Ad
             }
 
             string confDataName = "iOSAdConfigurationData";
+#if !UNITY_IOS
             confDataName = "androidAdConfigurationData";
+#endif
 
             data = Resources.Load<AdConfigurationData>(confDataName);
             return data;
