@@ -60,6 +60,7 @@ namespace Framework.Ad
             else if (instance != this)
             {
                 Destroy(gameObject);
+                return;
             }
             StartCoroutine(updateRemoteURL());
         }
