@@ -196,6 +196,7 @@ namespace Framework.Ad
         {
             configurationData = configData;
             adNetworks = getDefaultNetworks();
+            refreshProportion();
             if (forceSave)
             {
                 string jsonString = configurationData.ToJsonString();
