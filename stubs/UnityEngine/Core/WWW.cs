@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient s_Client = new HttpClient();
         private readonly Task<string[]> m_Request;   // { text, error }
@@ -51,6 +51,11 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !isDone; }
+        }
+
+        // Nothing to release: the response is disposed once it has been read.
+        public void Dispose()
+        {
         }
     }
 }
