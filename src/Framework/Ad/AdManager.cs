@@ -60,6 +60,7 @@ namespace Framework.Ad
             else if (instance != this)
             {
                 Destroy(gameObject);
+                return;
             }
             StartCoroutine(updateRemoteURL());
         }
@@ -195,6 +196,7 @@ namespace Framework.Ad
         {
             configurationData = configData;
             adNetworks = getDefaultNetworks();
+            refreshProportion();
             if (forceSave)
             {
                 string jsonString = configurationData.ToJsonString();
@@ -226,7 +228,9 @@ namespace Framework.Ad
             }
 
             string confDataName = "iOSAdConfigurationData";
+#if !UNITY_IOS
             confDataName = "androidAdConfigurationData";
+#endif
 
             data = Resources.Load<AdConfigurationData>(confDataName);
             return data;
@@ -464,20 +468,22 @@ namespace Framework.Ad
         #region REMOTE_CONFIG
         IEnumerator updateRemoteURL()
         {
-            WWW www = new WWW(configurationData.Remote_URL);
-            while(!www.isDone){
-                yield return null;
-            }
+            using (WWW www = new WWW(configurationData.Remote_URL))
+            {
+                while(!www.isDone){
+                    yield return null;
+                }
 
-            if(String.IsNullOrEmpty(www.error)) 
-            { 
-                string data = www.text;
-                if(!String.IsNullOrEmpty(data)){
-                    Dictionary<string,object> obj = (Dictionary<string,object>) Json.Deserialize(data);
-                    AdMediationData mediationData = AdMediationData.FromJson(obj);
-                    if(mediationData != null){
-                        adNetworks = mediationData.MergeNetworkData();
-                        refreshProportion(adNetworks);
+                if(String.IsNullOrEmpty(www.error)) 
+                { 
+                    string data = www.text;
+                    if(!String.IsNullOrEmpty(data)){
+                        Dictionary<string,object> obj = (Dictionary<string,object>) Json.Deserialize(data);
+                        AdMediationData mediationData = AdMediationData.FromJson(obj);
+                        if(mediationData != null){
+                            adNetworks = mediationData.MergeNetworkData();
+                            refreshProportion(adNetworks);
+                        }
                     }
                 }
             }
@@ -554,7 +560,7 @@ namespace Framework.Ad
         }
         string getBannerId(IAdType adType){
             var n = getAdNetwork(adType);
-            if(n == null) return string.Empty;
+            if(n == null || n.ad_banners == null) return string.Empty;
             var policies = new Dictionary<string,int>();
             foreach(var adUnit in n.ad_banners){
                 if(adUnit.ad_unit_ratio > 0) {
@@ -566,7 +572,7 @@ namespace Framework.Ad
         }
         string getInterstitialId(IAdType adType){
             var n = getAdNetwork(adType);
-            if(n == null) return string.Empty;
+            if(n == null || n.ad_interstitials == null) return string.Empty;
             var policies = new Dictionary<string,int>();
             foreach(var adUnit in n.ad_interstitials){
                 if(adUnit.ad_unit_ratio > 0) {
@@ -578,7 +584,7 @@ namespace Framework.Ad
         }
         string getRewardedId(IAdType adType){
             var n = getAdNetwork(adType);
-            if(n == null) return string.Empty;
+            if(n == null || n.ad_video_list == null) return string.Empty;
             var policies = new Dictionary<string,int>();
             foreach(var adUnit in n.ad_video_list){
                 if(adUnit.ad_unit_ratio > 0) {
