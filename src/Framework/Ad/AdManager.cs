@@ -468,25 +468,25 @@ namespace Framework.Ad
         #region REMOTE_CONFIG
         IEnumerator updateRemoteURL()
         {
-            using (WWW www = new WWW(configurationData.Remote_URL))
-            {
-                while(!www.isDone){
-                    yield return null;
-                }
+            WWW www = new WWW(configurationData.Remote_URL);
+            while(!www.isDone){
+                yield return null;
+            }
 
-                if(String.IsNullOrEmpty(www.error)) 
-                { 
-                    string data = www.text;
-                    if(!String.IsNullOrEmpty(data)){
-                        Dictionary<string,object> obj = (Dictionary<string,object>) Json.Deserialize(data);
-                        AdMediationData mediationData = AdMediationData.FromJson(obj);
-                        if(mediationData != null){
-                            adNetworks = mediationData.MergeNetworkData();
-                            refreshProportion(adNetworks);
-                        }
+            if(String.IsNullOrEmpty(www.error)) 
+            { 
+                string data = www.text;
+                if(!String.IsNullOrEmpty(data)){
+                    Dictionary<string,object> obj = (Dictionary<string,object>) Json.Deserialize(data);
+                    AdMediationData mediationData = AdMediationData.FromJson(obj);
+                    if(mediationData != null){
+                        adNetworks = mediationData.MergeNetworkData();
+                        refreshProportion(adNetworks);
                     }
                 }
             }
+            // The request is released once its answer has been read.
+            www.Dispose();
         }
 
         void refreshProportion(List<AdNetworkData> networks){
