@@ -80,11 +80,7 @@ namespace Game.Tests
                                      { ""ad_unit_id"": ""video-off"", ""ad_unit_ratio"": 0 } ] } ] }";
             using (var server = new LocalServer(mediation))
             {
-                // The URL comes as the remote config gives it, and is read at the next start.
-                Make<AdManager>("AdManager").UpdateAdsData(server.Url, null, null, "config-video");
-                PlayerPrefs.Save();
-                PlayerLoop.Reset();
-                Make<AdManager>("AdManager");
+                StartWithMediationUrl(server.Url);
 
                 // Until the mediation has arrived, the configured unit is used.
                 Assert.True(Until(() => LoadRewardedAds(1)[0] != "config-video"));
@@ -104,10 +100,7 @@ namespace Game.Tests
                 ""adnetwork_incentive"": [ { ""ad_host"": ""admob"", ""ad_ratio"": 100 } ] }";
             using (var server = new LocalServer(mediation))
             {
-                Make<AdManager>("AdManager").UpdateAdsData(server.Url, null, null, "config-video");
-                PlayerPrefs.Save();
-                PlayerLoop.Reset();
-                Make<AdManager>("AdManager");
+                StartWithMediationUrl(server.Url);
 
                 // Once the mediation has arrived, each ad fails to load for want of a unit, and nothing throws.
                 Assert.True(Until(() => LoadRewardedAds(1).Count == 0));
@@ -443,6 +436,18 @@ namespace Game.Tests
                 Thread.Sleep(2);
             }
             return true;
+        }
+
+        /// <summary>
+        /// The remote config gives AdManager the mediation URL (with "config-video" as the
+        /// rewarded unit), and the next start's AdManager reads it.
+        /// </summary>
+        private static void StartWithMediationUrl(string url)
+        {
+            Make<AdManager>("AdManager").UpdateAdsData(url, null, null, "config-video");
+            PlayerPrefs.Save();
+            PlayerLoop.Reset();
+            Make<AdManager>("AdManager");
         }
 
         /// <summary>Loads that many rewarded ads and gives the ad unit each one loaded.</summary>
