@@ -33,10 +33,10 @@ namespace UI.Logic {
                 }
             }
 
-            presenterReady2();
+            afterPresenterReady();
         }
 
-        protected virtual void presenterReady2() {
+        protected virtual void afterPresenterReady() {
 
         }
 

@@ -83,12 +83,12 @@ namespace UI.Presenters
             {
                 GameObjectFactory.Destroy(item);
             }
-            removeItem2(itemLogic);
+            afterRemoveItem(itemLogic);
             // Destroy is deferred, so item.gameObject is still accessible to listeners here.
             notifyItemRemoved(itemLogic, item.gameObject);
 
         }
-        protected virtual void removeItem2(L itemLogic)
+        protected virtual void afterRemoveItem(L itemLogic)
         {
 
         }
