@@ -163,7 +163,7 @@ namespace Profile {
 	    public CurrentConstellation(){
             Id = 0;
 		    Name = Battle.Constellation.ConstellationType.ARIES.ToString();
-		    // -1 means no star of the constellation reached yet; MaxHpToUnlock gives 2340 for it.
+		    // -1 means no star of the constellation reached yet; MaxHpToUnlock gives 2520 for it.
 		    CurrentIndex = -1;
 		    CurrentHit = 0;
             TotalHit = 0;

@@ -504,7 +504,7 @@ namespace Profile
             {
                 // Grows 820 per constellation step from a base of 1700: index -1 gives 2520, index
                 // 0 gives 3340.
-                return (this._profileData.CurrentConstellation.CurrentIndex + 2) * 820 + 1700;
+                return (this._profileData.CurrentConstellation.CurrentIndex + 2) * C.ConstellationDeltaHp + C.ConstellationBaseHp;
             }
         }
 
