@@ -22,7 +22,7 @@ public class ButtonBuyBall : MonoBehaviour {
 	/// The coin price label is always set to 200 when the object starts.
 	/// </summary>
 	void Start () {
-        _coinValue.text = 200.ToString();
+        _coinValue.text = Data.C.BallCost.ToString();
         
     }
 	

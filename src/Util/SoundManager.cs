@@ -40,9 +40,9 @@ namespace Util {
                 _isEnableSoundEffect = value;
                 PlayerPrefs.SetInt("sound_effect", _isEnableSoundEffect ? 1 : 0);
                 PlayerPrefs.Save();
-                _sfxAudioSource.volume = _isEnableSoundEffect ? 0.5f : 0;
+                _sfxAudioSource.volume = _isEnableSoundEffect ? Data.C.MaxSoundFxVolume : 0;
                 foreach (AudioSource audioSource in _sfxRegularAudioSources) {
-                    audioSource.volume = _isEnableSoundEffect ? 0.5f : 0;
+                    audioSource.volume = _isEnableSoundEffect ? Data.C.MaxSoundFxVolume : 0;
                 }
             }
             get {
@@ -55,7 +55,7 @@ namespace Util {
                 _isEnableMusicBg = value;
                 PlayerPrefs.SetInt("music_background", _isEnableMusicBg ? 1 : 0);
                 PlayerPrefs.Save();
-                _bgAudioSource.volume = _isEnableMusicBg ? 0.5f : 0;
+                _bgAudioSource.volume = _isEnableMusicBg ? Data.C.MaxSoundBgVolume : 0;
             }
             get {
                 return _isEnableMusicBg;
