@@ -54,14 +54,14 @@ namespace UI.Logic.Achievement {
             if (Item.AchievementId == AchievementID.ALL_THIS_TIME) {
                 // This achievement is stored in seconds and shown in whole minutes, using integer
                 // division. A value of 125 with a target of 600 shows "2/10".
-                ProcessText.Value = string.Format("<size=50>{0}</size>/<size=35>{1}</size>", (value / 60).ToString(), (estTargetValue / 60).ToString());
+                ProcessText.Value = string.Format(Data.C.MessageText.ACHIEVEMENT_PROCESS, (value / 60).ToString(), (estTargetValue / 60).ToString());
             } else {
-                ProcessText.Value = string.Format("<size=50>{0}</size>/<size=35>{1}</size>", value.ToString(), estTargetValue.ToString());
+                ProcessText.Value = string.Format(Data.C.MessageText.ACHIEVEMENT_PROCESS, value.ToString(), estTargetValue.ToString());
             }
 
             // A zero target shows an empty bar instead of dividing by zero. Values above 1 are
             // clamped by the bar.
-            Processbar.SetValue(estTargetValue > 0 ? (float)value / (float)estTargetValue : 0);
+            Processbar.SetValue(estTargetValue > 0 ? (float)value / estTargetValue : 0);
 
             if (OnSetUnlockedIndex != null) {
                 OnSetUnlockedIndex(unlockedSubAchievementIndex, Item.ListSubAchievement.Count);
