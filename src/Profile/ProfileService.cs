@@ -71,8 +71,8 @@ namespace Profile
             if (System.IO.File.Exists(C.DataPaths.Profile))
             {
                 isFirst = false;
-                var Profile = System.IO.File.ReadAllText(C.DataPaths.Profile);
-                parseProfile(Profile);
+                var profileJson = System.IO.File.ReadAllText(C.DataPaths.Profile);
+                parseProfile(profileJson);
             }
             else
             {
@@ -123,14 +123,14 @@ namespace Profile
         /// </summary>
         private void save()
         {
-            string jsonBalls = JsonConvert.SerializeObject(this._profileData);
-            jsonBalls = EncryptionUtil.Encrypt(jsonBalls);
+            string json = JsonConvert.SerializeObject(this._profileData);
+            json = EncryptionUtil.Encrypt(json);
 
             // CreateText truncates an existing file, so an exception mid-write can leave a partial
             // profile.
             using (StreamWriter writer = System.IO.File.CreateText(C.DataPaths.Profile))
             {
-                writer.Write(jsonBalls);
+                writer.Write(json);
             }
         }
 
@@ -341,15 +341,15 @@ namespace Profile
         /// Claims only the tier after UnlockedIndex, and only when the caller's index matches the
         /// stored one, so a repeated call with a stale index pays nothing.
         /// </summary>
-        public void ClaimAchievementReward(int achievementId, int UnlockedIndex)
+        public void ClaimAchievementReward(int achievementId, int unlockedIndex)
         {
-            int _achievementLength = this._profileData.ListUserAchievement.Count;
-            for (int index = 0; index < _achievementLength; index++)
+            int achievementLength = this._profileData.ListUserAchievement.Count;
+            for (int index = 0; index < achievementLength; index++)
             {
                 if (this._profileData.ListUserAchievement[index].Id == achievementId &&
-                    UnlockedIndex == this._profileData.ListUserAchievement[index].UnlockedIndex)
+                    unlockedIndex == this._profileData.ListUserAchievement[index].UnlockedIndex)
                 {
-                    int nextIndex = UnlockedIndex + 1;
+                    int nextIndex = unlockedIndex + 1;
                     // Throws if nextIndex exceeds the tier list or the id has no entry in the data
                     // center.
                     int coinReward = G.DataCenter.ListAchievementData[achievementId].ListSubAchievement[nextIndex].CoinsReward;
@@ -364,7 +364,7 @@ namespace Profile
                         eventParams[TrackingManager.ParameterName.CONTENT_TYPE] = "Achievement";
                         // The reported content id carries the previous index, not the newly
                         // unlocked one.
-                        eventParams[TrackingManager.ParameterName.CONTENT_ID] = string.Format("{0}_{1}", achievement.ToString(), UnlockedIndex);
+                        eventParams[TrackingManager.ParameterName.CONTENT_ID] = string.Format("{0}_{1}", achievement.ToString(), unlockedIndex);
                         eventParams[TrackingManager.ParameterName.VALUE_TO_SUM] = coinReward;
                         
                         TrackingManager.TrackEvent(TrackingManager.EventType.earn_credits, eventParams, null);
@@ -407,16 +407,16 @@ namespace Profile
 		private int getNotClaimedAchievement()
         {
             int count = 0;
-            var DataCenerAchievement = G.DataCenter.ListAchievementData;
+            var achievementData = G.DataCenter.ListAchievementData;
             foreach (var achievement in this._profileData.ListUserAchievement)
             {
                 int index = achievement.UnlockedIndex;
-                int estUnit = achievement.CurrentUnit;
+                int currentUnit = achievement.CurrentUnit;
                 int id = achievement.Id;
                 // Achievements with every tier claimed are skipped.
-                if (index < DataCenerAchievement[id].ListSubAchievement.Count - 1)
+                if (index < achievementData[id].ListSubAchievement.Count - 1)
                 {
-                    if (DataCenerAchievement[id].ListSubAchievement[index + 1].EstUnit <= estUnit)
+                    if (achievementData[id].ListSubAchievement[index + 1].EstUnit <= currentUnit)
                     {
                         count++;
                     }
@@ -514,8 +514,7 @@ namespace Profile
 
         public IList<BallData> GetAllBalls()
         {
-			IList<BallData> Balls = G.DataCenter.Balls;
-            return Balls;
+            return G.DataCenter.Balls;
         }
 
         // number of balls that match the ball type
