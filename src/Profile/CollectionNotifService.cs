@@ -101,8 +101,8 @@ namespace Profile
 
         public void RemoveNewBall(string id)
         {
-            var res = _listNewBall.Remove(id);
-            if (res)
+            var removed = _listNewBall.Remove(id);
+            if (removed)
             {
                 save();
             }            

@@ -45,8 +45,7 @@ namespace Profile
         private void save()
         {
             string json = JsonConvert.SerializeObject(_data);
-            StreamWriter writer;
-            writer = File.CreateText(DataPaths.GachaSession);
+            StreamWriter writer = File.CreateText(DataPaths.GachaSession);
             writer.Write(json);
             writer.Close();
         }

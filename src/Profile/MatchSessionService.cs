@@ -14,14 +14,14 @@ namespace Profile {
 			// applied to it.
 			if (!File.Exists(Data.C.DataPaths.MatchSession)) {
 				_data = new MatchSessionData();
-				var text = JsonConvert.SerializeObject(_data);
+				var json = JsonConvert.SerializeObject(_data);
 				var writer = File.CreateText(Data.C.DataPaths.MatchSession);
-				writer.Write(text);
+				writer.Write(json);
 				writer.Close();
 			}
 			else {
-				var text = File.ReadAllText(Data.C.DataPaths.MatchSession);
-				_data = JsonConvert.DeserializeObject<MatchSessionData>(text);
+				var json = File.ReadAllText(Data.C.DataPaths.MatchSession);
+				_data = JsonConvert.DeserializeObject<MatchSessionData>(json);
 			}
 
 			// This check runs on every load, so a file from an earlier run also gets the no-backup
@@ -64,9 +64,9 @@ namespace Profile {
 		}
 
 		void save() {
-			var text = JsonConvert.SerializeObject(_data);
+			var json = JsonConvert.SerializeObject(_data);
 			var writer = File.CreateText(Data.C.DataPaths.MatchSession);
-			writer.Write(text);
+			writer.Write(json);
 			writer.Close();
 		}
 	}

@@ -72,27 +72,27 @@ namespace Profile {
             JArray arrAchievement = obj.SelectToken("ListUserAchievement") as JArray;
             if (arrAchievement != null) {
                 foreach (JToken child in arrAchievement) {
-                    Achievement.UserAchievement sa = new Achievement.UserAchievement();
+                    Achievement.UserAchievement achievement = new Achievement.UserAchievement();
                     JToken currentUnit = child.SelectToken("CurrentUnit");
                     if (currentUnit != null) {
-						sa.CurrentUnit = (int)currentUnit;
+						achievement.CurrentUnit = (int)currentUnit;
 					}
 
                     JToken id = child.SelectToken("Id");
                     if (id != null) {
-						sa.Id = (int)id;
+						achievement.Id = (int)id;
 					}
 
                     JToken name = child.SelectToken("Name");
                     if (name != null) {
-						sa.Name = (string) name;
+						achievement.Name = (string) name;
 					}
 
                     JToken unlockedIndex = child.SelectToken("UnlockedIndex");
                     if (unlockedIndex != null) {
-						sa.UnlockedIndex = (int)unlockedIndex;
+						achievement.UnlockedIndex = (int)unlockedIndex;
 					}
-					this.ListUserAchievement.Add(sa);
+					this.ListUserAchievement.Add(achievement);
 				}
             }
 
@@ -100,8 +100,7 @@ namespace Profile {
             if (arrBall != null) {
                 foreach (var jToken in arrBall)
                 {
-                    var child = (JToken) jToken;
-                    this.Balls.Add(new UserBall(child));
+                    this.Balls.Add(new UserBall(jToken));
                 }
             }
 
