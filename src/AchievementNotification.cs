@@ -23,18 +23,18 @@ public class AchievementNotification : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        int _notClaimedAchievement = G.ProfileService.NotClaimedAchievement;
+        int count = G.ProfileService.NotClaimedAchievement;
         // Reacting only to a change keeps the tween from restarting every frame.
-        if (_notClaimedAchievement != notClaimedAchievement)
+        if (count != notClaimedAchievement)
         {
-            if (_notClaimedAchievement > 0)
+            if (count > 0)
             {
                 // SetUpdate(true) runs the tween on unscaled time, so it still plays while the
                 // game is paused.
                 this.transform.DOScale(1.2f, 0.4f).SetUpdate(true).SetEase(Ease.InOutBack).OnComplete(() =>
                 {
                 });
-                _notiNumber.text = _notClaimedAchievement.ToString();
+                _notiNumber.text = count.ToString();
             }
             else
             {
@@ -42,7 +42,7 @@ public class AchievementNotification : MonoBehaviour {
                 {
                 });
             }
-            notClaimedAchievement = _notClaimedAchievement;
+            notClaimedAchievement = count;
         }
 	}
 }

@@ -25,16 +25,16 @@ public class CollectionNoitification : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        int _notClaimedBall = G.CollectionNotif.GetNumNewBall();
-        if (_notClaimedBall != notClaimedBall)
+        int count = G.CollectionNotif.GetNumNewBall();
+        if (count != notClaimedBall)
         {
-            if (_notClaimedBall > 0)
+            if (count > 0)
             {
                 // Scales to 1.2 on unscaled time, so it animates during pause.
                 this.transform.DOScale(1.2f, 0.4f).SetUpdate(true).SetEase(Ease.InOutBack).OnComplete(() =>
                 {
                 });
-                _txtNewBall.text = _notClaimedBall.ToString();
+                _txtNewBall.text = count.ToString();
             }
             else
             {
@@ -42,7 +42,7 @@ public class CollectionNoitification : MonoBehaviour
                 {
                 });
             }
-            notClaimedBall = _notClaimedBall;
+            notClaimedBall = count;
         }
     }
 }

@@ -13,15 +13,15 @@ public class CollectionTypeNotification : MonoBehaviour
     private Text _txtBallCount;
     public void Refresh()
     {
-        int _notClaimedBall = G.CollectionNotif.GetNumNewBall((int)_ballType);
+        int count = G.CollectionNotif.GetNumNewBall((int)_ballType);
         // Tweens on every call even if the count is unchanged. The text is only written when the
         // count is above 0, so a hidden badge keeps its last number.
-        if (_notClaimedBall > 0)
+        if (count > 0)
         {
             this.transform.DOScale(1f, 0.4f).SetUpdate(true).SetEase(Ease.InOutBack).OnComplete(() =>
             {
             });
-            _txtBallCount.text = _notClaimedBall.ToString();
+            _txtBallCount.text = count.ToString();
         }
         else
         {
