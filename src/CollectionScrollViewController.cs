@@ -183,11 +183,11 @@ public class CollectionScrollViewController : MonoBehaviour, IDragHandler, IEndD
 
             for (int i = 1; i < _listBallTypeTitle.Length; i++)
             {
-                float _distance = Mathf.Abs(_listBallTypeTitle[i].position.y - _anchoredPos.position.y);
+                float distance = Mathf.Abs(_listBallTypeTitle[i].position.y - _anchoredPos.position.y);
 
-                if (_distance < minDistance)
+                if (distance < minDistance)
                 {
-                    minDistance = _distance;
+                    minDistance = distance;
                     indexRectTransform = i;
                 }
             }

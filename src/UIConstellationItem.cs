@@ -25,9 +25,9 @@ public class UIConstellationItem : MonoBehaviour
         }
     }
 
-    public void SetScale(float raito)
+    public void SetScale(float ratio)
     {
         // Z stays 1; only x and y take the ratio.
-        _rect.localScale = new Vector3(raito, raito, 1);
+        _rect.localScale = new Vector3(ratio, ratio, 1);
     }
 }

@@ -42,15 +42,15 @@ namespace UI {
 
         void Update() {
             if (!isCompleted) {
-                float dis = Vector3.Distance(targetPosition, particleSystem.transform.position);
-                if (dis <= minDistance) {
+                float distance = Vector3.Distance(targetPosition, particleSystem.transform.position);
+                if (distance <= minDistance) {
                     if (onCompleteCB != null)
                         onCompleteCB();
                     isCompleted = true;
                 } else {
                     // The step is 20 × deltaTime, so the transitionTime argument has no effect. It
                     // is cut to the distance left, so it stops at the target instead of passing it.
-                    particleSystem.transform.position += Mathf.Min(velocity * Time.deltaTime, dis) * (targetPosition - particleSystem.transform.position).normalized;
+                    particleSystem.transform.position += Mathf.Min(velocity * Time.deltaTime, distance) * (targetPosition - particleSystem.transform.position).normalized;
                 }
             } else if (!particleSystem.isPlaying) {
                 Assets.Destroy(gameObject);

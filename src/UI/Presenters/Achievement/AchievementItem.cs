@@ -69,8 +69,8 @@ namespace UI.Presenters.Achievement
                 // duration matches the 2-second age at which particles start heading to the
                 // target.
                 const float time = 2;
-                const int quantily = 50;
-                effectLogic.StartAnim(quantily, from, to, time);
+                const int quantity = 50;
+                effectLogic.StartAnim(quantity, from, to, time);
             };
 
             logic.OnSetUnlockedIndex += (index, count) =>
