@@ -64,24 +64,24 @@ public class MusicButton : MonoBehaviour
     /// </summary>
     private void setSprite()
     {
-        Sprite temp = null;
+        Sprite pressedSprite = null;
 
         if (SoundManager.Instance.IsEnableMusicBG)
         {
             this._icon.sprite = this._spriteOn;
             // Resizes the image because on and off sprites may differ in size.
             this._icon.SetNativeSize();
-            temp = this._spriteHighlightOn;
+            pressedSprite = this._spriteHighlightOn;
         }
         else 
         {
             this._icon.sprite = this._spriteOff;
             this._icon.SetNativeSize();
-            temp = this._spriteHighlightOff;
+            pressedSprite = this._spriteHighlightOff;
         }
 
         SpriteState ss = this._button.spriteState;
-        ss.pressedSprite = temp;
+        ss.pressedSprite = pressedSprite;
         this._button.spriteState = ss;
     }
 

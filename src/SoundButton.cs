@@ -62,25 +62,25 @@ public class SoundButton : MonoBehaviour
 
     void setSprite()
     {
-        Sprite temp = null;
+        Sprite pressedSprite = null;
 
         if(SoundManager.Instance.IsEnableSoundEffect)
         {
             _icon.sprite = _spriteOn;
             _icon.SetNativeSize();
-            temp = _spriteHighlightOn;
+            pressedSprite = _spriteHighlightOn;
         }
         else
         {
             _icon.sprite = _spriteOff;
             _icon.SetNativeSize();
-            temp = _spriteHighlightOff;
+            pressedSprite = _spriteHighlightOff;
         }
 
         // SpriteState is a struct, so it is copied, changed and assigned back for the change to
         // apply.
         SpriteState ss = _button.spriteState;
-        ss.pressedSprite = temp;
+        ss.pressedSprite = pressedSprite;
         _button.spriteState = ss;
     }
 
