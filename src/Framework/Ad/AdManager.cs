@@ -702,12 +702,12 @@ namespace Framework.Ad
                 }
                 return data;
             }
-            public static List<AdNetworkData> ArrayFromJson(List<object> dic){
-                if(dic == null) return null;
-                if(dic.Count == 0) return null;
+            public static List<AdNetworkData> ArrayFromJson(List<object> items){
+                if(items == null) return null;
+                if(items.Count == 0) return null;
                 List<AdNetworkData> lst = new List<AdNetworkData>();
-                for(int i = 0 ; i < dic.Count ;i++){
-                    lst.Add(FromJson((Dictionary<string,object>) dic[i]));
+                for(int i = 0 ; i < items.Count ;i++){
+                    lst.Add(FromJson((Dictionary<string,object>) items[i]));
                 }
                 return lst;
             }
@@ -723,12 +723,12 @@ namespace Framework.Ad
                 data.ad_unit_ratio = Convert.ToInt32(dic["ad_unit_ratio"]);
                 return data;
             }
-            public static List<AdUnitData> ArrayFromJson(List<object> dic){
-                if(dic == null) return null;
-                if(dic.Count == 0) return null;
+            public static List<AdUnitData> ArrayFromJson(List<object> items){
+                if(items == null) return null;
+                if(items.Count == 0) return null;
                 List<AdUnitData> lst = new List<AdUnitData>();
-                for(int i = 0 ; i < dic.Count ;i++){
-                    lst.Add(FromJson((Dictionary<string,object>) dic[i]));
+                for(int i = 0 ; i < items.Count ;i++){
+                    lst.Add(FromJson((Dictionary<string,object>) items[i]));
                 }
                 return lst;
             }
