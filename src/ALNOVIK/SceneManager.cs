@@ -50,7 +50,7 @@ namespace ALNOVIK
         private static Runner _runner;
 
         /// <summary>
-        /// Audio is not rebuilt and the engine stand-in has no AudioListener: nothing to add.
+        /// Does nothing: audio is not rebuilt when scenes change, so there is no listener to add.
         /// </summary>
         public static void AddAudioListener()
         {
