@@ -34,7 +34,7 @@ namespace Profile
         /// </summary>
         public string GetRandomFunFact()
         {
-            int indexFact = Util.XRandom.Range(0, 13);
+            int indexFact = Util.XRandom.Range(0, Data.C.FunFactFormat.TotalFunFact);
             string strFact = string.Empty;
             switch (indexFact)
             {
@@ -164,9 +164,9 @@ namespace Profile
         /// <summary>
         /// Zero rows left after a shot counts as one board clear.
         /// </summary>
-        public void CheckAllBlockCleared(int avaiableRows)
+        public void CheckAllBlockCleared(int availableRows)
         {
-            if(avaiableRows == 0)
+            if(availableRows == 0)
             {
                 G.ProfileService.FunFact.AllBlockClearedOneShot++;
             }
