@@ -260,10 +260,10 @@ namespace Framework.Ad
             LoadBannerFailedCounter++;
             float delayReload = LoadBannerFailedCounter * 1.5f;
             if (delayReload > 30f) delayReload = 30f;
-            StartCoroutine(ReloadBannerCorountine(delayReload));
+            StartCoroutine(ReloadBannerCoroutine(delayReload));
         }
 
-        IEnumerator ReloadBannerCorountine(float delayTime)
+        IEnumerator ReloadBannerCoroutine(float delayTime)
         {
             IsReloadingBanner = true;
             yield return new WaitForSeconds(delayTime);
