@@ -68,10 +68,10 @@ namespace Profile
 
             // load data from platform specific data file or initialize a new one.
             // load Profile
-            if (System.IO.File.Exists(C.DataPaths.Profile))
+            if (File.Exists(C.DataPaths.Profile))
             {
                 isFirst = false;
-                var profileJson = System.IO.File.ReadAllText(C.DataPaths.Profile);
+                var profileJson = File.ReadAllText(C.DataPaths.Profile);
                 parseProfile(profileJson);
             }
             else
@@ -94,10 +94,10 @@ namespace Profile
             // profile.
             if(PlayerPrefs.GetString("join_date", "null") == "null")
             {
-                string joinDate = System.DateTime.Now.ToString();
+                string joinDate = DateTime.Now.ToString();
                 if(!isFirst)
                 {
-                    joinDate = new System.DateTime(2017, 9, 2).ToString();
+                    joinDate = new DateTime(2017, 9, 2).ToString();
                 }
                 PlayerPrefs.SetString("join_date", joinDate);
                 PlayerPrefs.Save();
@@ -128,7 +128,7 @@ namespace Profile
 
             // CreateText truncates an existing file, so an exception mid-write can leave a partial
             // profile.
-            using (StreamWriter writer = System.IO.File.CreateText(C.DataPaths.Profile))
+            using (StreamWriter writer = File.CreateText(C.DataPaths.Profile))
             {
                 writer.Write(json);
             }
