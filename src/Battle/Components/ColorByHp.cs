@@ -49,7 +49,7 @@ namespace Battle.Components
 
 			if (enable)
 			{
-				_glowDuration = 0.2f;
+				_glowDuration = C.GlowDuration;
 			}
 			else
 			{

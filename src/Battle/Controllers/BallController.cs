@@ -237,7 +237,7 @@ namespace Battle.Controllers
                 else
                 {
                     // For example, a 15-unit gap takes 0.5 s.
-                    float time = distance.magnitude / 30f;
+                    float time = distance.magnitude / C.CollectBallSpeed;
                     ball.Stop();
                     ball.CanCollect = true;
                     ball.CollectBall(time, CollectBall);
