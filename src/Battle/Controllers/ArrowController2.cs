@@ -168,7 +168,7 @@ namespace Battle.Controllers
             _hitEffect.transform.position = hit.point;
             _hitEffect.transform.eulerAngles = rotationAngle;
 
-            if (LocalDataHelper.EnableVFX(Util.LocalDataHelper.EffectType.AimEffect))
+            if (LocalDataHelper.EnableVFX(LocalDataHelper.EffectType.AimEffect))
             {
                 if (hit.collider != null)
                 {

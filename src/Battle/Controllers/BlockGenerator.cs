@@ -905,7 +905,7 @@ namespace Battle.Controllers
                 }
             }
 
-            throw new System.InvalidOperationException();
+            throw new InvalidOperationException();
         }
 
         public class BlockData
