@@ -126,29 +126,29 @@ namespace Battle.Controllers
             }else{
                 // Handles only the first touch whose phase is not Stationary, then breaks; other
                 // fingers that frame are ignored.
-                for (int i1 = 0; i1 < Input.touchCount; i1++)
+                for (int i = 0; i < Input.touchCount; i++)
                 {
-                    if (Input.GetTouch(i1).phase == TouchPhase.Began)
+                    if (Input.GetTouch(i).phase == TouchPhase.Began)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchBegan(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Moved)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Moved)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchMoved(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Ended)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Ended)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchEnded(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Canceled)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Canceled)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchCanceled(pos);
                         break;
                     }
@@ -176,8 +176,7 @@ namespace Battle.Controllers
 
         private void checkRemoveArrow()
         {
-            bool isRemoveArrow = false;
-            isRemoveArrow = Input.touchCount <= 0;
+            bool isRemoveArrow = Input.touchCount <= 0;
             if (isRemoveArrow)
             {
                 Arrow.Hide();

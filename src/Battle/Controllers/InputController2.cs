@@ -109,36 +109,36 @@ namespace Battle.Controllers
             }
             else
             {
-                int i1 = 0;
+                int i = 0;
                 // With no touches and no mouse activity the half circle is hidden, so it cannot
                 // outlive a lifted finger.
                 if (Input.touchCount == 0)
                 {
                     this._halfCircleAroundPlayer.gameObject.SetActive(false);
                 }
-                for (; i1 < Input.touchCount; i1++)
+                for (; i < Input.touchCount; i++)
                 {
-                    if (Input.GetTouch(i1).phase == TouchPhase.Began)
+                    if (Input.GetTouch(i).phase == TouchPhase.Began)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchBegan(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Moved)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Moved)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchMoved(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Ended)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Ended)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchEnded(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Canceled)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Canceled)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchCanceled(pos);
                         break;
                     }
@@ -166,8 +166,7 @@ namespace Battle.Controllers
 
         private void checkRemoveArrow()
         {
-            bool isRemoveArrow = false;
-            isRemoveArrow = Input.touchCount <= 0;
+            bool isRemoveArrow = Input.touchCount <= 0;
             if (isRemoveArrow)
             {
                 this.ArrowController.Hide();
