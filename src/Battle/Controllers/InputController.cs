@@ -224,7 +224,7 @@ namespace Battle.Controllers
             return collider != null && collider.GetComponent<IBlock>() != null;
         }
 
-        private Vector2 _cache;
+        private Vector2 _aimStartPosition;
 
         private void touchBegan(Vector2 position)
         {
@@ -244,7 +244,7 @@ namespace Battle.Controllers
                 Arrow.Show(_currentArrowDir);
                 // Remembers the press point so the tutorial can tell when the finger has travelled
                 // more than one world unit.
-                _cache = position;
+                _aimStartPosition = position;
             }
         }
 
@@ -266,7 +266,7 @@ namespace Battle.Controllers
                 updateArrowDir(delta);
                 _lastTouchPosition = position;
                 Arrow.Show(_currentArrowDir);
-                if(Vector2.Distance(_cache, position)>1.0f){
+                if(Vector2.Distance(_aimStartPosition, position)>1.0f){
                     TutorialController.ShowTextReleaseToShoot();
                 }
             }

@@ -206,7 +206,7 @@ namespace Battle.Controllers
             return collider != null && collider.GetComponent<IBlock>() != null;
         }
 
-        private Vector2 _cache;
+        private Vector2 _aimStartPosition;
 
         /// <summary>
         /// Valid only over TouchableArea and no more than 0.2 units above the press point, so
@@ -254,7 +254,7 @@ namespace Battle.Controllers
                     position.y - 0.3F, _halfCircleAroundPlayer.transform.position.z);
                 _lastTouchPosition = position;
                 _currentArrowDir = getArrowDirFromTouchPosition(_lastTouchPosition);
-                _cache = position;
+                _aimStartPosition = position;
             }
         }
 
@@ -274,7 +274,7 @@ namespace Battle.Controllers
                     distance = Mathf.Max(0.6F, distance);
                     distance = Mathf.Min(7.0F, distance);
                     this.ArrowController.Show(_currentArrowDir, distance);
-                    if (Vector2.Distance(_cache, position) > 1.0f)
+                    if (Vector2.Distance(_aimStartPosition, position) > 1.0f)
                     {
                         TutorialController.HideTutorial();
                     }
