@@ -220,8 +220,7 @@ namespace Battle.Constellation
         {
             if (_currentConstellation != null)
             {
-                var obj = _currentConstellation.gameObject;
-                Destroy(obj);
+                Destroy(_currentConstellation.gameObject);
                 _currentConstellation = null;
             }
 

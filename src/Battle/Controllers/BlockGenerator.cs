@@ -534,9 +534,7 @@ namespace Battle.Controllers
             // Returns (column, row) as fractional cell indices.
             float col = (localPos.x - _startPosition.localPosition.x) / Grid_Width;
             float row = (_startPosition.localPosition.y - localPos.y) / Grid_Width;
-            Vector2 ballIndex = new Vector2(col, row);
-
-            return ballIndex;
+            return new Vector2(col, row);
         }
 
         private Vector2 calcOffsetForLevelBlock(float height, BlockDataType type)
@@ -701,9 +699,8 @@ namespace Battle.Controllers
                 return null;
             }
 
-            GameObject blockObj = null;
             // Throws if no prefab matches the type.
-            blockObj = Assets.Clone(tryGetBlockPrefabByBlockType(blockData.Type));
+            GameObject blockObj = Assets.Clone(tryGetBlockPrefabByBlockType(blockData.Type));
 
             IBlock block = blockObj.gameObject.GetComponent<IBlock>();
             if (block != null)
@@ -886,8 +883,7 @@ namespace Battle.Controllers
         private Vector2 worldPositionToCanvas(Vector3 worldPosition)
         {
             Vector3 vportPos = Camera.main.WorldToViewportPoint(worldPosition);
-            Vector2 canvasPos = new Vector2((vportPos.x * _canvas.sizeDelta.x) - (_canvas.sizeDelta.x * 0.5f), (vportPos.y * _canvas.sizeDelta.y) - (_canvas.sizeDelta.y * 0.5f));
-            return canvasPos;
+            return new Vector2((vportPos.x * _canvas.sizeDelta.x) - (_canvas.sizeDelta.x * 0.5f), (vportPos.y * _canvas.sizeDelta.y) - (_canvas.sizeDelta.y * 0.5f));
         }
 
         private void displayLevel()
