@@ -466,7 +466,7 @@ namespace Battle.Controllers
         }
 
         /// <summary>
-        /// Projects the ball to the middle column (d = 3) and finds the row it will reach there.
+        /// Projects the ball to the middle column (col = 3) and finds the row it will reach there.
         /// Example: ball at column 1 moving (2, 1): deltaX = 2*1.72/2 = 1.72, deltaY = -1, so the
         /// row is the ball row minus 1.
         /// </summary>
@@ -475,56 +475,56 @@ namespace Battle.Controllers
             Vector2 ballIndex = convertWorldPositionToGrid(stuckedBall.transform.position);
             Vector2 velocity = stuckedBall.Velocity;
 
-            int c = 0;
-            int d = (Columns - 1) / 2;
-            float deltaX = ((d - ballIndex.x) * Grid_Width) / velocity.x;
+            int row = 0;
+            int col = (Columns - 1) / 2;
+            float deltaX = ((col - ballIndex.x) * Grid_Width) / velocity.x;
             float deltaY = -velocity.y * deltaX / Grid_Width;
-            c = Mathf.RoundToInt(ballIndex.y + deltaY);
+            row = Mathf.RoundToInt(ballIndex.y + deltaY);
             // If the projected row is off the board, an off-grid spot is used, unless an off-grid
             // item already sits at that row.
-            if (c < 0 || c >= Rows)
+            if (row < 0 || row >= Rows)
             {
                 // Break endless loop by spawn block when near board.
                 for (int i = 0; i < _outgridItems.Count; ++i)
                 {
-                    if (_outgridItems[i] != null && _outgridItems[i].Y == c)
+                    if (_outgridItems[i] != null && _outgridItems[i].Y == row)
                     {
                         return Vector2.zero;
                     }
                 }
 
-                return new Vector2(ballIndex.y + deltaY, (float)d);
+                return new Vector2(ballIndex.y + deltaY, col);
             }
 
             // Break endless loop by move column index.
-            if (_grid[c, d] != null)
+            if (_grid[row, col] != null)
             {
                 // A SpreadBall already in the middle cell means a loop breaker is present.
-                if (_grid[c, d] is ItemSpreadBall)
+                if (_grid[row, col] is ItemSpreadBall)
                 {
                     return Vector2.zero;
                 }
 
-                // Searches outward from the middle, trying d-1, d+1, d-2, d+2 and so on, for a
+                // Searches outward from the middle (col-1, col+1, col-2, col+2 and so on) for a
                 // free cell in the same row. If none is free, the occupied middle cell is kept.
                 for (int i = 2; i <= Columns; ++i)
                 {
                     int sign = ((i & 1) == 0) ? -1 : 1;
-                    int newC = d + (i >> 1) * sign;
-                    if (newC < 0 || newC >= Columns)
+                    int newCol = col + (i >> 1) * sign;
+                    if (newCol < 0 || newCol >= Columns)
                     {
                         continue;
                     }
 
-                    if (_grid[c, newC] == null)
+                    if (_grid[row, newCol] == null)
                     {
-                        d = newC;
+                        col = newCol;
                         break;
                     }
                 }
             }
 
-            Vector2 gridPosition = new Vector2(ballIndex.y + deltaY, d);
+            Vector2 gridPosition = new Vector2(ballIndex.y + deltaY, col);
             return gridPosition;
         }
 
