@@ -32,32 +32,32 @@ namespace Battle.Controllers
             Data.Collection.BallData data = ProfileService.CurrentBallData();
             var sprite = AssetPath.Load<Sprite>(data.BallSprite);
             
-            GameObject ballObject = null;
+            GameObject customPrefab = null;
             // An empty prefab path means the ball uses the generic template with only its sprite
             // swapped.
             if (!string.IsNullOrEmpty(data.BallPrefab))
             {
-                ballObject = AssetPath.Load<GameObject>(data.BallPrefab);
+                customPrefab = AssetPath.Load<GameObject>(data.BallPrefab);
             }
-            GameObject ballObjectRaw;
-            bool rotateBallSprite = false;
-            if (ballObject != null)
+            GameObject ballInstance;
+            bool isCustomBall = false;
+            if (customPrefab != null)
             {
-                ballObjectRaw = Assets.Clone(ballObject);
-                // Only a custom prefab gets its sprite rotated; the plain template never does.
-                rotateBallSprite = true;
+                ballInstance = Assets.Clone(customPrefab);
+                // A custom prefab keeps its sprite; the plain template takes the data's sprite.
+                isCustomBall = true;
             }
             else
             {
-                ballObjectRaw = Assets.Clone(template.gameObject);                
+                ballInstance = Assets.Clone(template.gameObject);                
             }
 
-            var ball = ballObjectRaw.GetComponent<Ball>();
+            var ball = ballInstance.GetComponent<Ball>();
             // Size is stored as tenths, so a data size of 12 becomes a scale of 1.2.
-            ball.Init(data.Attack, data.Speed, data.Size / 10f, sprite, data.DelayTime, data.RotateSpeed, rotateBallSprite);
+            ball.Init(data.Attack, data.Speed, data.Size / 10f, sprite, data.DelayTime, data.RotateSpeed, isCustomBall);
 
-            ballObjectRaw.transform.SetParent(this.transform);
-            ballObjectRaw.SetActive(false);
+            ballInstance.transform.SetParent(this.transform);
+            ballInstance.SetActive(false);
 
             _ball = ball;
         }
