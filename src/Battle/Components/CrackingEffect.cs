@@ -16,7 +16,7 @@ namespace Battle.Components
 
 		[SerializeField]
 		private SpriteRenderer _effect2;
-		private int _current = -1;
+		private int _currentStage = -1;
 
 		public void Awake()
 		{
@@ -32,17 +32,17 @@ namespace Battle.Components
 		{
 			// Thresholds are fractions of twice StartLevel, so with StartLevel 10 (max 20) a Value
 			// above 13.3 gives 0, above 6.7 gives 1, otherwise 2.
-			var level = calcHpPersent(Block.Value, Block.StartLevel);
+			var stage = calcCrackStage(Block.Value, Block.StartLevel);
 			// Only a change of crack stage restarts a fade; repeated hits within one stage leave
 			// running tweens alone.
-			if (level == _current)
+			if (stage == _currentStage)
 			{
 				return;
 			}
 
-			_current = level;
+			_currentStage = stage;
 
-			switch (level)
+			switch (stage)
 			{
 				// Stage 0 hides both cracks at once, so a block healed back up shows no cracks.
 				case 0:
@@ -76,7 +76,7 @@ namespace Battle.Components
 			}
 		}
 
-		int calcHpPersent(int value, int startLevel)
+		int calcCrackStage(int value, int startLevel)
 		{
 			// Full health is taken as twice StartLevel; a StartLevel of zero divides by zero and
 			// the float result falls into stage 0 or 2.
