@@ -305,21 +305,21 @@ namespace Battle.Components
 
             for (int i = 0, count = blockEffects.Count; i < count; i++)
             {
-                var closetEffect = _effects.Find((effect) =>
+                var matchingEffect = _effects.Find((effect) =>
                 {
                     return effect.Type == blockEffects[i].Type;
                 });
 
-                if (closetEffect != null && closetEffect.Effect != null)
+                if (matchingEffect != null && matchingEffect.Effect != null)
                 {
                     if (blockEffects[i].Type == EffectType.Spark)
                     {
                         // Spark is tinted to match how much health the block has lost.
-                        closetEffect.Effect.PlayWithColor(closetEffect.Duration, Block.calcColor(Value, StartLevel, isBlockBoss()));
+                        matchingEffect.Effect.PlayWithColor(matchingEffect.Duration, Block.calcColor(Value, StartLevel, isBlockBoss()));
                     }
                     else
                     {
-                        closetEffect.Effect.Play(closetEffect.Duration);
+                        matchingEffect.Effect.Play(matchingEffect.Duration);
                     }
                 }
             }
