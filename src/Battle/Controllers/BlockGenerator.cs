@@ -710,13 +710,13 @@ namespace Battle.Controllers
 
             if (block is Block)
             {
-                var blockArena = block as Block; 
+                var newBlock = block as Block; 
 
                 GameObject hpObj = Assets.Clone(HpPrefab.gameObject);
                 hpObj.gameObject.transform.SetParent(HpParent, false);
                 Text hpText = hpObj.GetComponent<Text>();
                 hpText.color = C.TextBlockColor;
-                blockArena.Text = hpText;
+                newBlock.Text = hpText;
 
                 BossBlockColor boss = blockObj.GetComponent<BossBlockColor>();
                 if (boss != null)
@@ -725,9 +725,9 @@ namespace Battle.Controllers
                     boss.Color = (BossBlockColor.ColorType)((_level / 10) % 8);
                 }
 
-                blockArena.Init(blockData.Value);
+                newBlock.Init(blockData.Value);
 
-                GameObjectMapper.Instance.Add(blockArena.gameObject, blockArena);
+                GameObjectMapper.Instance.Add(newBlock.gameObject, newBlock);
             }
             else if (block is ItemAddBall)
             {
