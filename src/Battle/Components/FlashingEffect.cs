@@ -23,10 +23,10 @@ namespace Battle.Components
 				throw new System.NullReferenceException();
 			}
 
-			Block.OnHealthChange += healhChange;
+			Block.OnHealthChange += healthChange;
 		}
 
-		void healhChange(int deltaChange)
+		void healthChange(int deltaChange)
 		{
 			// A zero delta means no damage, so no flash.
 			if (deltaChange != 0)

@@ -21,7 +21,7 @@ namespace Battle.Components
 				throw new System.NullReferenceException();
 			}
 
-			Block.OnHealthChange += healhChange;
+			Block.OnHealthChange += healthChange;
 		}
 
         public void OnSpawn()
@@ -37,7 +37,7 @@ namespace Battle.Components
             _spriteRenderer.material.SetFloat("_FlashAmount", 0);
         }
 
-        void healhChange(int deltaChange)
+        void healthChange(int deltaChange)
 		{
 			if (deltaChange != 0)
 			{

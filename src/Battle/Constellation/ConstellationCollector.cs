@@ -224,7 +224,7 @@ namespace Battle.Constellation
                 _currentConstellation = null;
             }
 
-            var constellationObject = getCosntellationObject(id);
+            var constellationObject = getConstellationObject(id);
             if (constellationObject)
             {
                 constellationObject = Instantiate(constellationObject);
@@ -240,7 +240,7 @@ namespace Battle.Constellation
         /// <summary>
         /// Returns the first entry whose enum value equals the id, or null if there is none.
         /// </summary>
-        private GameObject getCosntellationObject(int id)
+        private GameObject getConstellationObject(int id)
         {
             if (_listConstellation != null)
             {

@@ -20,7 +20,7 @@ namespace Battle.Controllers
         [SerializeField] private ParticleSystem _sparkEffectPrefab;
         private ParticleSystem _sparkEffect;
         private bool _enableCircleCast;
-        private float _cricleCastRadius;
+        private float _circleCastRadius;
 
         /// <summary>
         /// One means only the straight first segment is drawn, with no reflections.
@@ -149,7 +149,7 @@ namespace Battle.Controllers
         {
             if(_enableCircleCast)
             {
-                return Physics2D.CircleCast(origin, _cricleCastRadius, direction, 40f, _blockLayer);
+                return Physics2D.CircleCast(origin, _circleCastRadius, direction, 40f, _blockLayer);
             }
             else
             {
@@ -161,7 +161,7 @@ namespace Battle.Controllers
         {
             this._laserBounceCount = laserBounceCount;
             this._enableCircleCast = enableCircleCast;
-            this._cricleCastRadius = circleCastRadius;
+            this._circleCastRadius = circleCastRadius;
         }
     }
 }

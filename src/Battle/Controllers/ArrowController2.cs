@@ -23,7 +23,7 @@ namespace Battle.Controllers
         [SerializeField] private LineRenderer _transparentLineTemplate;
         private ParticleSystem _sparkEffect;
         private bool _enableCircleCast;
-        private float _cricleCastRadius;
+        private float _circleCastRadius;
 
         private int _laserBounceCount = 1;
         private int _blockAndBorderLayer;
@@ -197,7 +197,7 @@ namespace Battle.Controllers
         {
             if(_enableCircleCast)
             {
-                return Physics2D.CircleCast(origin, _cricleCastRadius, direction, distance, layerMask);
+                return Physics2D.CircleCast(origin, _circleCastRadius, direction, distance, layerMask);
             }
             else
             {
@@ -209,7 +209,7 @@ namespace Battle.Controllers
         {
             this._laserBounceCount = laserBounceCount;
             this._enableCircleCast = enableCircleCast;
-            this._cricleCastRadius = circleCastRadius;
+            this._circleCastRadius = circleCastRadius;
         }
     }
 }
