@@ -128,7 +128,7 @@ namespace Battle.Components
 
         public void Update()
         {
-            if (_isStop == false)
+            if (!_isStop)
             {
                 _flyInSeconds += Time.deltaTime;
 
@@ -187,7 +187,7 @@ namespace Battle.Components
             _rotateSpeed = rotateSpeed;
             _isCustomBall = isCustomBall;
 
-            if (isCustomBall == false)
+            if (!isCustomBall)
             {
                 var myBounds = _spriteRenderer.sprite.bounds.size;
                 var targetBounds = sprite.bounds.size;

@@ -332,10 +332,10 @@ namespace Battle.Components
         /// </summary>
         public static Color calcColor(int currentHp, int maxHp, bool isBossBlock = false)
         {
-            Color color = (C.NormalBlockColorEnd - C.NormalBlockColorStart) * (1 - (float)currentHp / (float)maxHp) + C.NormalBlockColorStart;
+            Color color = (C.NormalBlockColorEnd - C.NormalBlockColorStart) * (1 - (float)currentHp / maxHp) + C.NormalBlockColorStart;
             if (isBossBlock)
             {
-                color = (C.BossBlockColorEnd - C.BossBlockColorStart) * (1 - (float)currentHp / (float)(2 * maxHp)) + C.BossBlockColorStart;
+                color = (C.BossBlockColorEnd - C.BossBlockColorStart) * (1 - (float)currentHp / (2 * maxHp)) + C.BossBlockColorStart;
             }
 
             return color;
