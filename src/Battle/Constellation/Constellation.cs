@@ -148,17 +148,17 @@ namespace Battle.Constellation
                 {
                     // UI lines use anchored positions, so the endpoints must be RectTransforms in
                     // the same space as the line.
-                    var _line = newLine.GetComponent<UILineRenderer>();
-                    _line.Points = new Vector2[2];
-                    _line.Points[0] = _listLineData[index]._lines[i].StartPoint.GetComponent<RectTransform>().anchoredPosition;
-                    _line.Points[1] = _listLineData[index]._lines[i].EndPoint.GetComponent<RectTransform>().anchoredPosition;
+                    var line = newLine.GetComponent<UILineRenderer>();
+                    line.Points = new Vector2[2];
+                    line.Points[0] = _listLineData[index]._lines[i].StartPoint.GetComponent<RectTransform>().anchoredPosition;
+                    line.Points[1] = _listLineData[index]._lines[i].EndPoint.GetComponent<RectTransform>().anchoredPosition;
                 }
                 else
                 {
-                    LineRenderer _line = newLine.GetComponent<LineRenderer>();
-                    _line.sortingLayerName = "Star";
-                    _line.SetPosition(0, _listLineData[index]._lines[i].StartPoint.position);
-                    _line.SetPosition(1, _listLineData[index]._lines[i].EndPoint.position);
+                    LineRenderer line = newLine.GetComponent<LineRenderer>();
+                    line.sortingLayerName = "Star";
+                    line.SetPosition(0, _listLineData[index]._lines[i].StartPoint.position);
+                    line.SetPosition(1, _listLineData[index]._lines[i].EndPoint.position);
                 }
 
                 _rootLines.AddChildByObject(newLine);
