@@ -700,7 +700,7 @@ namespace Battle.Controllers
             }
 
             // Throws if no prefab matches the type.
-            GameObject blockObj = Assets.Clone(tryGetBlockPrefabByBlockType(blockData.Type));
+            GameObject blockObj = Assets.Clone(getBlockPrefabByBlockType(blockData.Type));
 
             IBlock block = blockObj.gameObject.GetComponent<IBlock>();
             if (block != null)
@@ -891,7 +891,7 @@ namespace Battle.Controllers
             _textLevel.text = _level.ToString();
         }
 
-        private GameObject tryGetBlockPrefabByBlockType(BlockDataType type)
+        private GameObject getBlockPrefabByBlockType(BlockDataType type)
         {
             for (int i = 0, cnt = Blocks.Length; i < cnt; ++i)
             {
