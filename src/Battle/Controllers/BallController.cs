@@ -372,8 +372,8 @@ namespace Battle.Controllers
                 }
             }
             
-            int lastCollected = _balls.Count - (LastShootedBallIndex + 1);
-            _ballCount -= lastCollected;
+            int unshotBalls = _balls.Count - (LastShootedBallIndex + 1);
+            _ballCount -= unshotBalls;
             checkLastBallCollected();
             
             TrackingManager.TrackEvent(TrackingManager.EventType.button_magnet_in_ap);
