@@ -305,21 +305,21 @@ namespace Battle.Components
 
             for (int i = 0, count = blockEffects.Count; i < count; i++)
             {
-                var closetEffect = _effects.Find((effect) =>
+                var matchingEffect = _effects.Find((effect) =>
                 {
                     return effect.Type == blockEffects[i].Type;
                 });
 
-                if (closetEffect != null && closetEffect.Effect != null)
+                if (matchingEffect != null && matchingEffect.Effect != null)
                 {
                     if (blockEffects[i].Type == EffectType.Spark)
                     {
                         // Spark is tinted to match how much health the block has lost.
-                        closetEffect.Effect.PlayWithColor(closetEffect.Duration, Block.calcColor(Value, StartLevel, isBlockBoss()));
+                        matchingEffect.Effect.PlayWithColor(matchingEffect.Duration, Block.calcColor(Value, StartLevel, isBlockBoss()));
                     }
                     else
                     {
-                        closetEffect.Effect.Play(closetEffect.Duration);
+                        matchingEffect.Effect.Play(matchingEffect.Duration);
                     }
                 }
             }
@@ -332,10 +332,10 @@ namespace Battle.Components
         /// </summary>
         public static Color calcColor(int currentHp, int maxHp, bool isBossBlock = false)
         {
-            Color color = (C.NormalBlockColorEnd - C.NormalBlockColorStart) * (1 - (float)currentHp / (float)maxHp) + C.NormalBlockColorStart;
+            Color color = (C.NormalBlockColorEnd - C.NormalBlockColorStart) * (1 - (float)currentHp / maxHp) + C.NormalBlockColorStart;
             if (isBossBlock)
             {
-                color = (C.BossBlockColorEnd - C.BossBlockColorStart) * (1 - (float)currentHp / (float)(2 * maxHp)) + C.BossBlockColorStart;
+                color = (C.BossBlockColorEnd - C.BossBlockColorStart) * (1 - (float)currentHp / (2 * maxHp)) + C.BossBlockColorStart;
             }
 
             return color;

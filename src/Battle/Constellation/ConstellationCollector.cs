@@ -220,12 +220,11 @@ namespace Battle.Constellation
         {
             if (_currentConstellation != null)
             {
-                var obj = _currentConstellation.gameObject;
-                Destroy(obj);
+                Destroy(_currentConstellation.gameObject);
                 _currentConstellation = null;
             }
 
-            var constellationObject = getCosntellationObject(id);
+            var constellationObject = getConstellationObject(id);
             if (constellationObject)
             {
                 constellationObject = Instantiate(constellationObject);
@@ -241,7 +240,7 @@ namespace Battle.Constellation
         /// <summary>
         /// Returns the first entry whose enum value equals the id, or null if there is none.
         /// </summary>
-        private GameObject getCosntellationObject(int id)
+        private GameObject getConstellationObject(int id)
         {
             if (_listConstellation != null)
             {

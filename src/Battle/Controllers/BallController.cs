@@ -237,7 +237,7 @@ namespace Battle.Controllers
                 else
                 {
                     // For example, a 15-unit gap takes 0.5 s.
-                    float time = distance.magnitude / 30f;
+                    float time = distance.magnitude / C.CollectBallSpeed;
                     ball.Stop();
                     ball.CanCollect = true;
                     ball.CollectBall(time, CollectBall);
@@ -372,8 +372,8 @@ namespace Battle.Controllers
                 }
             }
             
-            int lastCollected = _balls.Count - (LastShootedBallIndex + 1);
-            _ballCount -= lastCollected;
+            int unshotBalls = _balls.Count - (LastShootedBallIndex + 1);
+            _ballCount -= unshotBalls;
             checkLastBallCollected();
             
             TrackingManager.TrackEvent(TrackingManager.EventType.button_magnet_in_ap);

@@ -466,7 +466,7 @@ namespace Battle.Controllers
         }
 
         /// <summary>
-        /// Projects the ball to the middle column (d = 3) and finds the row it will reach there.
+        /// Projects the ball to the middle column (col = 3) and finds the row it will reach there.
         /// Example: ball at column 1 moving (2, 1): deltaX = 2*1.72/2 = 1.72, deltaY = -1, so the
         /// row is the ball row minus 1.
         /// </summary>
@@ -475,56 +475,56 @@ namespace Battle.Controllers
             Vector2 ballIndex = convertWorldPositionToGrid(stuckedBall.transform.position);
             Vector2 velocity = stuckedBall.Velocity;
 
-            int c = 0;
-            int d = (Columns - 1) / 2;
-            float deltaX = ((d - ballIndex.x) * Grid_Width) / velocity.x;
+            int row = 0;
+            int col = (Columns - 1) / 2;
+            float deltaX = ((col - ballIndex.x) * Grid_Width) / velocity.x;
             float deltaY = -velocity.y * deltaX / Grid_Width;
-            c = Mathf.RoundToInt(ballIndex.y + deltaY);
+            row = Mathf.RoundToInt(ballIndex.y + deltaY);
             // If the projected row is off the board, an off-grid spot is used, unless an off-grid
             // item already sits at that row.
-            if (c < 0 || c >= Rows)
+            if (row < 0 || row >= Rows)
             {
                 // Break endless loop by spawn block when near board.
                 for (int i = 0; i < _outgridItems.Count; ++i)
                 {
-                    if (_outgridItems[i] != null && _outgridItems[i].Y == c)
+                    if (_outgridItems[i] != null && _outgridItems[i].Y == row)
                     {
                         return Vector2.zero;
                     }
                 }
 
-                return new Vector2(ballIndex.y + deltaY, (float)d);
+                return new Vector2(ballIndex.y + deltaY, col);
             }
 
             // Break endless loop by move column index.
-            if (_grid[c, d] != null)
+            if (_grid[row, col] != null)
             {
                 // A SpreadBall already in the middle cell means a loop breaker is present.
-                if (_grid[c, d] is ItemSpreadBall)
+                if (_grid[row, col] is ItemSpreadBall)
                 {
                     return Vector2.zero;
                 }
 
-                // Searches outward from the middle, trying d-1, d+1, d-2, d+2 and so on, for a
+                // Searches outward from the middle (col-1, col+1, col-2, col+2 and so on) for a
                 // free cell in the same row. If none is free, the occupied middle cell is kept.
                 for (int i = 2; i <= Columns; ++i)
                 {
                     int sign = ((i & 1) == 0) ? -1 : 1;
-                    int newC = d + (i >> 1) * sign;
-                    if (newC < 0 || newC >= Columns)
+                    int newCol = col + (i >> 1) * sign;
+                    if (newCol < 0 || newCol >= Columns)
                     {
                         continue;
                     }
 
-                    if (_grid[c, newC] == null)
+                    if (_grid[row, newCol] == null)
                     {
-                        d = newC;
+                        col = newCol;
                         break;
                     }
                 }
             }
 
-            Vector2 gridPosition = new Vector2(ballIndex.y + deltaY, d);
+            Vector2 gridPosition = new Vector2(ballIndex.y + deltaY, col);
             return gridPosition;
         }
 
@@ -534,9 +534,7 @@ namespace Battle.Controllers
             // Returns (column, row) as fractional cell indices.
             float col = (localPos.x - _startPosition.localPosition.x) / Grid_Width;
             float row = (_startPosition.localPosition.y - localPos.y) / Grid_Width;
-            Vector2 ballIndex = new Vector2(col, row);
-
-            return ballIndex;
+            return new Vector2(col, row);
         }
 
         private Vector2 calcOffsetForLevelBlock(float height, BlockDataType type)
@@ -701,9 +699,8 @@ namespace Battle.Controllers
                 return null;
             }
 
-            GameObject blockObj = null;
             // Throws if no prefab matches the type.
-            blockObj = Assets.Clone(tryGetBlockPrefabByBlockType(blockData.Type));
+            GameObject blockObj = Assets.Clone(getBlockPrefabByBlockType(blockData.Type));
 
             IBlock block = blockObj.gameObject.GetComponent<IBlock>();
             if (block != null)
@@ -713,13 +710,13 @@ namespace Battle.Controllers
 
             if (block is Block)
             {
-                var blockArena = block as Block; 
+                var newBlock = block as Block; 
 
                 GameObject hpObj = Assets.Clone(HpPrefab.gameObject);
                 hpObj.gameObject.transform.SetParent(HpParent, false);
                 Text hpText = hpObj.GetComponent<Text>();
                 hpText.color = C.TextBlockColor;
-                blockArena.Text = hpText;
+                newBlock.Text = hpText;
 
                 BossBlockColor boss = blockObj.GetComponent<BossBlockColor>();
                 if (boss != null)
@@ -728,9 +725,9 @@ namespace Battle.Controllers
                     boss.Color = (BossBlockColor.ColorType)((_level / 10) % 8);
                 }
 
-                blockArena.Init(blockData.Value);
+                newBlock.Init(blockData.Value);
 
-                GameObjectMapper.Instance.Add(blockArena.gameObject, blockArena);
+                GameObjectMapper.Instance.Add(newBlock.gameObject, newBlock);
             }
             else if (block is ItemAddBall)
             {
@@ -886,8 +883,7 @@ namespace Battle.Controllers
         private Vector2 worldPositionToCanvas(Vector3 worldPosition)
         {
             Vector3 vportPos = Camera.main.WorldToViewportPoint(worldPosition);
-            Vector2 canvasPos = new Vector2((vportPos.x * _canvas.sizeDelta.x) - (_canvas.sizeDelta.x * 0.5f), (vportPos.y * _canvas.sizeDelta.y) - (_canvas.sizeDelta.y * 0.5f));
-            return canvasPos;
+            return new Vector2((vportPos.x * _canvas.sizeDelta.x) - (_canvas.sizeDelta.x * 0.5f), (vportPos.y * _canvas.sizeDelta.y) - (_canvas.sizeDelta.y * 0.5f));
         }
 
         private void displayLevel()
@@ -895,7 +891,7 @@ namespace Battle.Controllers
             _textLevel.text = _level.ToString();
         }
 
-        private GameObject tryGetBlockPrefabByBlockType(BlockDataType type)
+        private GameObject getBlockPrefabByBlockType(BlockDataType type)
         {
             for (int i = 0, cnt = Blocks.Length; i < cnt; ++i)
             {
@@ -905,7 +901,7 @@ namespace Battle.Controllers
                 }
             }
 
-            throw new System.InvalidOperationException();
+            throw new InvalidOperationException();
         }
 
         public class BlockData

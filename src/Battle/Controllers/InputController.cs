@@ -126,29 +126,29 @@ namespace Battle.Controllers
             }else{
                 // Handles only the first touch whose phase is not Stationary, then breaks; other
                 // fingers that frame are ignored.
-                for (int i1 = 0; i1 < Input.touchCount; i1++)
+                for (int i = 0; i < Input.touchCount; i++)
                 {
-                    if (Input.GetTouch(i1).phase == TouchPhase.Began)
+                    if (Input.GetTouch(i).phase == TouchPhase.Began)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchBegan(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Moved)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Moved)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchMoved(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Ended)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Ended)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchEnded(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Canceled)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Canceled)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchCanceled(pos);
                         break;
                     }
@@ -176,8 +176,7 @@ namespace Battle.Controllers
 
         private void checkRemoveArrow()
         {
-            bool isRemoveArrow = false;
-            isRemoveArrow = Input.touchCount <= 0;
+            bool isRemoveArrow = Input.touchCount <= 0;
             if (isRemoveArrow)
             {
                 Arrow.Hide();
@@ -225,7 +224,7 @@ namespace Battle.Controllers
             return collider != null && collider.GetComponent<IBlock>() != null;
         }
 
-        private Vector2 _cache;
+        private Vector2 _aimStartPosition;
 
         private void touchBegan(Vector2 position)
         {
@@ -245,7 +244,7 @@ namespace Battle.Controllers
                 Arrow.Show(_currentArrowDir);
                 // Remembers the press point so the tutorial can tell when the finger has travelled
                 // more than one world unit.
-                _cache = position;
+                _aimStartPosition = position;
             }
         }
 
@@ -267,7 +266,7 @@ namespace Battle.Controllers
                 updateArrowDir(delta);
                 _lastTouchPosition = position;
                 Arrow.Show(_currentArrowDir);
-                if(Vector2.Distance(_cache, position)>1.0f){
+                if(Vector2.Distance(_aimStartPosition, position)>1.0f){
                     TutorialController.ShowTextReleaseToShoot();
                 }
             }

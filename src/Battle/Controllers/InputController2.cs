@@ -109,36 +109,36 @@ namespace Battle.Controllers
             }
             else
             {
-                int i1 = 0;
+                int i = 0;
                 // With no touches and no mouse activity the half circle is hidden, so it cannot
                 // outlive a lifted finger.
                 if (Input.touchCount == 0)
                 {
                     this._halfCircleAroundPlayer.gameObject.SetActive(false);
                 }
-                for (; i1 < Input.touchCount; i1++)
+                for (; i < Input.touchCount; i++)
                 {
-                    if (Input.GetTouch(i1).phase == TouchPhase.Began)
+                    if (Input.GetTouch(i).phase == TouchPhase.Began)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchBegan(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Moved)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Moved)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchMoved(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Ended)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Ended)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchEnded(pos);
                         break;
                     }
-                    else if (Input.GetTouch(i1).phase == TouchPhase.Canceled)
+                    else if (Input.GetTouch(i).phase == TouchPhase.Canceled)
                     {
-                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i1).position);
+                        var pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                         touchCanceled(pos);
                         break;
                     }
@@ -166,8 +166,7 @@ namespace Battle.Controllers
 
         private void checkRemoveArrow()
         {
-            bool isRemoveArrow = false;
-            isRemoveArrow = Input.touchCount <= 0;
+            bool isRemoveArrow = Input.touchCount <= 0;
             if (isRemoveArrow)
             {
                 this.ArrowController.Hide();
@@ -207,7 +206,7 @@ namespace Battle.Controllers
             return collider != null && collider.GetComponent<IBlock>() != null;
         }
 
-        private Vector2 _cache;
+        private Vector2 _aimStartPosition;
 
         /// <summary>
         /// Valid only over TouchableArea and no more than 0.2 units above the press point, so
@@ -255,7 +254,7 @@ namespace Battle.Controllers
                     position.y - 0.3F, _halfCircleAroundPlayer.transform.position.z);
                 _lastTouchPosition = position;
                 _currentArrowDir = getArrowDirFromTouchPosition(_lastTouchPosition);
-                _cache = position;
+                _aimStartPosition = position;
             }
         }
 
@@ -275,7 +274,7 @@ namespace Battle.Controllers
                     distance = Mathf.Max(0.6F, distance);
                     distance = Mathf.Min(7.0F, distance);
                     this.ArrowController.Show(_currentArrowDir, distance);
-                    if (Vector2.Distance(_cache, position) > 1.0f)
+                    if (Vector2.Distance(_aimStartPosition, position) > 1.0f)
                     {
                         TutorialController.HideTutorial();
                     }
