@@ -42,16 +42,16 @@ namespace NewScenes.UI
         {
             // Whole seconds of focus. Stays under one second are not reported, and a zero start
             // time means the stay was already reported.
-            int num = (int)(Time.time - this._focusStartTime);
-            if (num > 0 && this._focusStartTime > 0f)
+            int focusSeconds = (int)(Time.time - this._focusStartTime);
+            if (focusSeconds > 0 && this._focusStartTime > 0f)
             {
-                System.Collections.Generic.Dictionary<string, object> dictionary = new System.Collections.Generic.Dictionary<string, object>();
+                System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
                 // Minutes as a float, for example 90 s gives 1.5.
-                float num2 = (float)num / 60f;
-                dictionary[TrackingManager.ParameterName.VALUE_TO_SUM] = num2;
-                dictionary[TrackingManager.ParameterName.CONTENT_ID] = num2;
-                dictionary[TrackingManager.ParameterName.CONTENT_TYPE] = TrackingManager.GetDurationGroup(num2);
-                TrackingManager.TrackEvent(TrackingManager.EventType.screen_close_achievement, dictionary);
+                float focusMinutes = focusSeconds / 60f;
+                parameters[TrackingManager.ParameterName.VALUE_TO_SUM] = focusMinutes;
+                parameters[TrackingManager.ParameterName.CONTENT_ID] = focusMinutes;
+                parameters[TrackingManager.ParameterName.CONTENT_TYPE] = TrackingManager.GetDurationGroup(focusMinutes);
+                TrackingManager.TrackEvent(TrackingManager.EventType.screen_close_achievement, parameters);
                 // Clearing the start time stops a second lose-focus from sending a duplicate
                 // event.
                 this._focusStartTime = 0f;
