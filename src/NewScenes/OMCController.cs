@@ -46,7 +46,7 @@ namespace NewScenes
         private global::UI.Logic.XButton _logicPayCoin;
         private global::UI.Logic.XButton _logicPanelBt;
 
-        private OneMoreChanceObjectData obj;
+        private OneMoreChanceObjectData _data;
 
         public System.Action TimeUpAction;
         public System.Action PayCoinAction;
@@ -66,8 +66,8 @@ namespace NewScenes
         {
             if (data != null && data is OneMoreChanceObjectData)
             {
-                obj = (OneMoreChanceObjectData)data;
-                _costText.text = $"{obj.Cost}";
+                _data = (OneMoreChanceObjectData)data;
+                _costText.text = $"{_data.Cost}";
 
                 _title.text = "A LITTLE HELP!";
                 _content.text = "Watch a video to clean up 4 rows\nor\nUse coins to clean up 3!";
@@ -172,9 +172,9 @@ namespace NewScenes
         {
             if (_payCoinButton.interactable)
             {
-                if (obj.Cost <= G.ProfileService.Coin)
+                if (_data.Cost <= G.ProfileService.Coin)
                 {
-                    G.ProfileService.SubCoin(obj.Cost);
+                    G.ProfileService.SubCoin(_data.Cost);
                     ALNOVIK.SceneManager.Close();
                     if (PayCoinAction != null)
                     {
@@ -182,7 +182,7 @@ namespace NewScenes
                     }
                     System.Collections.Generic.Dictionary<string, object> customData = new System.Collections.Generic.Dictionary<string, object>();
                     customData[TrackingManager.ParameterName.CONTENT_TYPE] = "OMC";
-                    customData[TrackingManager.ParameterName.VALUE_TO_SUM] = obj.Cost;
+                    customData[TrackingManager.ParameterName.VALUE_TO_SUM] = _data.Cost;
                     TrackingManager.TrackEvent(TrackingManager.EventType.spent_credits, customData);
                 }
                 else
