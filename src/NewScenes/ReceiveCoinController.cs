@@ -80,10 +80,10 @@ namespace NewScenes
             effect = Assets.Clone(CoinEffect.gameObject);
             effect.transform.SetParent(EffectRoot.transform);
             effect.transform.localScale = Vector3.one;
-            global::UI.CollectCoinEffect ef2 = effect.GetComponent<global::UI.CollectCoinEffect>();
-            ef2.enabled = true;
+            global::UI.CollectCoinEffect coinEffect = effect.GetComponent<global::UI.CollectCoinEffect>();
+            coinEffect.enabled = true;
             // When the coin animation finishes, the popup closes itself.
-            ef2.StartAnim(coinAmount, CollectCoinStart.position, coinTarget.position, 10f, () =>
+            coinEffect.StartAnim(coinAmount, CollectCoinStart.position, coinTarget.position, 10f, () =>
             {
                 ALNOVIK.SceneManager.Close(true);
             });
