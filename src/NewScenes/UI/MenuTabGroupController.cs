@@ -62,11 +62,11 @@ namespace NewScenes.UI
             _listTabButtons = new List<global::UI.Logic.XButton>(ListTabButtons.Count);
             for (int i = 0; i < ListTabButtons.Count; i++)
             {
-                var B = new global::UI.Logic.XButton();
+                var tabButton = new global::UI.Logic.XButton();
                 // Copy the loop counter so each tab's click handler keeps its own index instead of
                 // sharing the final value of i.
                 int index = i;
-                B.OnClick += delegate (global::UI.Logic.XButton target)
+                tabButton.OnClick += delegate (global::UI.Logic.XButton target)
                 {
                     // Tab taps are ignored while scrolling is off, so taps and swipes are locked
                     // together.
@@ -74,8 +74,8 @@ namespace NewScenes.UI
                     _horizontalScrollSnap.GoToScreen(index);
                     setActiveTab(index);
                 };
-                ListTabButtons[i].AcceptLogic(B);
-                _listTabButtons.Add(B);
+                ListTabButtons[i].AcceptLogic(tabButton);
+                _listTabButtons.Add(tabButton);
             }
 
             _horizontalScrollSnap.OnSelectionPageChangedEvent.AddListener(pageChanged);
