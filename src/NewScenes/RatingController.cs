@@ -77,9 +77,9 @@ namespace NewScenes
             else
                 rateUsOnStore();
 
-            var dictionary = new System.Collections.Generic.Dictionary<string, object>();
-            dictionary[TrackingManager.ParameterName.CONTENT_TYPE] = starLevel;
-            TrackingManager.TrackEvent(TrackingManager.EventType.button_rating, dictionary, null);
+            var parameters = new System.Collections.Generic.Dictionary<string, object>();
+            parameters[TrackingManager.ParameterName.CONTENT_TYPE] = starLevel;
+            TrackingManager.TrackEvent(TrackingManager.EventType.button_rating, parameters, null);
         }
 
         public void CancelRate()
@@ -110,8 +110,8 @@ namespace NewScenes
                 ALNOVIK.SceneManager.Close(false);
             });
 
-            string AndroidId = Application.identifier;
-            Application.OpenURL("market://details?id=" + AndroidId);
+            string packageName = Application.identifier;
+            Application.OpenURL("market://details?id=" + packageName);
         }
 
         private void sendFeedback()
