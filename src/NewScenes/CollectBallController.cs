@@ -71,10 +71,10 @@ namespace NewScenes
         {
             // Cleared first so showing the dialog again does not stack a second sound listener.
             _btnClose.onClick.RemoveAllListeners();
-            var button = _btnClose.GetComponent<ButtonClickEffect>();
+            var clickEffect = _btnClose.GetComponent<ButtonClickEffect>();
             // Closing waits for the button effect to finish; without a ButtonClickEffect the
             // button only plays a sound and never closes.
-            if (button != null) button.OnEffectDone = () =>
+            if (clickEffect != null) clickEffect.OnEffectDone = () =>
             {
                 // Listeners are dropped before the fade so clicks during the half-second fade do
                 // nothing.

@@ -40,9 +40,9 @@ namespace NewScenes
         {
             // Reset on each show so the click sound is added exactly once.
             _btnClose.onClick.RemoveAllListeners();
-            var button = _btnClose.GetComponent<ButtonClickEffect>();
+            var clickEffect = _btnClose.GetComponent<ButtonClickEffect>();
             // Closing depends on ButtonClickEffect; without it the button only plays the sound.
-            if (button != null) button.OnEffectDone = () =>
+            if (clickEffect != null) clickEffect.OnEffectDone = () =>
             {
                 _btnClose.onClick.RemoveAllListeners();
                 ALNOVIK.SceneManager.Close(true);
