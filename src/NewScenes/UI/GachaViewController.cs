@@ -245,9 +245,8 @@ namespace NewScenes.UI
 	        }
 	        else
 	        {
-		        // 100 is the roll price, also subtracted in gachaAnim and reported to statistics;
-		        // the three must stay in step.
-		        if (100 > G.ProfileService.Coin)
+		        // The roll price, also subtracted in gachaAnim and reported to statistics.
+		        if (C.GachaTryCost > G.ProfileService.Coin)
 		        {
 			        showOutOfCoin();
 		        }
@@ -483,7 +482,7 @@ namespace NewScenes.UI
 			yield return new WaitForSeconds(0.07f * GachaAnimDuration);
 
 			// Play success.
-			G.ProfileService.SubCoin(100);
+			G.ProfileService.SubCoin(C.GachaTryCost);
 			rollGachaMachine(ball);
 			if (OnUpdateCoin != null)
 			{
@@ -492,11 +491,11 @@ namespace NewScenes.UI
 
 			Token.text = G.ProfileService.CoinText();
 			
-			GachaSession gachaSS = G.StatisticsCenter.NewGacha(ball.Id, 100);
+			GachaSession gachaSS = G.StatisticsCenter.NewGacha(ball.Id, C.GachaTryCost);
 			G.GachaSessionService.AddNewSession(gachaSS);
 			var parameters = new Dictionary<string, object>();
 			parameters[TrackingManager.ParameterName.CONTENT_TYPE] = "GACHA";
-			parameters[TrackingManager.ParameterName.VALUE_TO_SUM] = 100;
+			parameters[TrackingManager.ParameterName.VALUE_TO_SUM] = C.GachaTryCost;
 			TrackingManager.TrackEvent(TrackingManager.EventType.spent_credits, parameters);
 			yield return new WaitForSeconds(0.5f);
 			GachaRoot.DOScale(Vector3.one, 0.5f);
