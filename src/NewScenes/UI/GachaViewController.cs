@@ -350,30 +350,30 @@ namespace NewScenes.UI
 			{
 				// The cast relies on BallType values matching the index order of ballTypeWeights.
 				var type = (BallType) RandomHelper.WeightedChoice(ballTypeWeights);
-				List<BallData> temp = null;
+				List<BallData> tierBalls = null;
 				switch (type)
 				{
 					case BallType.COMMON:
-						temp = listBallCommmon;
+						tierBalls = listBallCommmon;
 						break;
 					case BallType.RARE:
-						temp = listBallRare;
+						tierBalls = listBallRare;
 						break;
 					case BallType.EPIC:
-						temp = listBallEpic;
+						tierBalls = listBallEpic;
 						break;
 					case BallType.LEGEND:
-						temp = listBallLegend;
+						tierBalls = listBallLegend;
 						break;
 				}
 
-				if (temp == null || temp.Count == 0)
+				if (tierBalls == null || tierBalls.Count == 0)
 				{
 					isSuccess = false;
 				}
 				else
 				{
-					balls = temp;
+					balls = tierBalls;
 					isSuccess = true;
 				}
 			}
@@ -491,8 +491,8 @@ namespace NewScenes.UI
 
 			Token.text = G.ProfileService.CoinText();
 			
-			GachaSession gachaSS = G.StatisticsCenter.NewGacha(ball.Id, C.GachaTryCost);
-			G.GachaSessionService.AddNewSession(gachaSS);
+			GachaSession gachaSession = G.StatisticsCenter.NewGacha(ball.Id, C.GachaTryCost);
+			G.GachaSessionService.AddNewSession(gachaSession);
 			var parameters = new Dictionary<string, object>();
 			parameters[TrackingManager.ParameterName.CONTENT_TYPE] = "GACHA";
 			parameters[TrackingManager.ParameterName.VALUE_TO_SUM] = C.GachaTryCost;
