@@ -785,7 +785,7 @@ namespace NewScenes
                 }
                 // Returns the text "lose" when blocks reach the floor. Any other return value
                 // continues the loop.
-                var coin = BlockGenerator.AddNewRowAndMoveDownThenCheckLose();
+                var result = BlockGenerator.AddNewRowAndMoveDownThenCheckLose();
                 // Average time for the new row to slide down. Update counts it down, and the lose
                 // branch waits for it before showing any dialog.
                 _blockFinishMoveInSeconds = 0.6f;
@@ -796,7 +796,7 @@ namespace NewScenes
                 }
                 _collectedCoinInLevel = 0;
                 // The loop ends on a loss. A new loop starts from doOneMoreChance or onReset.
-                if (coin == "lose")
+                if (result == "lose")
                 {
                     SoundManager.Instance.PauseLoop();
                     SoundManager.Instance.PlayOneShot(AudioTag.DIE);
@@ -871,8 +871,8 @@ namespace NewScenes
         public void CollectedCoin(Vector3 startPos, int coin)
         {
             _collectedCoinInLevel += coin;
-            var obj = Assets.Clone(_addCoinEffect.gameObject);
-            var effect = obj.GetComponent<global::UI.CollectCoinEffect>();
+            var effectObject = Assets.Clone(_addCoinEffect.gameObject);
+            var effect = effectObject.GetComponent<global::UI.CollectCoinEffect>();
             effect.StartAnim(coin,startPos,_coinImage.position,2f, () =>
             {
                     updateCoin();
@@ -884,8 +884,8 @@ namespace NewScenes
             BallController.IncreaseNewBallCount();
             if (LocalDataHelper.EnableVFX(LocalDataHelper.EffectType.AddBallEffect))
             {
-                var obj = Assets.Clone(_addBalLEffect.gameObject);
-                var effect = obj.GetComponent<global::UI.CollectBallEffect>();
+                var effectObject = Assets.Clone(_addBalLEffect.gameObject);
+                var effect = effectObject.GetComponent<global::UI.CollectBallEffect>();
                 effect.StartAnim(startPos, _addBallTarget.position, 2f, () => { updateCollectedBall(); });
             }
             else
@@ -901,7 +901,7 @@ namespace NewScenes
 
         #region Gameplay Controller
         /// <summary>
-        /// pauseGame the game.
+        /// Pauses the game.
         /// </summary>
         /// <param name='isPaused'>
         /// If set to <c>true</c> is paused.
@@ -1077,11 +1077,11 @@ namespace NewScenes
                 // language or region doesn't matter; a time it can't read counts as long ago.
                 DateTime lastTime;
                 DateTime.TryParse(strLastTimeShowed, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out lastTime);
-                double totalHoursPassed = DateTime.Now.Subtract(lastTime).TotalSeconds;
+                double secondsPassed = DateTime.Now.Subtract(lastTime).TotalSeconds;
 
                 // Compares seconds, and 60 * 60 * 24 = 86400 is one day. The prompt comes back
                 // only after a day has passed since it was last shown.
-                if (totalHoursPassed > 60 * 60 * 24)
+                if (secondsPassed > 60 * 60 * 24)
                 {
                     return true;
                 }
@@ -1098,8 +1098,8 @@ namespace NewScenes
             _needSave = false;
             G.GameDataService.ClearGameData();
 
-            int n = PlayerPrefs.GetInt("total_game_played", 0) + 1;
-            PlayerPrefs.SetInt("total_game_played", n);
+            int totalGamePlayed = PlayerPrefs.GetInt("total_game_played", 0) + 1;
+            PlayerPrefs.SetInt("total_game_played", totalGamePlayed);
             PlayerPrefs.Save();
 
             //add total level
@@ -1186,7 +1186,7 @@ namespace NewScenes
                     {
                         SceneManager.Close(true);
                         StartCoroutine(onReset());
-                        parameters = new System.Collections.Generic.Dictionary<string, object>();
+                        parameters = new Dictionary<string, object>();
                         parameters[TrackingManager.ParameterName.CONTENT_TYPE] = "GameOver";
                         TrackingManager.TrackEvent(TrackingManager.EventType.button_retry, parameters);
                     };
@@ -1317,10 +1317,10 @@ namespace NewScenes
                         var fadeBlock = block.gameObject.GetComponent<FadeBlock>();
                         if (fadeBlock != null)
                             fadeBlock.DoFadeOut();
-                        var bloccc = block.gameObject.GetComponent<Block>();
-                        if (bloccc != null)
+                        var blockComponent = block.gameObject.GetComponent<Block>();
+                        if (blockComponent != null)
                         {
-                            bloccc.Text.DOFade(0f, time);
+                            blockComponent.Text.DOFade(0f, time);
                         }
                     }
                 }
@@ -1342,10 +1342,10 @@ namespace NewScenes
                         var fadeBlock = block.gameObject.GetComponent<FadeBlock>();
                         if (fadeBlock != null)
                             fadeBlock.DoFadeIn();
-                        var bloccc = block.gameObject.GetComponent<Block>();
-                        if (bloccc != null)
+                        var blockComponent = block.gameObject.GetComponent<Block>();
+                        if (blockComponent != null)
                         {
-                            bloccc.Text.DOFade(1f, time);
+                            blockComponent.Text.DOFade(1f, time);
                         }
                     }
                 }
