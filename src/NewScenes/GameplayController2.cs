@@ -358,8 +358,8 @@ namespace NewScenes
                 {
                     if (_originalBallIconSize == Vector2.zero)
                         _originalBallIconSize = BallIcon.rectTransform.sizeDelta;
-                    Sprite bs = AssetPath.Load<Sprite>(currentBallData.BallSprite);
-                    BallIcon.sprite = bs;
+                    Sprite sprite = AssetPath.Load<Sprite>(currentBallData.BallSprite);
+                    BallIcon.sprite = sprite;
                 }
                 updateCoin();
                 _waitDoOneMoreChance = false;
@@ -550,8 +550,8 @@ namespace NewScenes
             if (BallController.IsFirstBallRemoved)
             {
                 _needUpdateMagnetPosition = false;
-                Vector3 vec = BallController.StartPosition.position;
-                Vector3 screenPosition = GameplayCamera.WorldToViewportPoint(vec);
+                Vector3 ballPosition = BallController.StartPosition.position;
+                Vector3 screenPosition = GameplayCamera.WorldToViewportPoint(ballPosition);
 
                 float xAnchor = (screenPosition.x - 0.5f) * CanvasRectTransform.sizeDelta.x;
                 anchoredPosition.x = xAnchor;
@@ -882,12 +882,12 @@ namespace NewScenes
             BallController.IncreaseNewBallCount();
             if (Util.LocalDataHelper.EnableVFX(Util.LocalDataHelper.EffectType.AddBallEffect))
             {
-                var g =
+                var effect =
                     Assets.Clone<GameObject>(_addBalLEffect.gameObject);
 
-                CollectBallEffect cbe =
-                    g.GetComponent<CollectBallEffect>();
-                cbe.StartAnim(startPos,
+                CollectBallEffect addBallEffectComponent =
+                    effect.GetComponent<CollectBallEffect>();
+                addBallEffectComponent.StartAnim(startPos,
                               _addBallTarget.position, 2f,
                               () =>
                               {
@@ -1282,7 +1282,7 @@ namespace NewScenes
 
         void fadeOutGameElements(float time)
         {
-            Battle.Components.IBlock obj;
+            Battle.Components.IBlock cell;
             Battle.Components.IBlock[,] grid = BlockGenerator.Grid;
             int width = grid.GetLength(0);
             int height = grid.GetLength(1);
@@ -1290,15 +1290,15 @@ namespace NewScenes
             {
                 for (int y = 0; y < height; y++)
                 {
-                    obj = grid[x, y];
-                    if (obj != null)
+                    cell = grid[x, y];
+                    if (cell != null)
                     {
-                        Battle.Components.FadeBlock fadeBlock = obj.gameObject.GetComponent<Battle.Components.FadeBlock>();
+                        Battle.Components.FadeBlock fadeBlock = cell.gameObject.GetComponent<Battle.Components.FadeBlock>();
                         if (fadeBlock != null)
                         {
                             fadeBlock.DoFadeOut();
                         }
-                        Battle.Components.Block block = obj.gameObject.GetComponent<Battle.Components.Block>();
+                        Battle.Components.Block block = cell.gameObject.GetComponent<Battle.Components.Block>();
                         if (block != null)
                         {
                             block.Text.DOFade(0, time);
@@ -1310,7 +1310,7 @@ namespace NewScenes
 
         void fadeInGameElements(float time)
         {
-            Battle.Components.IBlock obj;
+            Battle.Components.IBlock cell;
             Battle.Components.IBlock[,] grid = BlockGenerator.Grid;
             int width = grid.GetLength(0);
             int height = grid.GetLength(1);
@@ -1318,15 +1318,15 @@ namespace NewScenes
             {
                 for (int y = 0; y < height; y++)
                 {
-                    obj = grid[x, y];
-                    if (obj != null)
+                    cell = grid[x, y];
+                    if (cell != null)
                     {
-                        Battle.Components.FadeBlock fadeBlock = obj.gameObject.GetComponent<Battle.Components.FadeBlock>();
+                        Battle.Components.FadeBlock fadeBlock = cell.gameObject.GetComponent<Battle.Components.FadeBlock>();
                         if (fadeBlock != null)
                         {
                             fadeBlock.DoFadeIn();
                         }
-                        Battle.Components.Block block = obj.gameObject.GetComponent<Battle.Components.Block>();
+                        Battle.Components.Block block = cell.gameObject.GetComponent<Battle.Components.Block>();
                         if (block != null)
                         {
                             block.Text.DOFade(1f, time);
