@@ -985,8 +985,7 @@ namespace NewScenes
         {
             // The cost grows with the level reached. For example, level 100 gives (int)(60 + 40) =
             // 100 coins, and level 7 gives (int)(4.2 + 40) = 44.
-            var cost = (int)((BlockGenerator.Level * 0.6f) + 40);
-            return cost;
+            return (int)((BlockGenerator.Level * global::Data.C.OneMoreChanceMultiplier) + global::Data.C.OneMoreChanceBaseCoin);
         }
 
         private void payCoinSuccess()
@@ -1079,9 +1078,9 @@ namespace NewScenes
                 DateTime.TryParse(strLastTimeShowed, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out lastTime);
                 double secondsPassed = DateTime.Now.Subtract(lastTime).TotalSeconds;
 
-                // Compares seconds, and 60 * 60 * 24 = 86400 is one day. The prompt comes back
+                // Compares seconds; RepeatShowRatingInSeconds is one day. The prompt comes back
                 // only after a day has passed since it was last shown.
-                if (secondsPassed > 60 * 60 * 24)
+                if (secondsPassed > global::Data.C.RepeatShowRatingInSeconds)
                 {
                     return true;
                 }

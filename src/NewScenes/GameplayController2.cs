@@ -990,8 +990,7 @@ namespace NewScenes
         {
             // Cost rises with the level and is truncated toward zero. Level 100 costs (int)(60 +
             // 40) = 100 coins. Level 7 costs (int)44.2 = 44 coins.
-            int cost = (int)((BlockGenerator.Level * 0.6f) + 40f);
-            return cost;
+            return (int)((BlockGenerator.Level * Data.C.OneMoreChanceMultiplier) + Data.C.OneMoreChanceBaseCoin);
         }
         void payCoinSuccess()
         {
@@ -1059,7 +1058,7 @@ namespace NewScenes
                 {
                     System.DateTime lastTime;
                     System.DateTime.TryParse(lastTimeRating, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out lastTime);
-                    if ((System.DateTime.Now - lastTime).TotalSeconds > 24 * 60 * 60)
+                    if ((System.DateTime.Now - lastTime).TotalSeconds > Data.C.RepeatShowRatingInSeconds)
                     {
                         return true;
                     }
