@@ -52,7 +52,7 @@ namespace NewScenes
         [SerializeField]
         Text _sendText;
 
-        FeedbackForm.FeedbackFormData _data;
+        FeedbackFormData _data;
 
         public override string SceneName()
         {
@@ -90,8 +90,8 @@ namespace NewScenes
             // Scale and alpha are restored because hidePanel leaves the form shrunk to half and
             // transparent.
             _feedBackForm.SetActive(true);
-            RectTransform _rectTransform = _feedBackForm.GetComponent<RectTransform>();
-            _rectTransform.localScale = Vector3.one;
+            RectTransform rectTransform = _feedBackForm.GetComponent<RectTransform>();
+            rectTransform.localScale = Vector3.one;
             CanvasGroup group = _feedBackForm.GetComponent<CanvasGroup>();
             group.alpha = 1;
         }
@@ -223,9 +223,9 @@ namespace NewScenes
         {
 
             panel.SetActive(true);
-            RectTransform _rectTransform = panel.GetComponent<RectTransform>();
-            _rectTransform.localScale = Vector3.one * 0.5f;
-            _rectTransform.DOScale(1, 0.2f);
+            RectTransform rectTransform = panel.GetComponent<RectTransform>();
+            rectTransform.localScale = Vector3.one * 0.5f;
+            rectTransform.DOScale(1, 0.2f);
             CanvasGroup group = panel.GetComponent<CanvasGroup>();
             group.alpha = 0;
             group.DOFade(1, 0.2f).OnComplete(() =>
