@@ -231,7 +231,7 @@ namespace NewScenes
             StartCoroutine(loadScore());
 
             _pausedBt = new Logic.XButton();
-            _pausedBt.OnClick += (Logic.XButton b) => pauseGame(_isPaused == false);
+            _pausedBt.OnClick += (Logic.XButton b) => pauseGame(!_isPaused);
             _homeBt = new Logic.XButton();
             _homeBt.OnClick += (Logic.XButton b) =>
             {
