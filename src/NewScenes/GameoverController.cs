@@ -143,7 +143,7 @@ namespace NewScenes
             // Revenue is logged only when an ad is loaded, using the average ad value in USD.
             if (Framework.Ad.AdManager.Instance.IsInterstitialLoaded())
             {
-                var trackParam = new System.Collections.Generic.Dictionary<string, object>();
+                var trackParam = new Dictionary<string, object>();
                 trackParam[TrackingManager.ParameterName.CONTENT_ID] = "Interstitial Ads - Game Over";
                 trackParam[TrackingManager.ParameterName.CONTENT_TYPE] = "Ads";
 

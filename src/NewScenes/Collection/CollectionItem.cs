@@ -26,8 +26,8 @@ namespace NewScenes.Collection
         [SerializeField]
         private GameObject _lock;
 
-        public System.Action OnClicked;
-        public System.Action OnSelected;
+        public Action OnClicked;
+        public Action OnSelected;
 
         private bool _isSelected;
         private bool _isCollected;
@@ -94,8 +94,8 @@ namespace NewScenes.Collection
         public void SetActive(bool isSelected)
         {
             _isSelected = isSelected;
-            DG.Tweening.DOTween.Kill(_bgIdle);
-            DG.Tweening.DOTween.Kill(_bgActive);
+            DOTween.Kill(_bgIdle);
+            DOTween.Kill(_bgActive);
 
             if (_isSelected)
             {
