@@ -36,7 +36,7 @@ namespace NewScenes
 		{
 			// Sign-in and data loading run alongside the country request; _isLoaded is only set
 			// after G.Init finishes.
-			StartCoroutine (wait ());
+			StartCoroutine (initGame ());
 			StartCoroutine (Util.NativeHelper.RequestGetCountry ());
 		}
 
@@ -59,7 +59,7 @@ namespace NewScenes
 			ALNOVIK.SceneManager.Loading (true);
 		}
 
-		System.Collections.IEnumerator wait ()
+		System.Collections.IEnumerator initGame ()
 		{
 			Util.GameServiceManager.Authenticate ();
 			yield return Util.CoroutineExtensions.StartCoroutine (this,G.Init ()).coroutine;
