@@ -231,7 +231,7 @@ namespace NewScenes
             StartCoroutine(loadScore());
 
             _pausedBt = new Logic.XButton();
-            _pausedBt.OnClick += (Logic.XButton b) => pauseGame(_isPaused == false);
+            _pausedBt.OnClick += (Logic.XButton b) => pauseGame(!_isPaused);
             _homeBt = new Logic.XButton();
             _homeBt.OnClick += (Logic.XButton b) =>
             {
@@ -358,8 +358,8 @@ namespace NewScenes
                 {
                     if (_originalBallIconSize == Vector2.zero)
                         _originalBallIconSize = BallIcon.rectTransform.sizeDelta;
-                    Sprite bs = AssetPath.Load<Sprite>(currentBallData.BallSprite);
-                    BallIcon.sprite = bs;
+                    Sprite sprite = AssetPath.Load<Sprite>(currentBallData.BallSprite);
+                    BallIcon.sprite = sprite;
                 }
                 updateCoin();
                 _waitDoOneMoreChance = false;
@@ -550,8 +550,8 @@ namespace NewScenes
             if (BallController.IsFirstBallRemoved)
             {
                 _needUpdateMagnetPosition = false;
-                Vector3 vec = BallController.StartPosition.position;
-                Vector3 screenPosition = GameplayCamera.WorldToViewportPoint(vec);
+                Vector3 ballPosition = BallController.StartPosition.position;
+                Vector3 screenPosition = GameplayCamera.WorldToViewportPoint(ballPosition);
 
                 float xAnchor = (screenPosition.x - 0.5f) * CanvasRectTransform.sizeDelta.x;
                 anchoredPosition.x = xAnchor;
@@ -882,12 +882,12 @@ namespace NewScenes
             BallController.IncreaseNewBallCount();
             if (Util.LocalDataHelper.EnableVFX(Util.LocalDataHelper.EffectType.AddBallEffect))
             {
-                var g =
+                var effect =
                     Assets.Clone<GameObject>(_addBalLEffect.gameObject);
 
-                CollectBallEffect cbe =
-                    g.GetComponent<CollectBallEffect>();
-                cbe.StartAnim(startPos,
+                CollectBallEffect addBallEffectComponent =
+                    effect.GetComponent<CollectBallEffect>();
+                addBallEffectComponent.StartAnim(startPos,
                               _addBallTarget.position, 2f,
                               () =>
                               {
@@ -990,8 +990,7 @@ namespace NewScenes
         {
             // Cost rises with the level and is truncated toward zero. Level 100 costs (int)(60 +
             // 40) = 100 coins. Level 7 costs (int)44.2 = 44 coins.
-            int cost = (int)((BlockGenerator.Level * 0.6f) + 40f);
-            return cost;
+            return (int)((BlockGenerator.Level * Data.C.OneMoreChanceMultiplier) + Data.C.OneMoreChanceBaseCoin);
         }
         void payCoinSuccess()
         {
@@ -1059,7 +1058,7 @@ namespace NewScenes
                 {
                     System.DateTime lastTime;
                     System.DateTime.TryParse(lastTimeRating, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out lastTime);
-                    if ((System.DateTime.Now - lastTime).TotalSeconds > 24 * 60 * 60)
+                    if ((System.DateTime.Now - lastTime).TotalSeconds > Data.C.RepeatShowRatingInSeconds)
                     {
                         return true;
                     }
@@ -1282,7 +1281,7 @@ namespace NewScenes
 
         void fadeOutGameElements(float time)
         {
-            Battle.Components.IBlock obj;
+            Battle.Components.IBlock cell;
             Battle.Components.IBlock[,] grid = BlockGenerator.Grid;
             int width = grid.GetLength(0);
             int height = grid.GetLength(1);
@@ -1290,15 +1289,15 @@ namespace NewScenes
             {
                 for (int y = 0; y < height; y++)
                 {
-                    obj = grid[x, y];
-                    if (obj != null)
+                    cell = grid[x, y];
+                    if (cell != null)
                     {
-                        Battle.Components.FadeBlock fadeBlock = obj.gameObject.GetComponent<Battle.Components.FadeBlock>();
+                        Battle.Components.FadeBlock fadeBlock = cell.gameObject.GetComponent<Battle.Components.FadeBlock>();
                         if (fadeBlock != null)
                         {
                             fadeBlock.DoFadeOut();
                         }
-                        Battle.Components.Block block = obj.gameObject.GetComponent<Battle.Components.Block>();
+                        Battle.Components.Block block = cell.gameObject.GetComponent<Battle.Components.Block>();
                         if (block != null)
                         {
                             block.Text.DOFade(0, time);
@@ -1310,7 +1309,7 @@ namespace NewScenes
 
         void fadeInGameElements(float time)
         {
-            Battle.Components.IBlock obj;
+            Battle.Components.IBlock cell;
             Battle.Components.IBlock[,] grid = BlockGenerator.Grid;
             int width = grid.GetLength(0);
             int height = grid.GetLength(1);
@@ -1318,15 +1317,15 @@ namespace NewScenes
             {
                 for (int y = 0; y < height; y++)
                 {
-                    obj = grid[x, y];
-                    if (obj != null)
+                    cell = grid[x, y];
+                    if (cell != null)
                     {
-                        Battle.Components.FadeBlock fadeBlock = obj.gameObject.GetComponent<Battle.Components.FadeBlock>();
+                        Battle.Components.FadeBlock fadeBlock = cell.gameObject.GetComponent<Battle.Components.FadeBlock>();
                         if (fadeBlock != null)
                         {
                             fadeBlock.DoFadeIn();
                         }
-                        Battle.Components.Block block = obj.gameObject.GetComponent<Battle.Components.Block>();
+                        Battle.Components.Block block = cell.gameObject.GetComponent<Battle.Components.Block>();
                         if (block != null)
                         {
                             block.Text.DOFade(1f, time);

@@ -245,9 +245,8 @@ namespace NewScenes.UI
 	        }
 	        else
 	        {
-		        // 100 is the roll price, also subtracted in gachaAnim and reported to statistics;
-		        // the three must stay in step.
-		        if (100 > G.ProfileService.Coin)
+		        // The roll price, also subtracted in gachaAnim and reported to statistics.
+		        if (C.GachaTryCost > G.ProfileService.Coin)
 		        {
 			        showOutOfCoin();
 		        }
@@ -351,30 +350,30 @@ namespace NewScenes.UI
 			{
 				// The cast relies on BallType values matching the index order of ballTypeWeights.
 				var type = (BallType) RandomHelper.WeightedChoice(ballTypeWeights);
-				List<BallData> temp = null;
+				List<BallData> tierBalls = null;
 				switch (type)
 				{
 					case BallType.COMMON:
-						temp = listBallCommmon;
+						tierBalls = listBallCommmon;
 						break;
 					case BallType.RARE:
-						temp = listBallRare;
+						tierBalls = listBallRare;
 						break;
 					case BallType.EPIC:
-						temp = listBallEpic;
+						tierBalls = listBallEpic;
 						break;
 					case BallType.LEGEND:
-						temp = listBallLegend;
+						tierBalls = listBallLegend;
 						break;
 				}
 
-				if (temp == null || temp.Count == 0)
+				if (tierBalls == null || tierBalls.Count == 0)
 				{
 					isSuccess = false;
 				}
 				else
 				{
-					balls = temp;
+					balls = tierBalls;
 					isSuccess = true;
 				}
 			}
@@ -483,7 +482,7 @@ namespace NewScenes.UI
 			yield return new WaitForSeconds(0.07f * GachaAnimDuration);
 
 			// Play success.
-			G.ProfileService.SubCoin(100);
+			G.ProfileService.SubCoin(C.GachaTryCost);
 			rollGachaMachine(ball);
 			if (OnUpdateCoin != null)
 			{
@@ -492,11 +491,11 @@ namespace NewScenes.UI
 
 			Token.text = G.ProfileService.CoinText();
 			
-			GachaSession gachaSS = G.StatisticsCenter.NewGacha(ball.Id, 100);
-			G.GachaSessionService.AddNewSession(gachaSS);
+			GachaSession gachaSession = G.StatisticsCenter.NewGacha(ball.Id, C.GachaTryCost);
+			G.GachaSessionService.AddNewSession(gachaSession);
 			var parameters = new Dictionary<string, object>();
 			parameters[TrackingManager.ParameterName.CONTENT_TYPE] = "GACHA";
-			parameters[TrackingManager.ParameterName.VALUE_TO_SUM] = 100;
+			parameters[TrackingManager.ParameterName.VALUE_TO_SUM] = C.GachaTryCost;
 			TrackingManager.TrackEvent(TrackingManager.EventType.spent_credits, parameters);
 			yield return new WaitForSeconds(0.5f);
 			GachaRoot.DOScale(Vector3.one, 0.5f);
